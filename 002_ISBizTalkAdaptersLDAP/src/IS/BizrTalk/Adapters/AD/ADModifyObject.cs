@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Primer.Common.ActiveDirectory;
+
+namespace IS.BizrTalk.Adapters.AD
+{
+    /// <summary>
+    /// Base for directory objects that carry a list of pending modifications on top of the shared
+    /// directory helper.
+    /// </summary>
+    public abstract class ADModifyObject : ActiveDirectoryHelper
+    {
+        public List<Modification> Modifications;
+    }
+}

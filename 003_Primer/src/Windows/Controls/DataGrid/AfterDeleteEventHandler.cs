@@ -1,0 +1,7 @@
+namespace Primer.Windows.Controls.DataGrid
+{
+	/// <summary>
+	/// Summary description for AfterDeleteEventHandler.
+	/// </summary>
+	public delegate void AfterDeleteEventHandler();
+}

@@ -1,0 +1,122 @@
+using System;
+using System.Text;
+using Primer.Common;
+using System.Windows.Forms;
+using System.ComponentModel;
+
+namespace Primer.Windows.Controls.TextBoxes
+{
+	/// <summary>
+	/// Only the digits 0 to 9 are kept, so negative or decimal values cannot be entered.
+	/// </summary>
+	public class NumericTextBox : Primer.Windows.Controls.TextBoxes.TextBox
+	{
+		#region Members
+		private Nullable<int> minValue = null;
+		protected Nullable<int> maxValue = null;
+		#endregion
+		#region Properties
+		public virtual Nullable<int> MinValue
+		{
+			get
+			{
+				return minValue;
+			}
+			set
+			{
+				minValue = value;
+			}
+		}
+
+		public virtual Nullable<int> MaxValue
+		{
+			get
+			{
+				return maxValue;
+			}
+			set
+			{
+				maxValue = value;
+			}
+		}
+
+		#endregion
+		#region Event Handlers
+		protected override void OnValidating(CancelEventArgs e)
+		{
+			base.OnValidating(e);
+
+			// Empty text passes validation. Below MinValue, the focus stays in the box and the box
+			// blinks.
+			if ((minValue.HasValue) && (Text.Length > 0))
+			{
+				int iEntered = int.Parse(Text);
+
+				if ((iEntered < minValue) && (minValue.HasValue))
+				{
+					e.Cancel = true;
+					Primer.Common.ControlMethods.Blink((Control)this);
+				}
+
+			}
+		}
+		protected override void OnKeyPress(KeyPressEventArgs e)
+		{
+			base.OnKeyPress(e);
+
+			// Alt or Ctrl combinations and backspace (char 8) pass through so shortcuts and
+			// deletion still work.
+			if (((Control.ModifierKeys & Keys.Alt) != 0) || ((Control.ModifierKeys & Keys.Control) != 0) || e.KeyChar == (char)8)
+				return;
+
+			if (!this.CharValid(e.KeyChar))
+			{
+				e.Handled = true;
+			}
+		}
+
+		protected override void OnTextChanged(EventArgs e)
+		{
+			// Strips pasted or assigned text, so "12-3a4" becomes "1234". The reassignment
+			// re-enters this method, which then finds nothing to change.
+			StringBuilder sb = new StringBuilder();
+
+			string test = Text;
+
+			for (int nCounter = 0; nCounter < test.Length; nCounter++)
+			{
+				char ch = test[nCounter];
+
+				if (this.CharValid(ch))
+				{
+					sb.Append(ch);
+				}
+			}
+
+			if (Text != sb.ToString())
+			{
+				Text = sb.ToString();
+			}
+		}
+		#endregion
+
+		#region Methods
+
+		protected virtual bool CharValid(char ch)
+		{
+			return ch >= '0' && ch <= '9';
+		}
+
+		#endregion
+
+		#region Properties
+		/// <summary>
+		/// Gets the text string as an integer
+		/// </summary>
+		public virtual int Value
+		{
+			get { return Convert.ToInt32(Text); }
+		}
+		#endregion
+	}
+}
