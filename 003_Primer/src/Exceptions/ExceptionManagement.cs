@@ -6,6 +6,7 @@ using Primer.Windows.Forms;
 using System.Threading;
 using System.Windows.Forms;
 using Primer.Common.Globalization.Language;
+using Phrases = Primer.Common.Globalization.Language.Phrases;
 
 namespace Primer.Exceptions
 {

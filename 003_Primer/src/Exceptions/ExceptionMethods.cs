@@ -9,13 +9,14 @@ using Primer.Windows.Forms;
 using System.Threading;
 using System.Windows.Forms;
 using Primer.Common.Globalization.Language;
+using Phrases = Primer.Common.Globalization.Language.Phrases;
 
 namespace Primer.Exceptions {
     #region ExceptionMethods class
     /// <summary>
     /// ExceptionMethods wich holds methods for exception handling.
     /// </summary>
-    public sealed class ExceptionMethods {
+    public static class ExceptionMethods {
 
         #region Private types
 
@@ -56,8 +57,6 @@ namespace Primer.Exceptions {
 
         #region Overridden methods
 
-        private ExceptionMethods() {
-        }
         #endregion Overridden methods
 
 
@@ -261,7 +260,7 @@ namespace Primer.Exceptions {
         /// <summary>
         /// Builds a text with the exception, its inner exceptions and their stack traces.
         /// </summary>
-        public static string DumpExceptionInfo(Exception ex) {
+        public static string DumpExceptionInfo(this Exception ex) {
             if (ex == null) {
                 return string.Empty;
             }
