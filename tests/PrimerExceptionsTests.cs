@@ -1,0 +1,108 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Primer.Common;
+using Primer.Exceptions;
+using Primer.Windows.Forms;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Exception dumps, the exception form and the event log entry of an unhandled exception.
+    /// </summary>
+    public class PrimerExceptionsTests
+    {
+        private static Exception Thrown(Func<Exception> make)
+        {
+            try
+            {
+                throw make();
+            }
+            catch (Exception e)
+            {
+                return e;
+            }
+        }
+
+        private static Exception Chain()
+        {
+            return Thrown(() => new InvalidOperationException("outer",
+                new PException(42, "middle", Thrown(() => new ArgumentException("inner")))));
+        }
+
+        [Fact]
+        public void DumpListsTheChainWithTheErrorNumber()
+        {
+            string dump = Chain().DumpExceptionInfo();
+
+            Assert.Contains("Number of Exceptions: 3", dump);
+            Assert.Contains("Exception 1: (InvalidOperationException)" + Environment.NewLine + "Description = outer", dump);
+            Assert.Contains("Exception 2: (PException)" + Environment.NewLine + "Error number: 42" + Environment.NewLine + "Description: middle", dump);
+            Assert.Contains("Exception 3: (ArgumentException)" + Environment.NewLine + "Description = inner", dump);
+            Assert.Contains("Stack Trace[1]:", dump);
+            Assert.Contains("Inner Stack Trace[3 - System.ArgumentException]:", dump);
+        }
+
+        [Fact]
+        public void ShowErrorShowsTheExceptionInTheForm()
+        {
+            string message = null, details = null;
+            bool detailsShown = false;
+            // ShowError shows the form modally; a timer in its message loop reads and closes it.
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += delegate
+                {
+                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
+                    {
+                        if (form is PrimerExceptionForm && form.Visible)
+                        {
+                            message = form.Controls["messageLabel"].Text;
+                            ((Button)form.Controls["detailsButton"]).PerformClick();
+                            detailsShown = form.Controls["detailsTextBox"].Visible;
+                            details = form.Controls["detailsTextBox"].Text;
+                        }
+                        form.Close();
+                    }
+                };
+                timer.Start();
+                ExceptionMethods.SetCustomForm(new PrimerExceptionForm());
+                ExceptionMethods.ShowError("Saving failed", Chain());
+            }
+
+            Assert.Equal("Saving failed", message);
+            Assert.True(detailsShown);
+            Assert.Contains("Error number: 42", details);
+        }
+
+        [Fact]
+        public void UnhandledExceptionIsLoggedToTheApplicationEventLog()
+        {
+            bool showErrors = ExceptionMethods.ShowErrors;
+            bool log2LocalEventLog = ExceptionMethods.Log2LocalEventLog;
+            string marker = Guid.NewGuid().ToString();
+            try
+            {
+                ExceptionMethods.ShowErrors = false;
+                ExceptionMethods.Log2LocalEventLog = true;
+                ExceptionMethods.OnThreadException(this, new ThreadExceptionEventArgs(new PException(7, marker)));
+            }
+            finally
+            {
+                ExceptionMethods.ShowErrors = showErrors;
+                ExceptionMethods.Log2LocalEventLog = log2LocalEventLog;
+            }
+
+            using (EventLog log = new EventLog("Application"))
+            {
+                EventLogEntry entry = log.Entries.Cast<EventLogEntry>().Single(e => e.Message.Contains(marker));
+                Assert.Equal(Log.EVENTLOG_SOURCE, entry.Source);
+                Assert.Equal(EventLogEntryType.Error, entry.EntryType);
+                Assert.Contains("Error number: 7", entry.Message);
+            }
+        }
+    }
+}
