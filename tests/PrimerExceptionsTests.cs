@@ -46,12 +46,13 @@ namespace Tests
             Assert.Contains("Inner Stack Trace[3 - System.ArgumentException]:", dump);
         }
 
-        [Fact]
-        public void ShowErrorShowsTheExceptionInTheForm()
+        /// <summary>
+        /// Runs show, which shows the form modally; a timer in its message loop opens the
+        /// details, reads the message and the shown details, and closes every open form.
+        /// </summary>
+        private static string[] ShowAndRead(Action show)
         {
-            string message = null, details = null;
-            bool detailsShown = false;
-            // ShowError shows the form modally; a timer in its message loop reads and closes it.
+            string[] shown = null;
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
             {
                 timer.Tick += delegate
@@ -60,22 +61,36 @@ namespace Tests
                     {
                         if (form is PrimerExceptionForm && form.Visible)
                         {
-                            message = form.Controls["messageLabel"].Text;
                             ((Button)form.Controls["detailsButton"]).PerformClick();
-                            detailsShown = form.Controls["detailsTextBox"].Visible;
-                            details = form.Controls["detailsTextBox"].Text;
+                            Control details = form.Controls["detailsTextBox"];
+                            shown = new[] { form.Controls["messageLabel"].Text, details.Visible ? details.Text : null };
                         }
                         form.Close();
                     }
                 };
                 timer.Start();
-                ExceptionMethods.SetCustomForm(new PrimerExceptionForm());
-                ExceptionMethods.ShowError("Saving failed", Chain());
+                show();
             }
+            return shown;
+        }
 
-            Assert.Equal("Saving failed", message);
-            Assert.True(detailsShown);
-            Assert.Contains("Error number: 42", details);
+        [Fact]
+        public void ShowErrorShowsTheExceptionInTheForm()
+        {
+            ExceptionMethods.SetCustomForm(new PrimerExceptionForm());
+            string[] shown = ShowAndRead(() => ExceptionMethods.ShowError("Saving failed", Chain()));
+
+            Assert.Equal("Saving failed", shown[0]);
+            Assert.Contains("Error number: 42", shown[1]);
+        }
+
+        [Fact]
+        public void ShowOldErrorSplitsMessageAndDetails()
+        {
+            string[] shown = ShowAndRead(() => ExceptionMethods.ShowOldError("Bad OLDDETAILS:server said no"));
+
+            Assert.Equal("Bad ", shown[0]);
+            Assert.Contains("Description = server said no", shown[1]);
         }
 
         [Fact]
