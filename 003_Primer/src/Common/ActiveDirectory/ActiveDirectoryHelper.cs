@@ -879,7 +879,7 @@ namespace Primer.Common.ActiveDirectory
                 if (tombstoneSearch)
                 {
                     filter += "(isDeleted=TRUE)";
-                    search.Tombstone = tombstoneSearch;
+                    SetTombstone(search, tombstoneSearch);
                 }
                 else
                 {
@@ -956,6 +956,15 @@ namespace Primer.Common.ActiveDirectory
                 baseDE.Close();
             }
             return sr;
+        }
+
+        /// <summary>
+        /// Apart from Find because Mono's DirectorySearcher has no Tombstone and Mono refuses a
+        /// whole method that names it: only a tombstone search ends here there.
+        /// </summary>
+        private void SetTombstone(DirectorySearcher search, bool tombstone)
+        {
+            search.Tombstone = tombstone;
         }
 
         public SearchResultCollection FindGroups(string searchFilter, SearchScope searchScope, bool tombstoneSearch, int sizeLimit, string expectedMatchCount, string extendedSearchFilter)
