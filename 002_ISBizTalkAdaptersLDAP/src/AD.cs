@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace IS.BizTalk.Adapters.LDAP
 {
-    public class AD : LDAP.LDAPHelper
+    public class AD : LDAPHelper
     {
         public XElement Operations { get; set; }
 

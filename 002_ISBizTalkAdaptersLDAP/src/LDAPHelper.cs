@@ -8,6 +8,7 @@ using System.Xml.Linq;
 using System.Security.Principal;
 using System.Xml;
 using DirectoryEntry = IS.BizTalk.Adapters.LDAP.Response.DirectoryEntry;
+using SearchResult = System.DirectoryServices.SearchResult;
 
 namespace IS.BizTalk.Adapters.LDAP {
     public abstract class LDAPHelper {
@@ -395,7 +396,7 @@ namespace IS.BizTalk.Adapters.LDAP {
                     // may be absent.
                     Name = property.Attribute("name").Value,
                     Value = XElementHelper.AttributeValueNull(property, "value"),
-                    ContentType = XElementHelper.AttributeValueNull(property, "contentType", ActiveDirectoryPropertyTypeEnum.noType)
+                    ContentType = XElementHelper.AttributeValueNull(property, "contentType", ActiveDirectoryPropertyTypeEnum.String)
                 };
 
             return adProperties.ToList<ActiveDirectoryProperty>();
@@ -415,7 +416,7 @@ namespace IS.BizTalk.Adapters.LDAP {
                         PathPartEnum.OU,
                         true),
                         XElementHelper.Attribute(user, "DC",
-                        PathPartEnum.dc,
+                        PathPartEnum.DC,
                         true)))
                     ).ToList<System.DirectoryServices.DirectoryEntry>();
             string strTemp = string.Empty;

@@ -6,6 +6,8 @@ using System.DirectoryServices;
 using System.Linq;
 using System.Xml.Linq;
 using System.Diagnostics;
+using DirectoryEntry = System.DirectoryServices.DirectoryEntry;
+using SearchResult = System.DirectoryServices.SearchResult;
 namespace IS.BizTalk.Adapters.LDAP
 {
     public class User : LDAPHelper

@@ -1,10 +1,16 @@
 // Stand-in for BizTalk Server's Microsoft.BizTalk.Component.Interop: the property bag
-// that carries adapter configuration, written from its callers.
+// that carries adapter configuration, and the interface through which an adapter is handed its
+// handler configuration, written from their callers.
 namespace Microsoft.BizTalk.Component.Interop
 {
     public interface IPropertyBag
     {
         void Read(string propName, out object ptrVar, int errorLog);
         void Write(string propName, ref object ptrVar);
+    }
+
+    public interface IPersistPropertyBag
+    {
+        void Load(IPropertyBag propertyBag, int errorLog);
     }
 }

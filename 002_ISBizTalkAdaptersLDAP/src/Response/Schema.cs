@@ -1,5 +1,4 @@
 using Primer.Common.ActiveDirectory;
-using Primer.Common.Debugging;
 using Primer.Common.XML;
 using System;
 using System.Diagnostics;
@@ -8,7 +7,6 @@ using System.DirectoryServices.ActiveDirectory;
 using System.Linq;
 using System.Security.Principal;
 using System.Xml.Serialization;
-using Primer.Common.Loggers;
 using System.Xml.Linq;
 
 namespace IS.BizTalk.Adapters.LDAP.Response
@@ -295,7 +293,7 @@ namespace IS.BizTalk.Adapters.LDAP
                                     // The final true argument marks className as required for this
                                     // operation.
                                     var className = XElementHelper.Attribute(operation, "className", true);
-                                    GetAllProperties(className, adHelper, op, Primer.Common.ActiveDirectory.SCHEMA_PROPERTIES_ENUM.MANDATORY);
+                                    GetAllProperties(className, adHelper, op, Primer.Common.ActiveDirectory.SCHEMA_PROPERTIES_ENUM.Mandatory);
                                     // RecordsFoundCount is taken from the entries added to the
                                     // response, not from the int that GetAllProperties returns.
                                     // The two should agree because each property adds exactly one
@@ -307,7 +305,7 @@ namespace IS.BizTalk.Adapters.LDAP
                             case "GetAllOptionalAttributes":
                                 {
                                     var className = XElementHelper.Attribute(operation, "className", true);
-                                    GetAllProperties(className, adHelper, op, Primer.Common.ActiveDirectory.SCHEMA_PROPERTIES_ENUM.OPTIONAL);
+                                    GetAllProperties(className, adHelper, op, Primer.Common.ActiveDirectory.SCHEMA_PROPERTIES_ENUM.Optional);
                                     op.RecordsFoundCount = op.SearchResult.DirectoryEntries.Entries.Count();
                                     op.ReturnStatus = Response.ReturnStatusEnum.Success;
                                     break;

@@ -10,5 +10,9 @@ namespace IS.BizrTalk.Adapters.AD
     public abstract class ADModifyObject : ActiveDirectoryHelper
     {
         public List<Modification> Modifications;
+
+        protected ADModifyObject(ConnectionInfo connectionInfo) : base(connectionInfo)
+        {
+        }
     }
 }

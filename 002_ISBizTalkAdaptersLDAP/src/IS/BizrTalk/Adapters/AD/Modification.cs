@@ -1,0 +1,9 @@
+namespace IS.BizrTalk.Adapters.AD
+{
+    /// <summary>
+    /// One pending change to a directory object, held in ADModifyObject.Modifications.
+    /// </summary>
+    public class Modification
+    {
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Xml;
+
+namespace IS.BizTalk.Adapters.LDAP
+{
+    /// <summary>
+    /// The LDAP adapter's configuration: the send port's address, and the handler's licence
+    /// settings shared by all its send ports.
+    /// </summary>
+    public class LDAPAdapterProperties : ConfigProperties
+    {
+        public LDAPAdapterProperties(string uri)
+        {
+            this.Uri = uri;
+        }
+
+        public string Uri { get; private set; }
+
+        /// <summary>
+        /// Customer name of the handler's licence.
+        /// </summary>
+        public static string CustomerName { get; private set; }
+
+        /// <summary>
+        /// Licence key of the handler.
+        /// </summary>
+        public static string LicenseKey { get; private set; }
+
+        /// <summary>
+        /// Takes the handler-wide settings from the handler configuration; a missing element
+        /// gives an empty string.
+        /// </summary>
+        public static void TransmitHandlerConfiguration(XmlDocument configDOM)
+        {
+            CustomerName = Extract(configDOM, "/LicenseKey/CustomerName", String.Empty);
+            LicenseKey = Extract(configDOM, "/LicenseKey/Value", String.Empty);
+        }
+    }
+}
