@@ -77,7 +77,7 @@ namespace Tests
                 SSOConfigHelper.Write("LDAPApp", "AuthenticationType", "None");
 
                 Host host = new Host();
-                Dictionary<string, string> context = new Dictionary<string, string> { { "Port", contextPort }, { "UserName", "" } };
+                Dictionary<string, string> context = new Dictionary<string, string> { { "Port", contextPort } };
                 Outcome outcome = host.Send(host.Load(HANDLER), host.Validate(Microsoft.BizTalk.Adapter.Framework.ConfigType.TransmitLocation, Port(serverName, port, ssoApplication)),
                     new MemoryStream(Encoding.UTF8.GetBytes(REQUEST)), true, context);
 
