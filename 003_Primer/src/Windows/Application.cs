@@ -3,11 +3,8 @@
 using System;
 using System.Data.SqlClient;
 using Primer.Common;
-using Primer.Common.Security;
-using Primer.Client.Session;
+using static Primer.Common.Security;
 using System.Windows.Forms;
-using Primer.Common.InterfaceToClient;
-using Primer.Gui.Toolbar;
 
 #endregion Using
 

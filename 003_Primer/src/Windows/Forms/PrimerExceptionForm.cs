@@ -151,7 +151,7 @@ namespace Primer.Windows.Forms
         private void mailButton_Click(object sender, EventArgs e)
         {
             string body = messageLabel.Text + Environment.NewLine + Environment.NewLine + detailsTextBox.Text;
-            Process.Start("mailto:?subject=" + Uri.EscapeDataString(Text) + "&body=" + Uri.EscapeDataString(body));
+            System.Diagnostics.Process.Start("mailto:?subject=" + Uri.EscapeDataString(Text) + "&body=" + Uri.EscapeDataString(body));
         }
 
         /// <summary>

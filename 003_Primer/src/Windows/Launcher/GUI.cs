@@ -4,7 +4,6 @@ using Crownwood.Magic.Controls;
 using Primer.Windows.Launcher.Forms;
 using Primer.Common;
 using System.Drawing;
-using Primer.Common.Config;
 using System.IO;
 using Primer.Exceptions;
 using System.Windows.Forms;

@@ -8,7 +8,6 @@ namespace Primer.Windows.Launcher.Forms {
   using Crownwood.Magic.Menus;
   using Primer.Common;
   using Primer.Common.Globalization.Language.Phrases;
-  using Config;
 
   public class LauncherBaseForm : Form {
     private IContainer components;

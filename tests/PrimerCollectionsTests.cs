@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Xml.Serialization;
+using Primer.Common;
+using Primer.Common.Collections;
+using Xunit;
+
+namespace Tests
+{
+    public class PrimerCollectionsTests
+    {
+        [Fact]
+        public void SerializableHashtableRoundTripsThroughXml()
+        {
+            SerializableHashtable table = new SerializableHashtable();
+            table.Add("a", "1");
+            table.Add("b", 2);
+            XmlSerializer serializer = new XmlSerializer(typeof(SerializableHashtable));
+            StringWriter xml = new StringWriter();
+
+            serializer.Serialize(xml, table);
+            SerializableHashtable back = (SerializableHashtable)serializer.Deserialize(new StringReader(xml.ToString()));
+
+            Assert.Equal(2, back.Count);
+            Assert.Equal("1", back["a"]);
+            Assert.Equal("2", back["b"]);
+        }
+
+        [Fact]
+        public void CollectionBaseEnumeratesValuesInKeyOrder()
+        {
+            DataBaseEntryCollection entries = new DataBaseEntryCollection();
+            entries.Add(new DataBaseEntry("b", "cs-b", false, "B"));
+            entries.Add(new DataBaseEntry("a", "cs-a", false, "A"));
+
+            List<string> ids = new List<string>();
+            foreach (DataBaseEntry entry in entries) ids.Add(entry.DatabaseID);
+
+            Assert.Equal(new[] { "a", "b" }, ids);
+            Assert.Equal(2, entries.List.Count);
+            Assert.Equal("cs-b", entries["b"].ConnectionString);
+        }
+    }
+}

@@ -1,0 +1,44 @@
+using System.Linq;
+using System.Net;
+using Primer.Common;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Host name and address lookups of this machine, and the IPv4 checks.
+    /// </summary>
+    public class PrimerTCPIPTests
+    {
+        [Fact]
+        public void LocalHostIsLookedUp()
+        {
+            Assert.Equal(System.Environment.MachineName, TCPIP.LocalHostName());
+            string[] addresses = TCPIP.GetLocalHostIpAddresses();
+            Assert.NotEmpty(addresses);
+            Assert.Contains(TCPIP.IPforHostName(Dns.GetHostName()), addresses);
+            Assert.False(string.IsNullOrEmpty(TCPIP.HostNameForIP("127.0.0.1")));
+        }
+
+        [Theory]
+        [InlineData("0.0.0.0", true)]
+        [InlineData("255.255.255.255", true)]
+        [InlineData("192.168.1.10", true)]
+        [InlineData("256.1.1.1", false)]
+        [InlineData("1.2.3", false)]
+        [InlineData("a.b.c.d", false)]
+        [InlineData("", false)]
+        [InlineData(null, false)]
+        public void IPv4IsChecked(string address, bool valid)
+        {
+            Assert.Equal(valid, TCPIP.IsValidIP(address));
+        }
+
+        [Fact]
+        public void IPv4IsSplitIntoItsParts()
+        {
+            Assert.Equal(new[] { 192, 168, 1, 10 }, TCPIP.IPAddressParts("192.168.1.10"));
+            Assert.Equal(new int[4], TCPIP.IPAddressParts("300.1.1.1"));
+        }
+    }
+}
