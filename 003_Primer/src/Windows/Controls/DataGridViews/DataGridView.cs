@@ -10,6 +10,7 @@ namespace Primer.Windows.Controls.DataGridViews
 	using Primer.Common.Globalization.Language;
 	using Primer.Drawing;
 	using Primer.Windows.Controls.DataGridViews.DataGridViewColumns;
+	using Application = Primer.Windows.Application;
 
 	public class DataGridView : System.Windows.Forms.DataGridView
 	{

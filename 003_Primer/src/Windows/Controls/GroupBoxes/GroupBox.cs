@@ -36,8 +36,8 @@ namespace Primer.Windows.Controls.GroupBoxes
 			// While this is false, global changes leave the font and FlatStyle untouched.
 			if (NotificationsEnabled)
 			{
-				this.Font = Primer.Windows.Launcher.Settings.Font;
-				this.FlatStyle = Primer.Windows.Launcher.Settings.FlatStyle;
+				this.Font = Primer.Windows.Controls.Settings.Font;
+				this.FlatStyle = Primer.Windows.Controls.Settings.FlatStyle;
 			}
 		}
 		#endregion

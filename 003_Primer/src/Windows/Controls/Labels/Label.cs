@@ -41,8 +41,8 @@ namespace Primer.Windows.Controls.Labels
 			// Both Font and FlatStyle follow the shared settings while this is true.
 			if (NotificationsEnabled)
 			{
-				this.Font = Primer.Windows.Launcher.Settings.Font;
-				this.FlatStyle = Primer.Windows.Launcher.Settings.FlatStyle;
+				this.Font = Primer.Windows.Controls.Settings.Font;
+				this.FlatStyle = Primer.Windows.Controls.Settings.FlatStyle;
 			}
 		}
 		#endregion

@@ -39,8 +39,8 @@ namespace Primer.Windows.Controls.LinkLabels
 			// When this is false, the control keeps whatever font and FlatStyle it already has.
 			if (NotificationsEnabled)
 			{
-				this.Font = Primer.Windows.Launcher.Settings.Font;
-				this.FlatStyle = Primer.Windows.Launcher.Settings.FlatStyle;
+				this.Font = Primer.Windows.Controls.Settings.Font;
+				this.FlatStyle = Primer.Windows.Controls.Settings.FlatStyle;
 			}
 		}
 

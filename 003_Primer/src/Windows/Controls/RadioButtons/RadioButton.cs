@@ -27,7 +27,7 @@ namespace Primer.Windows.Controls.RadioButtons
 			// Applies the shared font and FlatStyle at once. Turning NotificationsEnabled off
 			// later stops further updates but keeps the current values.
 			OnSettings_Invalidated(this, null);
-			Primer.Windows.Launcher.Settings.Invalidated += new Primer.Windows.Launcher.InvalidatedEventHandler(this.OnSettings_Invalidated);
+			Primer.Windows.Controls.Settings.Invalidated += new Primer.Windows.Controls.InvalidatedEventHandler(this.OnSettings_Invalidated);
 		}
 
 		public RadioButton(IContainer container) : this()
@@ -44,8 +44,8 @@ namespace Primer.Windows.Controls.RadioButtons
 		{
 			if (NotificationsEnabled)
 			{
-				this.Font = Primer.Windows.Launcher.Settings.Font;
-				this.FlatStyle = Primer.Windows.Launcher.Settings.FlatStyle;
+				this.Font = Primer.Windows.Controls.Settings.Font;
+				this.FlatStyle = Primer.Windows.Controls.Settings.FlatStyle;
 			}
 		}
 

@@ -40,7 +40,7 @@ namespace Primer.Windows.Controls.StatusBars
 			// Applies the current font once now, then follows every later change while
 			// NotificationsEnabled is true.
 			OnSettings_Invalidated(this, null);			
-			Primer.Windows.Launcher.Settings.Invalidated += new Primer.Windows.Launcher.InvalidatedEventHandler(this.OnSettings_Invalidated);
+			Primer.Windows.Controls.Settings.Invalidated += new Primer.Windows.Controls.InvalidatedEventHandler(this.OnSettings_Invalidated);
 		}
 
 		#endregion
@@ -51,7 +51,7 @@ namespace Primer.Windows.Controls.StatusBars
 		{
 			if (NotificationsEnabled)
 			{
-				this.Font = Primer.Windows.Launcher.Settings.Font;
+				this.Font = Primer.Windows.Controls.Settings.Font;
 			}
 		}
 

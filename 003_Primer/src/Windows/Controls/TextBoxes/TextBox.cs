@@ -191,7 +191,7 @@ namespace Primer.Windows.Controls.TextBoxes
 			{
 				if (NotificationsEnabled)
 				{
-					this.Font = Primer.Windows.Launcher.Settings.Font;
+					this.Font = Primer.Windows.Controls.Settings.Font;
 				}
 
 				if (e != null && e.GetType() == typeof(CancelEventArgs))
