@@ -1,4 +1,3 @@
-namespace Primer.Windows.Launcher.Forms {
   using System;
   using System.ComponentModel;
   using System.Windows.Forms;
@@ -8,7 +7,8 @@ namespace Primer.Windows.Launcher.Forms {
   using Crownwood.Magic.Menus;
   using Primer.Common;
   using Primer.Common.Globalization.Language.Phrases;
-  using Config;
+  using static Primer.Windows.Application;
+namespace Primer.Windows.Launcher.Forms {
 
   public class LauncherBaseForm : Form {
     private IContainer components;
@@ -209,7 +209,7 @@ namespace Primer.Windows.Launcher.Forms {
       this.dockingManager.InnerControl = tabbedGroups;
       this.dockingManager.OuterControl = statusBar;
 
-      Application.Launcher.Action(Application.Launcher, new LauncherEventArgs("ACTION_USERCHANGED"));
+      Application.Launcher.Action(Application.Launcher, new ApplicationEventArgs("ACTION_USERCHANGED"));
       this.ManageLanguage();
 
       // The saved bounds are clamped to the primary screen's working area. A left or top that is
@@ -270,12 +270,12 @@ namespace Primer.Windows.Launcher.Forms {
     /// sequence, so it changes the layout of every leaf. Other enum values keep the current
     /// direction.
     /// </summary>
-    internal void AddUserControl(UserControl uc, string Title, ImageList ImageList, int ImageListIndex, bool NewLeaf, Windows.Launcher.Enumerations.DirectionEnum Direction) {
+    internal void AddUserControl(UserControl uc, string Title, ImageList ImageList, int ImageListIndex, bool NewLeaf, Windows.Launcher.DirectionEnum Direction) {
       TabGroupLeaf leaf;
       if (NewLeaf) {
-        if (Direction == Enumerations.DirectionEnum.Horizontal)
+        if (Direction == DirectionEnum.Horizontal)
           this.tabbedGroups.RootSequence.Direction = Crownwood.Magic.Common.DirectionEnum.Horizontal;
-        else if (Direction ==  Enumerations.DirectionEnum.Vertical)
+        else if (Direction ==  DirectionEnum.Vertical)
           this.tabbedGroups.RootSequence.Direction = Crownwood.Magic.Common.DirectionEnum.Vertical;
 
         if (this.tabbedGroups.RootSequence.Count == 0)
@@ -295,14 +295,14 @@ namespace Primer.Windows.Launcher.Forms {
       AddUserControl(uc, Title, ImageList, ImageListIndex, leaf);
     }
 
-    internal void AddUserControl(UserControl uc, string Title, ImageList ImageList, int ImageListIndex, UserControl AddToUc, Windows.Launcher.Enumerations.DirectionEnum direction) {
+    internal void AddUserControl(UserControl uc, string Title, ImageList ImageList, int ImageListIndex, UserControl AddToUc, Windows.Launcher.DirectionEnum direction) {
       TabGroupLeaf tgl = GetTabGroupLeafForUserControl(AddToUc);
       // If AddToUc is not shown as a tab, the first leaf is used. AtLeastOneLeaf keeps index 0
       // present.
       if (tgl == null) tgl = (TabGroupLeaf) this.tabbedGroups.RootSequence[0];
-      if(direction == Enumerations.DirectionEnum.Horizontal)
+      if(direction == DirectionEnum.Horizontal)
         this.tabbedGroups.RootSequence.Direction = Crownwood.Magic.Common.DirectionEnum.Horizontal;
-      else if(direction == Enumerations.DirectionEnum.Vertical)
+      else if(direction == DirectionEnum.Vertical)
         this.tabbedGroups.RootSequence.Direction = Crownwood.Magic.Common.DirectionEnum.Vertical;
 
       AddUserControl(uc, Title, ImageList, ImageListIndex, tgl);
@@ -526,7 +526,7 @@ namespace Primer.Windows.Launcher.Forms {
     /// docked, auto-hide and floating size, so set that size before calling. Only closable panes
     /// get a View menu entry.
     /// </summary>
-    internal void AddUserControlDocked(UserControl uc, string title , Windows.Launcher.Enumerations.PageAddPositionEnum position, UserControl dockWithExistingUserControl, bool autoHide, ImageList imageList, int imageIndex, bool closeButtonVisible, bool dockWithRootParent) {
+    internal void AddUserControlDocked(UserControl uc, string title , Windows.Launcher.PageAddPositionEnum position, UserControl dockWithExistingUserControl, bool autoHide, ImageList imageList, int imageIndex, bool closeButtonVisible, bool dockWithRootParent) {
       var arg = new PageAddedEventArgs(uc);
       Application.Launcher.Action(this, arg);
       if (arg.Cancel) return; 
@@ -581,16 +581,16 @@ namespace Primer.Windows.Launcher.Forms {
     /// <summary>
     /// Any value not listed docks left.
     /// </summary>
-    private Crownwood.Magic.Docking.State GetMagicState(Windows.Launcher.Enumerations.PageAddPositionEnum pos) {
-      if (pos == Enumerations.PageAddPositionEnum.Bottom)
+    private Crownwood.Magic.Docking.State GetMagicState(Windows.Launcher.PageAddPositionEnum pos) {
+      if (pos == PageAddPositionEnum.Bottom)
         return Crownwood.Magic.Docking.State.DockBottom;
-      if (pos == Enumerations.PageAddPositionEnum.Float)
+      if (pos == PageAddPositionEnum.Float)
         return Crownwood.Magic.Docking.State.Floating;
-      if (pos == Enumerations.PageAddPositionEnum.Left)
+      if (pos == PageAddPositionEnum.Left)
         return Crownwood.Magic.Docking.State.DockLeft;
-      if (pos == Enumerations.PageAddPositionEnum.Right)
+      if (pos == PageAddPositionEnum.Right)
         return Crownwood.Magic.Docking.State.DockRight;
-      if (pos == Enumerations.PageAddPositionEnum.Top)
+      if (pos == PageAddPositionEnum.Top)
         return Crownwood.Magic.Docking.State.DockTop;
       return Crownwood.Magic.Docking.State.DockLeft;
     }
