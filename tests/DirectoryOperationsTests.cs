@@ -1,0 +1,317 @@
+using System;
+using System.Collections.Generic;
+using System.DirectoryServices;
+using System.IO;
+using System.Linq;
+using System.Text;
+using IS.BizTalk.Adapters.LDAP;
+using Primer.Common.ActiveDirectory;
+using Xunit;
+using Response = IS.BizTalk.Adapters.LDAP.Response;
+
+namespace Tests
+{
+    /// <summary>
+    /// The directory operations run against the directory stand-in (stubs/ldap, started by
+    /// tests/run on LDAP_STUB_PORT) the way LDAP.Execute runs them behind the licence check: the
+    /// request is parsed by GetBatches, the entity executed with an ActiveDirectoryHelper on the
+    /// connection settings, and the response serialized by ObjectToXmlString. Tests that change
+    /// the directory work on their own entries under ou=Scratch.
+    /// </summary>
+    public class DirectoryOperationsTests
+    {
+        private const string Base = "dc=northwind,dc=example";
+        private static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("LDAP_STUB_PORT") ?? "3890");
+
+        /// <summary>
+        /// The adapter with the stand-in's connection settings; Parse reaches its protected GetBatches.
+        /// </summary>
+        private class Adapter : LDAP
+        {
+            public Adapter()
+            {
+                ConnectionInfo = new ConnectionInfo { DSAServer = "127.0.0.1", DSAServerPort = Port, UserName = "cn=admin," + Base, Password = "secret", AuthenticationType = AuthenticationTypes.None };
+            }
+
+            public Batch Parse(string entity)
+            {
+                string request = "<Request><Batches guid='" + Guid.NewGuid() + "'><Batch guid='" + Guid.NewGuid() + "'>" + entity + "</Batch></Batches></Request>";
+                Guid guid;
+                bool returnResponse;
+                System.Xml.Linq.XElement passThru;
+                return GetBatches(new MemoryStream(Encoding.UTF8.GetBytes(request)), out guid, out returnResponse, out passThru).Single();
+            }
+        }
+
+        /// <summary>
+        /// What one run gave: the batch's response, its one entity, the first operation's record
+        /// and the serialized response.
+        /// </summary>
+        private class Run
+        {
+            public Response.Batch Batch;
+            public Response.Entity Entity;
+            public Response.Operation Operation { get { return Entity.Operations[0]; } }
+            public string Xml;
+        }
+
+        /// <summary>
+        /// Runs a request holding one User, Group or OrganizationalUnit element as LDAP.Execute runs a batch.
+        /// </summary>
+        private static Run Execute(string entity)
+        {
+            Adapter adapter = new Adapter();
+            Batch batch = adapter.Parse(entity);
+            ActiveDirectoryHelper ad = new ActiveDirectoryHelper(adapter.ConnectionInfo);
+            With with = batch.User != null ? batch.User.With : batch.Group != null ? batch.Group.With : batch.OrganizationalUnit.With;
+            Action<Response.Entity, ActiveDirectoryHelper> execute = batch.User != null ? batch.User.Execute
+                : batch.Group != null ? (Action<Response.Entity, ActiveDirectoryHelper>)batch.Group.Execute : batch.OrganizationalUnit.Execute;
+
+            Response.LDAPResponse response = new Response.LDAPResponse();
+            Run run = new Run { Batch = new Response.Batch(), Entity = new Response.Entity() };
+            response.Batches.AddBatch(run.Batch);
+            run.Entity.Name = batch.User != null ? "User" : batch.Group != null ? "Group" : "OrganizationalUnit";
+            ad.dcPart = with.DC;
+            ad.ouPart = with.OU;
+            ad.cnPart = with.CN;
+            run.Batch.Entities.Add(run.Entity);
+            run.Entity.With = with;
+            try
+            {
+                execute(run.Entity, ad);
+                run.Batch.BatchSummary.ReturnStatus = Response.ReturnStatusEnum.Success;
+            }
+            catch (Exception)
+            {
+                run.Batch.BatchSummary.ReturnStatus = Response.ReturnStatusEnum.Failed;
+            }
+            run.Xml = new StreamReader(adapter.ObjectToXmlString(response)).ReadToEnd();
+            return run;
+        }
+
+        private static bool Exists(string dn)
+        {
+            return DirectoryEntry.Exists(string.Format("LDAP://127.0.0.1:{0}/{1},{2}", Port, dn, Base));
+        }
+
+        private static string Url(string dn)
+        {
+            return string.Format("ldap://127.0.0.1:{0}/{1},{2}", Port, dn, Base);
+        }
+
+        private static List<string> Values(Response.DirectoryEntry entry, string name)
+        {
+            return entry.Properties.Where(p => p.name == name).Select(p => p.value).ToList();
+        }
+
+        private static void Succeeded(Run run)
+        {
+            Assert.Equal(Response.ReturnStatusEnum.Success, run.Batch.BatchSummary.ReturnStatus);
+            Assert.Equal(Response.ReturnStatusEnum.Success, run.Operation.ReturnStatus);
+        }
+
+        #region Users
+
+        [Fact]
+        public void UserSelectFindsThePeopleInTheOU()
+        {
+            Run run = Execute("<User><With OU='ou=People' DC='" + Base + "' searchScope='OneLevel'/><Operations><Select/></Operations></User>");
+
+            Succeeded(run);
+            Assert.Equal(3, run.Operation.RecordsFoundCount);
+            Assert.Equal(new[] { Url("cn=Ann Smith,ou=People"), Url("cn=Bob Jones,ou=People"), Url("cn=Carl Berg,ou=People") },
+                run.Operation.SearchResult.DirectoryEntries.Entries.Select(e => e.Name));
+            Assert.Contains("ann.smith@northwind.example", run.Xml);
+        }
+
+        [Fact]
+        public void UserSelectByDateAddsTheDateTermToTheFilter()
+        {
+            Run run = Execute("<User><With OU='ou=People' DC='" + Base + "' searchScope='Subtree'/><Operations><SelectByDate propertyName='whenCreated' relationalOperator='&gt;=' value='2022-01-01'/></Operations></User>");
+
+            Succeeded(run);
+            Assert.Equal(new[] { Url("cn=Bob Jones,ou=People"), Url("cn=Carl Berg,ou=People") },
+                run.Operation.SearchResult.DirectoryEntries.Entries.Select(e => e.Name));
+        }
+
+        [Fact]
+        public void UserGetGroupMembershipReturnsMemberOfWithTheAskedProperties()
+        {
+            Run run = Execute("<User><With DC='" + Base + "' searchScope='Subtree' searchFilter='(memberOf=cn=Sales,ou=Groups," + Base + ")' sizeLimit='1' expectedMatchCount='1' returnProperties='sAMAccountName'/><Operations><GetGroupMembership/></Operations></User>");
+
+            Succeeded(run);
+            Response.DirectoryEntry ann = run.Operation.SearchResult.DirectoryEntries.Entries.Single();
+            Assert.Equal(new[] { "samaccountname", "memberof" }, ann.Properties.Select(p => p.name).Distinct());
+            Assert.Equal(new[] { "asmith" }, Values(ann, "samaccountname"));
+            Assert.Equal(new[] { "cn=sales,ou=groups," + Base, "cn=admins,ou=groups," + Base }, Values(ann, "memberof"));
+        }
+
+        [Fact]
+        public void UserDeleteRemovesTheUser()
+        {
+            Run run = Execute("<User><With CN='cn=Dora Delete' OU='ou=Scratch' DC='" + Base + "'/><Operations><Delete/></Operations></User>");
+
+            Succeeded(run);
+            Assert.Equal(1, run.Operation.RecordsFoundCount);
+            Assert.Equal(new[] { "ddelete" }, Values(run.Operation.OperationResult.DirectoryEntries.Entries.Single(), "samaccountname"));
+            Assert.False(Exists("cn=Dora Delete,ou=Scratch"));
+        }
+
+        [Fact]
+        public void UserRenameGivesTheNewCN()
+        {
+            Run run = Execute("<User><With CN='cn=Rita Rename' OU='ou=Scratch' DC='" + Base + "'/><Operations><Rename name='Rita Renamed'/></Operations></User>");
+
+            Succeeded(run);
+            Assert.Equal("CN=Rita Renamed", run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
+            Assert.False(Exists("cn=Rita Rename,ou=Scratch"));
+            Assert.True(Exists("cn=Rita Renamed,ou=Scratch"));
+        }
+
+        [Fact]
+        public void UserMoveToPutsTheUserInTheOtherOU()
+        {
+            Run run = Execute("<User><With CN='cn=Max Move' OU='ou=Scratch' DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></User>");
+
+            Succeeded(run);
+            Assert.False(Exists("cn=Max Move,ou=Scratch"));
+            Assert.True(Exists("cn=Max Move,ou=Archive,ou=Scratch"));
+        }
+
+        #endregion Users
+
+        #region Groups
+
+        [Fact]
+        public void GroupSelectFindsTheGroups()
+        {
+            Run run = Execute("<Group><With OU='ou=Groups' DC='" + Base + "' searchScope='OneLevel' searchFilter='(objectClass=group)' returnProperties='cn,member'/><Operations><Select/></Operations></Group>");
+
+            Succeeded(run);
+            Assert.Equal(2, run.Operation.RecordsFoundCount);
+            Response.DirectoryEntry sales = run.Operation.SearchResult.DirectoryEntries.Entries[0];
+            Assert.Equal(Url("cn=Sales,ou=Groups"), sales.Name);
+            Assert.Equal(new[] { "cn=Ann Smith,ou=People," + Base, "cn=Bob Jones,ou=People," + Base }, Values(sales, "member"));
+        }
+
+        [Fact]
+        public void GroupSelectMembersListsEachMemberUnderItsGroup()
+        {
+            Run run = Execute("<Group><With CN='cn=Sales' OU='ou=Groups' DC='" + Base + "' returnProperties='sAMAccountName'/><Operations><SelectMembers/></Operations></Group>");
+
+            Succeeded(run);
+            Response.DirectoryEntry sales = run.Operation.SearchResult.DirectoryEntries.Entries.Single();
+            Assert.Equal(new[] { "asmith", "bjones" }, sales.Records.Entries.SelectMany(m => Values(m, "samaccountname")));
+        }
+
+        [Fact]
+        public void GroupDeleteRemovesTheGroup()
+        {
+            Run run = Execute("<Group><With CN='cn=Old Group' OU='ou=Scratch' DC='" + Base + "'/><Operations><Delete/></Operations></Group>");
+
+            Succeeded(run);
+            Assert.Equal(1, run.Operation.RecordsFoundCount);
+            Assert.False(Exists("cn=Old Group,ou=Scratch"));
+        }
+
+        [Fact]
+        public void GroupRenameGivesTheNewCN()
+        {
+            Run run = Execute("<Group><With CN='cn=Rename Group' OU='ou=Scratch' DC='" + Base + "'/><Operations><Rename name='Renamed Group'/></Operations></Group>");
+
+            Succeeded(run);
+            Assert.True(Exists("cn=Renamed Group,ou=Scratch"));
+            Assert.False(Exists("cn=Rename Group,ou=Scratch"));
+        }
+
+        [Fact]
+        public void GroupMoveToPutsTheGroupInTheOtherOU()
+        {
+            Run run = Execute("<Group><With CN='cn=Move Group' OU='ou=Scratch' DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></Group>");
+
+            Succeeded(run);
+            Assert.True(Exists("cn=Move Group,ou=Archive,ou=Scratch"));
+            Assert.False(Exists("cn=Move Group,ou=Scratch"));
+        }
+
+        #endregion Groups
+
+        #region Organizational units
+
+        [Fact]
+        public void OrganizationalUnitSelectFindsTheOUs()
+        {
+            Run run = Execute("<OrganizationalUnit><With DC='" + Base + "' searchScope='OneLevel' returnProperties='ou'/><Operations><Select/></Operations></OrganizationalUnit>");
+
+            Succeeded(run);
+            Assert.Equal(new[] { Url("ou=Groups"), Url("ou=People"), Url("ou=Scratch") }, run.Operation.SearchResult.DirectoryEntries.Entries.Select(e => e.Name));
+            Assert.Equal(new[] { "Groups", "People", "Scratch" }, run.Operation.SearchResult.DirectoryEntries.Entries.SelectMany(e => Values(e, "ou")));
+        }
+
+        [Fact]
+        public void OrganizationalUnitDeleteRemovesTheOU()
+        {
+            Run run = Execute("<OrganizationalUnit><With OU='ou=Old Unit,ou=Scratch' DC='" + Base + "'/><Operations><Delete/></Operations></OrganizationalUnit>");
+
+            Succeeded(run);
+            Assert.Equal(1, run.Operation.RecordsFoundCount);
+            Assert.False(Exists("ou=Old Unit,ou=Scratch"));
+        }
+
+        [Fact]
+        public void OrganizationalUnitRenameGivesTheNewOU()
+        {
+            Run run = Execute("<OrganizationalUnit><With OU='ou=Rename Unit,ou=Scratch' DC='" + Base + "'/><Operations><Rename name='Renamed Unit'/></Operations></OrganizationalUnit>");
+
+            Succeeded(run);
+            Assert.Equal("OU=Renamed Unit", run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
+            Assert.True(Exists("ou=Renamed Unit,ou=Scratch"));
+            Assert.False(Exists("ou=Rename Unit,ou=Scratch"));
+        }
+
+        [Fact]
+        public void OrganizationalUnitMoveToPutsTheOUInTheOtherOU()
+        {
+            Run run = Execute("<OrganizationalUnit><With OU='ou=Move Unit,ou=Scratch' DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></OrganizationalUnit>");
+
+            Succeeded(run);
+            Assert.True(Exists("ou=Move Unit,ou=Archive,ou=Scratch"));
+            Assert.False(Exists("ou=Move Unit,ou=Scratch"));
+        }
+
+        #endregion Organizational units
+
+        #region Requests that fail
+
+        [Fact]
+        public void WrongExpectedMatchCountFailsTheOperationAndBatch()
+        {
+            Run run = Execute("<User><With OU='ou=People' DC='" + Base + "' searchScope='OneLevel' expectedMatchCount='2'/><Operations><Select/></Operations></User>");
+
+            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Batch.BatchSummary.ReturnStatus);
+            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Operation.ReturnStatus);
+            Assert.Equal("Batch Operation aborted. The batch parameter 'expectedMatchCount' = '2' and the number of records returned from query was = '3'.", run.Operation.ExceptionMessage);
+        }
+
+        [Theory]
+        [InlineData("User", "User Batch operation not performed. Invalid operation provided. Operation 'Promote' is not recognized and cannot be executed.")]
+        [InlineData("Group", "Batch Operation failed. Invalid operation for Batch provided. Operation 'Promote' is not recognized and cannot be executed.")]
+        [InlineData("OrganizationalUnit", "OrganizationalUnit Batch operation failed. Invalid operation provided. Operation 'Promote' is not recognized and cannot be executed.")]
+        public void UnknownOperationFailsTheOperationAndBatch(string entity, string message)
+        {
+            Run run = Execute("<" + entity + "><With OU='ou=People' DC='" + Base + "'/><Operations><Promote/></Operations></" + entity + ">");
+
+            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Batch.BatchSummary.ReturnStatus);
+            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Operation.ReturnStatus);
+            Assert.Equal(message, run.Operation.ExceptionMessage);
+        }
+
+        [Fact]
+        public void WithWithoutDCFailsTheRequest()
+        {
+            Assert.Throws<NullReferenceException>(() => new Adapter().Parse("<User><With OU='ou=People'/><Operations><Select/></Operations></User>"));
+        }
+
+        #endregion Requests that fail
+    }
+}
