@@ -85,6 +85,25 @@ namespace Tests
         }
 
         [Fact]
+        public void UnhandledExceptionIsShownInTheManagementForm()
+        {
+            PrimerExceptionForm saved = ExceptionManagement.ExceptionManagementForm;
+            try
+            {
+                ExceptionManagement.ExceptionManagementForm = new PrimerExceptionForm();
+                string[] shown = ShowAndRead(() => ExceptionManagement.GlobalExceptionHandler(this, new ThreadExceptionEventArgs(Chain())));
+
+                Assert.Equal(Primer.Common.Globalization.Language.Phrases.Dialogs.UNHANDLED_EXCEPTION.Text(), shown[0]);
+                Assert.Contains("Description = inner", shown[1]);
+            }
+            finally
+            {
+                ExceptionManagement.ExceptionManagementForm.Dispose();
+                ExceptionManagement.ExceptionManagementForm = saved;
+            }
+        }
+
+        [Fact]
         public void ShowOldErrorSplitsMessageAndDetails()
         {
             string[] shown = ShowAndRead(() => ExceptionMethods.ShowOldError("Bad OLDDETAILS:server said no"));
