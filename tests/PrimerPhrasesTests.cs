@@ -20,7 +20,9 @@ namespace Tests
 
             Assert.Equal("&Details", row["Phrase"]);
             // The same id in another category is another phrase.
-            Assert.Equal("Do you want to quit the application?", PhraseBase.PhraseDataSet.Tables[0].Rows.Find(new object[] { 1, 2 })["Phrase"]);
+            Phrase quit = Phrases.Dialogs.QUIT_APPLICATION_QUERY;
+            Assert.Equal("Do you want to quit the application?", PhraseBase.PhraseDataSet.Tables[0].Rows.Find(new object[] { quit.PhraseId(), quit.CategoryId() })["Phrase"]);
+            Assert.Equal(Phrases.Buttons.BTN_OK.PhraseId(), quit.PhraseId());
         }
 
         [Fact]
