@@ -1,0 +1,169 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Primer.Windows.Controls;
+using Primer.Windows.Controls.CollapsiblePanels;
+using Primer.Windows.Controls.TreeView;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Helpers for driving WinForms controls under Mono: a shown form, and modifier keys held
+	/// down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
+	/// </summary>
+	internal static class Ui
+	{
+		public static Form Show(params Control[] controls)
+		{
+			Form form = new Form { Size = new Size(600, 400) };
+			form.Controls.AddRange(controls);
+			form.Show();
+			System.Windows.Forms.Application.DoEvents();
+			return form;
+		}
+
+		public static IDisposable Hold(Keys modifier)
+		{
+			object keyboard = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+				.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			byte[] state = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+			int key = modifier == Keys.Control ? 0x11 : 0x10;
+			state[key] = 0x80;
+			return new Release(() => state[key] = 0);
+		}
+
+		private class Release : IDisposable
+		{
+			private readonly Action action;
+			public Release(Action action) { this.action = action; }
+			public void Dispose() { action(); }
+		}
+	}
+
+	/// <summary>
+	/// The shared look through the settings manager, the tree view's multi-select, search and
+	/// checks, and the collapsible panels.
+	/// </summary>
+	public class PrimerControlsTests
+	{
+		[Fact]
+		public void ControlsFollowTheSharedFontAndFlatStyle()
+		{
+			Font oldFont = Settings.Font;
+			FlatStyle oldStyle = Settings.FlatStyle;
+			var label = new Primer.Windows.Controls.Labels.Label();
+			var linkLabel = new Primer.Windows.Controls.LinkLabels.LinkLabel();
+			var groupBox = new Primer.Windows.Controls.GroupBoxes.GroupBox();
+			var radioButton = new Primer.Windows.Controls.RadioButtons.RadioButton();
+			var statusBar = new Primer.Windows.Controls.StatusBars.StatusBar();
+			var own = new Primer.Windows.Controls.Labels.Label { NotificationsEnabled = false };
+			using (Form form = Ui.Show(label, linkLabel, groupBox, radioButton, statusBar, own))
+			{
+				try
+				{
+					Font font = new Font(FontFamily.GenericSerif, 14f);
+					Settings.Font = font;
+					Settings.FlatStyle = FlatStyle.Flat;
+
+					foreach (Control control in new Control[] { label, linkLabel, groupBox, radioButton, statusBar })
+					{
+						Assert.Same(font, control.Font);
+					}
+					Assert.Equal(FlatStyle.Flat, label.FlatStyle);
+					Assert.Equal(FlatStyle.Flat, linkLabel.FlatStyle);
+					Assert.Equal(FlatStyle.Flat, groupBox.FlatStyle);
+					Assert.Equal(FlatStyle.Flat, radioButton.FlatStyle);
+					// A control with notifications off keeps what it has.
+					Assert.Same(oldFont, own.Font);
+					Assert.Equal(oldStyle, own.FlatStyle);
+				}
+				finally
+				{
+					Settings.Font = oldFont;
+					Settings.FlatStyle = oldStyle;
+				}
+			}
+		}
+
+		private class Tree : MultiSelectTreeview
+		{
+			public void ClickOn(TreeNode node)
+			{
+				MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0);
+				OnMouseDown(e);
+				OnMouseUp(e);
+			}
+		}
+
+		[Fact]
+		public void TreeviewSelectsWithCtrlAndShiftFindsAndCascadesChecks()
+		{
+			Tree tree = new Tree { Dock = DockStyle.Fill, CheckBoxes = true };
+			TreeNode root = tree.Nodes.Add("Root");
+			TreeNode[] kids = Enumerable.Range(0, 5).Select(i => root.Nodes.Add("Item " + i)).ToArray();
+			TreeNode grandChild = kids[1].Nodes.Add("Deep item");
+			root.Expand();
+			using (Ui.Show(tree))
+			{
+				tree.ClickOn(kids[0]);
+				Assert.Equal(new[] { kids[0] }, tree.SelectedNodes);
+				using (Ui.Hold(Keys.Control))
+				{
+					tree.ClickOn(kids[2]);
+				}
+				Assert.Equal(new[] { kids[0], kids[2] }, tree.SelectedNodes.OrderBy(n => n.Index));
+				using (Ui.Hold(Keys.Shift))
+				{
+					tree.ClickOn(kids[4]);
+				}
+				Assert.Equal(new[] { kids[2], kids[3], kids[4] }, tree.SelectedNodes.Where(n => n != kids[0]).OrderBy(n => n.Index));
+				// A plain click on a selected node leaves it alone selected.
+				tree.ClickOn(kids[3]);
+				Assert.Equal(new[] { kids[3] }, tree.SelectedNodes);
+
+				Assert.Same(kids[0], tree.FindTreeNode("item", false, MultiSelectTreeview.SearchDirection.Next));
+				Assert.Same(kids[1], tree.FindTreeNode("item", false, MultiSelectTreeview.SearchDirection.Next));
+				Assert.Same(grandChild, tree.FindTreeNode("item", false, MultiSelectTreeview.SearchDirection.Next));
+				Assert.Null(tree.FindTreeNode("Nothing", true, MultiSelectTreeview.SearchDirection.Next));
+
+				tree.ToggleCheckForChildNodes(root, true);
+				Assert.True(kids.All(k => k.Checked) && grandChild.Checked);
+				tree.ToggleCheckForChildNodes(root, false);
+				tree.CheckParents(grandChild, true);
+				Assert.True(kids[1].Checked && root.Checked);
+				Assert.False(kids[0].Checked);
+			}
+		}
+
+		[Fact]
+		public void CollapsiblePanelCollectionHoldsPanels()
+		{
+			CollapsiblePanelCollection panels = new CollapsiblePanelCollection();
+			CollapsiblePanel first = new CollapsiblePanel { Title = "First", Height = 120 };
+			CollapsiblePanel second = new CollapsiblePanel { Title = "Second" };
+			panels.Add(second);
+			panels.Insert(0, first);
+
+			Assert.Same(first, panels.Item(0));
+			Assert.Equal(1, panels.IndexOf(second));
+			Assert.Throws<IndexOutOfRangeException>(() => panels.Item(2));
+
+			PanelEventArgs raised = null;
+			first.PanelStateChanged += (sender, e) => raised = e;
+			using (Ui.Show(first))
+			{
+				first.PanelState = PanelState.Collapsed;
+				Assert.Same(first, raised.CollapsiblePanel);
+				Assert.True(first.Height < 120);
+				first.PanelState = PanelState.Expanded;
+				Assert.Equal(120, first.Height);
+			}
+
+			panels.Remove(0);
+			Assert.Same(second, panels.Item(0));
+		}
+	}
+}
