@@ -1,0 +1,100 @@
+using System.Linq;
+using System.Threading;
+using System.Timers;
+using Primer.Windows.Services.WorkItems;
+using Primer.Windows.Services.WorkItems.Base;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The work item controller running, pausing, resuming and stopping timer work items.
+	/// </summary>
+	public class PrimerWorkItemsTests
+	{
+		/// <summary>
+		/// Counts its runs; a tick runs only under the gate, so the test can hold ticks off.
+		/// </summary>
+		private class CountingItem : WorkItem
+		{
+			public static readonly object Gate = new object();
+			public int Runs;
+
+			public CountingItem(string name, double interval) : base(interval, "user", "connection")
+			{
+				WorkItemName = name;
+			}
+
+			public bool TimerEnabled
+			{
+				get { return Timer.Enabled; }
+			}
+
+			protected override void OnTimer_Elapsed(object sender, ElapsedEventArgs e)
+			{
+				lock (Gate)
+				{
+					if (!Timer.Enabled)
+					{
+						return;
+					}
+					IsRunning = true;
+					Run();
+					IsRunning = false;
+				}
+			}
+
+			public override void Run()
+			{
+				Interlocked.Increment(ref Runs);
+			}
+		}
+
+		[Fact]
+		public void ControllerRunsPausesAllButOneResumesAndStops()
+		{
+			WorkItemController controller = WorkItemController.Instance;
+			CountingItem exclusive = new CountingItem("exclusive", 10);
+			CountingItem[] others = { new CountingItem("second", 60000), new CountingItem("third", 60000) };
+			controller.AddWorkItem(exclusive, true);
+			foreach (CountingItem item in others)
+			{
+				controller.AddWorkItem(item);
+			}
+			try
+			{
+				controller.StartAll();
+				Assert.True(exclusive.Runs >= 1 && others.All(i => i.Runs == 0));
+				Assert.True(exclusive.TimerEnabled && others.All(i => i.TimerEnabled));
+
+				// Returns once every other item has paused.
+				controller.PauseAllExcept(exclusive);
+				Assert.True(others.All(i => i.IsPausing && !i.TimerEnabled));
+				int runs = exclusive.Runs;
+				SpinWait.SpinUntil(() => exclusive.Runs > runs + 2, 5000);
+				Assert.True(exclusive.Runs > runs + 2);
+
+				controller.ResumeAllExcept(exclusive);
+				Assert.True(others.All(i => !i.IsPausing && i.TimerEnabled));
+
+				lock (CountingItem.Gate)
+				{
+					controller.StopAll();
+				}
+				Assert.True(controller.IsStopped);
+				Assert.True(controller.StopEvent.IsSet);
+				Assert.True(others.Concat(new[] { exclusive }).All(i => i.IsStopped && !i.TimerEnabled));
+			}
+			finally
+			{
+				controller.StopAll();
+				foreach (CountingItem item in others.Concat(new[] { exclusive }))
+				{
+					controller.RemoveWorkItem(item);
+				}
+				controller.PauseEvent = null;
+				controller.StopEvent = null;
+			}
+		}
+	}
+}
