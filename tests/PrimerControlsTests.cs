@@ -4,7 +4,10 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Primer.Windows.Controls;
+using Primer.Common;
 using Primer.Windows.Controls.CollapsiblePanels;
+using Primer.Windows.Controls.TextBoxes;
+using TextBox = Primer.Windows.Controls.TextBoxes.TextBox;
 using Primer.Windows.Controls.TreeView;
 using Xunit;
 
@@ -59,8 +62,9 @@ namespace Tests
 			var groupBox = new Primer.Windows.Controls.GroupBoxes.GroupBox();
 			var radioButton = new Primer.Windows.Controls.RadioButtons.RadioButton();
 			var statusBar = new Primer.Windows.Controls.StatusBars.StatusBar();
+			var textBox = new TextBox();
 			var own = new Primer.Windows.Controls.Labels.Label { NotificationsEnabled = false };
-			using (Form form = Ui.Show(label, linkLabel, groupBox, radioButton, statusBar, own))
+			using (Form form = Ui.Show(label, linkLabel, groupBox, radioButton, statusBar, textBox, own))
 			{
 				try
 				{
@@ -68,7 +72,7 @@ namespace Tests
 					Settings.Font = font;
 					Settings.FlatStyle = FlatStyle.Flat;
 
-					foreach (Control control in new Control[] { label, linkLabel, groupBox, radioButton, statusBar })
+					foreach (Control control in new Control[] { label, linkLabel, groupBox, radioButton, statusBar, textBox })
 					{
 						Assert.Same(font, control.Font);
 					}
@@ -85,6 +89,92 @@ namespace Tests
 					Settings.Font = oldFont;
 					Settings.FlatStyle = oldStyle;
 				}
+			}
+		}
+
+		[Fact]
+		public void TextBoxEditMenuDirtyFlagAndClearAll()
+		{
+			TextBox box = new TextBox();
+			EditContextMenu menu = box.EditContextMenu;
+			using (Ui.Show(box))
+			{
+				Assert.False(box.IsDirty);
+				Assert.Same(menu, box.ContextMenuStrip);
+				box.Text = "abcdef";
+				Assert.True(box.IsDirty);
+
+				box.Select(2, 2);
+				menu.cutToolStripMenuItem.PerformClick();
+				Assert.Equal("abef", box.Text);
+				Assert.Equal("cd", Clipboard.GetText());
+				box.Select(0, 0);
+				menu.copyToolStripMenuItem.PerformClick();
+				Assert.Equal("abef", Clipboard.GetText());
+				box.Select(4, 0);
+				menu.pasteToolStripMenuItem.PerformClick();
+				Assert.Equal("abefabef", box.Text);
+				menu.undoToolStripMenuItem.PerformClick();
+				Assert.Equal("abef", box.Text);
+				menu.pasteToolStripMenuItem.PerformClick();
+				menu.selectAllToolStripMenuItem.PerformClick();
+				Assert.Equal("abefabef", box.SelectedText);
+				menu.clearToolStripMenuItem.PerformClick();
+				Assert.Equal("", box.Text);
+
+				box.Text = "kept";
+				box.ReadOnly = true;
+				Assert.True(menu.ReadOnlyMode);
+				Assert.False(menu.cutToolStripMenuItem.Enabled || menu.pasteToolStripMenuItem.Enabled || menu.clearToolStripMenuItem.Enabled || menu.undoToolStripMenuItem.Enabled);
+				Assert.True(menu.copyToolStripMenuItem.Enabled && menu.selectAllToolStripMenuItem.Enabled);
+				box.ReadOnly = false;
+
+				// The settings manager's clear-all empties every Primer text box.
+				Settings.Invalidate(new ClearAllEventArgs());
+				Assert.Equal("", box.Text);
+			}
+		}
+
+		private class Numeric : NumericTextBox
+		{
+			public bool Type(char c)
+			{
+				KeyPressEventArgs e = new KeyPressEventArgs(c);
+				OnKeyPress(e);
+				return !e.Handled;
+			}
+
+			public bool Validate(string text)
+			{
+				Text = text;
+				System.ComponentModel.CancelEventArgs e = new System.ComponentModel.CancelEventArgs();
+				OnValidating(e);
+				return !e.Cancel;
+			}
+		}
+
+		[Fact]
+		public void NumericTextBoxKeepsDigitsAndChecksMinValue()
+		{
+			Numeric box = new Numeric { MinValue = 10 };
+			using (Ui.Show(box))
+			{
+				Assert.True(box.Type('7'));
+				Assert.False(box.Type('x'));
+				Assert.False(box.Type('-'));
+				Assert.True(box.Type((char)8));
+
+				box.Text = "12-3a4";
+				Assert.Equal("1234", box.Text);
+				Assert.Equal(1234, box.Value);
+				Clipboard.SetText("a5,6");
+				box.Select(4, 0);
+				box.EditContextMenu.pasteToolStripMenuItem.PerformClick();
+				Assert.Equal("123456", box.Text);
+
+				Assert.False(box.Validate("9"));
+				Assert.True(box.Validate("10"));
+				Assert.True(box.Validate(""));
 			}
 		}
 
