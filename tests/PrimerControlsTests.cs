@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Primer.Windows.Controls;
 using Primer.Common;
@@ -27,6 +28,23 @@ namespace Tests
 			System.Windows.Forms.Application.DoEvents();
 			return form;
 		}
+
+		/// <summary>
+		/// Makes the form the active window, as a window manager would, so that SendKeys reaches
+		/// its focused control.
+		/// </summary>
+		public static void Activate(Form form)
+		{
+			Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			Func<string, IntPtr> field = name => (IntPtr)x11.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			IntPtr window = form.Handle;
+			XChangeProperty(field("DisplayHandle"), field("RootWindow"), field("_NET_ACTIVE_WINDOW"), (IntPtr)33, 32, 0, ref window, 1);
+			form.Activate();
+			System.Windows.Forms.Application.DoEvents();
+		}
+
+		[DllImport("libX11")]
+		private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
 
 		public static IDisposable Hold(Keys modifier)
 		{

@@ -4,9 +4,9 @@ using System.Windows.Forms;
 namespace Primer.Windows.Controls.DataGrid.ColumnStyles
 {
 	/// <summary>
-	/// A boolean column showing a value of the parent row: MappingName names the column of the
-	/// parent table, reached from the bound row through the relation RelationName. The grid toggles
-	/// the parent value on a click.
+	/// A boolean column of a joined value: MappingName names a column that the bound table holds
+	/// as a copy and the parent table (reached through the relation RelationName) owns. The column
+	/// shows and writes the parent's value; the grid toggles it on a click.
 	/// </summary>
 	public class DataGridJoinBooleanColumn : DataGridBoolColumn
 	{
@@ -38,6 +38,18 @@ namespace Primer.Windows.Controls.DataGrid.ColumnStyles
 		{
 			DataRow drParent = ((DataRowView)source.List[rowNum]).Row.GetParentRow(RelationName);
 			return drParent == null ? false : drParent[MappingName];
+		}
+
+		/// <summary>
+		/// Writes the value to the parent row, where it was read from.
+		/// </summary>
+		protected override void SetColumnValueAtRow(CurrencyManager source, int rowNum, object value)
+		{
+			DataRow drParent = ((DataRowView)source.List[rowNum]).Row.GetParentRow(RelationName);
+			if (drParent != null)
+			{
+				drParent[MappingName] = value;
+			}
 		}
 	}
 }

@@ -1,0 +1,187 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Primer.Windows.Controls.DataGrid;
+using Primer.Windows.Controls.DataGrid.ColumnStyles;
+using Xunit;
+using ComboBox = Primer.Windows.Controls.DataGrid.ColumnStyles.ComboBox;
+
+namespace Tests
+{
+	/// <summary>
+	/// The Primer DataGrid (filler column, caption count, delete, Enter as Tab, row selection,
+	/// boolean column styles) and DataGridMethods.
+	/// </summary>
+	public class PrimerDataGridTests
+	{
+		/// <summary>
+		/// Clicks and keys sent the way the grid receives them.
+		/// </summary>
+		private class Grid : Primer.Windows.Controls.DataGrid.DataGrid
+		{
+			public void ClickCell(int row, int column)
+			{
+				System.Drawing.Rectangle cell = GetCellBounds(row, column);
+				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, cell.X + 3, cell.Y + 3, 0));
+			}
+
+			public bool Key(Keys key)
+			{
+				Message msg = Message.Create(Handle, WM_KEYDOWN, (IntPtr)(int)(key & Keys.KeyCode), IntPtr.Zero);
+				return ProcessCmdKey(ref msg, key);
+			}
+
+			public bool ScrollBarShown
+			{
+				get { return VertScrollBar.Visible; }
+			}
+
+			public bool PreKey(Keys key)
+			{
+				Message msg = Message.Create(Handle, WM_KEYDOWN, (IntPtr)(int)key, IntPtr.Zero);
+				return PreProcessMessage(ref msg);
+			}
+		}
+
+		private static DataSet Orders()
+		{
+			DataSet ds = new DataSet();
+			DataTable customers = ds.Tables.Add("Customers");
+			customers.Columns.Add("Id", typeof(int));
+			customers.Columns.Add("Vip", typeof(bool));
+			customers.Rows.Add(1, false);
+			customers.Rows.Add(2, true);
+			DataTable orders = ds.Tables.Add("Orders");
+			orders.Columns.Add("Id", typeof(int));
+			orders.Columns.Add("Name", typeof(string));
+			orders.Columns.Add("Done", typeof(bool));
+			orders.Columns.Add("CustomerId", typeof(int));
+			// The customer's flag joined into the orders, as a query joining the tables gives it.
+			orders.Columns.Add("Vip", typeof(bool));
+			orders.Rows.Add(1, "Pens", false, 1, false);
+			orders.Rows.Add(2, "Paper", true, 2, true);
+			orders.Rows.Add(3, "Ink", false, 1, false);
+			ds.Relations.Add("CustomerOrders", customers.Columns["Id"], orders.Columns["CustomerId"]);
+			return ds;
+		}
+
+		private static Grid OrdersGrid(DataSet ds)
+		{
+			Grid grid = new Grid { Dock = DockStyle.Fill, AnchorLastColumn = true, CountInCaption = true, Caption = "Orders" };
+			DataGridTableStyle style = DataGridMethods.StandardDataGridTableStyle("Orders", true, true);
+			DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Id", "Id", "", true);
+			DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Name", "Name", "", false);
+			style.GridColumnStyles.Add(new BooleanColumn("Done", "Done"));
+			style.GridColumnStyles.Add(new DataGridJoinBooleanColumn("VIP", "CustomerOrders", "Vip"));
+			grid.TableStyles.Add(style);
+			grid.DataSource = ds.Tables["Orders"];
+			return grid;
+		}
+
+		[Fact]
+		public void GridFillsCountsSelectsDeletesAndTogglesBooleans()
+		{
+			DataSet ds = Orders();
+			DataTable orders = ds.Tables["Orders"];
+			Grid grid = OrdersGrid(ds);
+			using (Form form = Ui.Show(grid))
+			{
+				// The filler column takes the width the other columns leave.
+				GridColumnStylesCollection columns = grid.TableStyles[0].GridColumnStyles;
+				Assert.Equal("IAMANEMPTYCOLUMN", columns[columns.Count - 1].MappingName);
+				Assert.NotNull(orders.Columns["IAMANEMPTYCOLUMN"]);
+				form.Width += 100;
+				int others = Enumerable.Range(0, columns.Count - 1).Sum(i => columns[i].Width);
+				int scrollBar = grid.ScrollBarShown ? SystemInformation.VerticalScrollBarWidth : 0;
+				Assert.Equal(grid.ClientSize.Width - scrollBar - others, columns[columns.Count - 1].Width);
+
+				grid.Refresh();
+				Assert.Equal("Orders     [3]", grid.CaptionText);
+
+				// Selected rows are counted in the caption and copied out. (Selecting by mouse
+				// ends the edit with DataGrid.EndEdit(null, ...), which Mono's grid refuses.)
+				grid.Select(0);
+				grid.Select(2);
+				Assert.Equal(new object[] { 1, 3 }, grid.GetSelectedRows().Tables[0].Rows.Cast<DataRow>().Select(r => r["Id"]).ToArray());
+				grid.Refresh();
+				Assert.Equal("Orders     [2/3]", grid.CaptionText);
+				// Without multi-row selection, Shift+arrow does not extend the selection.
+				using (Ui.Hold(Keys.Shift))
+				{
+					Assert.False(grid.Key(Keys.Down | Keys.Shift));
+					grid.AllowMultipleRowSelect = false;
+					Assert.True(grid.Key(Keys.Down | Keys.Shift));
+				}
+				Assert.Equal(3, grid.GetDataSet().Tables[0].Rows.Count);
+
+				// In two-click mode a click on a selected row toggles the boolean columns; the
+				// join column toggles the customer of the order.
+				grid.TwoClickMode = true;
+				grid.CurrentRowIndex = 0;
+				grid.Select(0);
+				grid.ClickCell(0, 2);
+				Assert.Equal(true, orders.Rows[0]["Done"]);
+				grid.ClickCell(0, 3);
+				Assert.Equal(true, ds.Tables["Customers"].Rows[0]["Vip"]);
+				// Every order of that customer shows the customer's flag.
+				Assert.Equal(true, grid[2, 3]);
+				Assert.Equal(false, orders.Rows[2]["Vip"]);
+				Assert.Equal(false, grid[2, 2]);
+
+				// Delete goes to the external handler when one is set.
+				int deletes = 0;
+				grid.ExternalDelete = true;
+				grid.DoExternalDelete += (sender, e) => { deletes++; e.Cancel = true; };
+				Assert.True(grid.PreKey(Keys.Delete));
+				Assert.Equal(1, deletes);
+				Assert.Equal(3, orders.Rows.Count);
+			}
+		}
+
+		[Fact]
+		public void EnterMovesLikeTab()
+		{
+			DataSet ds = Orders();
+			Grid grid = OrdersGrid(ds);
+			grid.EnterDoTab = true;
+			using (Form form = Ui.Show(grid))
+			{
+				Ui.Activate(form);
+				grid.Focus();
+				grid.CurrentCell = new DataGridCell(0, 1);
+				Assert.True(grid.Key(Keys.Return));
+				System.Windows.Forms.Application.DoEvents();
+				Assert.Equal(new DataGridCell(0, 2), grid.CurrentCell);
+			}
+		}
+
+		[Fact]
+		public void DataGridMethodsCountSizeAndCommit()
+		{
+			DataSet ds = Orders();
+			Grid grid = OrdersGrid(ds);
+			using (Ui.Show(grid))
+			{
+				Assert.Equal(3, DataGridMethods.DataSourceRowsCount(grid));
+				Assert.Equal(3, DataGridMethods.GetNumberOfRows(grid));
+				grid.CurrentRowIndex = 1;
+				Assert.Equal("Paper", DataGridMethods.GetCurrentRow(grid)["Name"]);
+
+				DataGridMethods.AutoSizeGridColumns(grid, "Orders", false);
+				GridColumnStylesCollection columns = grid.TableStyles["Orders"].GridColumnStyles;
+				Assert.Equal(50, columns[3].Width);
+				Assert.Equal(1, columns[4].Width);
+				Assert.True(columns[1].Width > 10);
+				DataGridMethods.SetSizeGridColumns(grid, "Orders", 1, 77.4f);
+				Assert.Equal(77, columns[1].Width);
+
+				grid.Dispose();
+				ds.Tables["Orders"].DefaultView.RowFilter = "Id > 1";
+				System.Windows.Forms.DataGrid other = new System.Windows.Forms.DataGrid { DataSource = ds.Tables["Orders"].DefaultView };
+				Assert.Equal(2, DataGridMethods.DataSourceRowsCount(other));
+				Assert.Equal(0, DataGridMethods.DataSourceRowsCount(new System.Windows.Forms.DataGrid()));
+			}
+		}
+	}
+}
