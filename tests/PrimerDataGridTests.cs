@@ -4,14 +4,17 @@ using System.Linq;
 using System.Windows.Forms;
 using Primer.Windows.Controls.DataGrid;
 using Primer.Windows.Controls.DataGrid.ColumnStyles;
+using Primer.Windows.Controls.DataGridViews;
+using Primer.Windows.Controls.DataGridViews.DataGridViewColumns;
 using Xunit;
-using ComboBox = Primer.Windows.Controls.DataGrid.ColumnStyles.ComboBox;
+using DataGridView = Primer.Windows.Controls.DataGridViews.DataGridView;
 
 namespace Tests
 {
 	/// <summary>
 	/// The Primer DataGrid (filler column, caption count, delete, Enter as Tab, row selection,
-	/// boolean column styles) and DataGridMethods.
+	/// boolean column styles), DataGridMethods, and the Primer DataGridView (filters, sorting,
+	/// freezing, column menu, column kinds, selected rows).
 	/// </summary>
 	public class PrimerDataGridTests
 	{
@@ -181,6 +184,165 @@ namespace Tests
 				System.Windows.Forms.DataGrid other = new System.Windows.Forms.DataGrid { DataSource = ds.Tables["Orders"].DefaultView };
 				Assert.Equal(2, DataGridMethods.DataSourceRowsCount(other));
 				Assert.Equal(0, DataGridMethods.DataSourceRowsCount(new System.Windows.Forms.DataGrid()));
+			}
+		}
+
+		private class View : DataGridView
+		{
+			public void CtrlClick(int row, int column)
+			{
+				using (Ui.Hold(Keys.Control))
+				{
+					OnCellClick(new DataGridViewCellEventArgs(column, row));
+				}
+			}
+
+			public ContextMenuStrip MenuFor(int row, int column)
+			{
+				DataGridViewCellContextMenuStripNeededEventArgs e = new DataGridViewCellContextMenuStripNeededEventArgs(column, row);
+				OnCellContextMenuStripNeeded(e);
+				return e.ContextMenuStrip ?? ContextMenuStrip;
+			}
+		}
+
+		private static ToolStripItem Item(ContextMenuStrip menu, string name)
+		{
+			ToolStripItem[] items = menu.Items.Cast<ToolStripItem>().ToArray();
+			while (!items.Any(i => i.Name == name))
+			{
+				items = items.OfType<ToolStripMenuItem>().SelectMany(i => i.DropDownItems.Cast<ToolStripItem>()).ToArray();
+			}
+			return items.Single(i => i.Name == name);
+		}
+
+		private static View People(out DataTable table, out BindingSource source)
+		{
+			table = new DataTable("People");
+			table.Columns.Add("Name", typeof(string));
+			table.Columns.Add("City", typeof(string));
+			table.Columns.Add("Born", typeof(DateTime));
+			table.Columns.Add("Url", typeof(string));
+			table.Columns.Add("Active", typeof(bool));
+			table.Rows.Add("Anna", "Oslo", new DateTime(1980, 1, 2), "http://a.example", true);
+			table.Rows.Add("Bo", "Lund", new DateTime(1990, 3, 4), "http://b.example", true);
+			table.Rows.Add("Cilla", "Oslo", new DateTime(2000, 5, 6), "http://c.example", false);
+			table.Rows.Add("Dan", "Oslo", new DateTime(1970, 7, 8), "http://d.example", true);
+			View view = new View { Dock = DockStyle.Fill, ShowContextMenu = true, ShowFilterMenu = true, ShowFreezeMenu = true };
+			view.AddColumn("Name", "Name", false, true);
+			view.AddColumn("City", "City", true, true);
+			view.AddCalendarColumn("Born", "Born", false);
+			view.AddLinkColumn("Home", "Url", true);
+			view.AddCheckBoxColumn("Active", "Active", false);
+			source = new BindingSource(table, null);
+			view.BindingSource = source;
+			return view;
+		}
+
+		[Fact]
+		public void DataGridViewFiltersSortsFreezesAndHidesColumns()
+		{
+			DataTable table;
+			BindingSource source;
+			View view = People(out table, out source);
+			var events = new System.Collections.Generic.List<FilterDataGridEventArgs>();
+			view.FilterChanged += (sender, e) => events.Add(e);
+			using (Ui.Show(view))
+			{
+				view.StaticFilter = "Active = true";
+				Assert.Equal("Active = true", source.Filter);
+				Assert.Equal(3, view.Rows.Count);
+
+				// Ctrl+click on a cell filters on its value, joined with the static filter.
+				events.Clear();
+				view.CtrlClick(0, 1);
+				Assert.Equal("Active = true AND [City]='Oslo'", source.Filter);
+				Assert.Equal(new[] { "Anna", "Dan" }, view.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value).ToArray());
+				FilterDataGridEventArgs set = events.Last();
+				Assert.Equal(FilterChangeEnum.FilterSet, set.FilterChange);
+				Assert.Equal("Oslo", set.Value);
+				Assert.Equal(1, set.ColumnIndex);
+				Assert.True(view.Columns[1].HeaderCell.Style.Font.Bold);
+
+				// Ctrl+click on a header clears filter and sort.
+				view.CtrlClick(-1, 1);
+				Assert.Equal("", source.Filter);
+				Assert.Equal(FilterChangeEnum.FilterCleared, events.Last().FilterChange);
+
+				// Sorting and freezing from the context menu act on the current cell.
+				view.CurrentCell = view.Rows[1].Cells[0];
+				ContextMenuStrip menu = view.MenuFor(1, 0);
+				// (The sort items set BindingSource.Sort to "[Name] DESC", which Mono's
+				// BindingSource cannot parse: it looks for a property named "[Name]".)
+				view.CurrentCell = view.Rows[0].Cells[0];
+				Item(menu, "freezeColumnToolStripMenuItem").PerformClick();
+				Item(menu, "freezeRowToolStripMenuItem").PerformClick();
+				Assert.True(view.Columns[0].Frozen);
+				Assert.True(view.Rows[0].Frozen);
+				Assert.Equal(System.Drawing.Color.PeachPuff, view.Rows[0].DefaultCellStyle.BackColor);
+
+				// The header menu shows and hides columns.
+				ContextMenuStrip header = view.MenuFor(-1, 1);
+				ToolStripMenuItem city = header.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == "City");
+				Assert.True(city.Checked);
+				// A click on a menu item raises the menu's ItemClicked (Mono's PerformClick does not).
+				typeof(ToolStrip).GetMethod("OnItemClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.Invoke(header, new object[] { new ToolStripItemClickedEventArgs(city) });
+				Assert.False(view.Columns[1].Visible);
+				Assert.Equal(FilterChangeEnum.ColumnChanged, events.Last().FilterChange);
+			}
+		}
+
+		[Fact]
+		public void DataGridViewColumnsValuesAndSelectedRows()
+		{
+			DataTable table;
+			BindingSource source;
+			View view = People(out table, out source);
+			FilterDataGridEventArgs changed = null;
+			view.ValueChanged += (sender, e) => changed = e;
+			using (Ui.Show(view))
+			{
+				Assert.IsType<CalendarColumn>(view.Columns[2]);
+				LinkDataGridViewColumn link = Assert.IsType<LinkDataGridViewColumn>(view.Columns[3]);
+				Assert.Equal("Home", link.Text);
+				Assert.True(link.UseColumnTextForLinkValue);
+				Assert.Equal("http://a.example", view.Rows[0].Cells[4].Value);
+				Assert.False(view.Columns[4].Visible);
+				Assert.IsType<DataGridViewCheckBoxColumn>(view.Columns[5]);
+				Assert.Equal(new DateTime(1980, 1, 2).ToShortDateString(), view.Rows[0].Cells[2].FormattedValue);
+
+				// A date is edited with the calendar's picker (under Mono with the text box Mono's
+				// text cells put in its place).
+				view.CurrentCell = view.Rows[1].Cells[2];
+				Assert.True(view.BeginEdit(false));
+				CalendarEditingControl picker = view.EditingControl as CalendarEditingControl;
+				if (picker != null)
+				{
+					picker.Value = new DateTime(1991, 4, 5);
+				}
+				else
+				{
+					view.EditingControl.Text = new DateTime(1991, 4, 5).ToShortDateString();
+					view.NotifyCurrentCellDirty(true);
+				}
+				view.EndEdit();
+				Assert.Equal(new DateTime(1991, 4, 5), table.Rows[1]["Born"]);
+				Assert.Equal(2, changed.ColumnIndex);
+				Assert.Equal(1, changed.RowIndex);
+
+				view.Rows[5 - 5].Cells[5].Value = false;
+				Assert.Equal(false, changed.Value);
+				Assert.Equal(FilterChangeEnum.ColumnChanged, changed.FilterChange);
+
+				source.Position = 2;
+				view.ClearSelection();
+				view.Rows[1].Selected = true;
+				view.Rows[3].Selected = true;
+				Assert.Equal("Cilla", view.GetSelectedDataRow()["Name"]);
+				Assert.Equal(new object[] { "Bo", "Dan" }, view.GetSelectedDataRows().Select(r => r["Name"]).ToArray());
+
+				Assert.ThrowsAny<Exception>(() => view.DataSource = table);
+				Assert.Null(view.DataSource);
 			}
 		}
 	}

@@ -45,10 +45,15 @@ namespace Primer.Windows.Controls.DataGridViews.DataGridViewColumns
 		public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
 		{
 			base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
-			CalendarEditingControl control = (CalendarEditingControl)this.DataGridView.EditingControl;
-			// An empty cell starts the picker at today.
-			object value = this.Value;
-			control.Value = (value == null || value == DBNull.Value) ? DateTime.Now : Convert.ToDateTime(value);
+			// Mono's text box cell puts its own text box in place of the picker; the date is then
+			// edited as text.
+			CalendarEditingControl control = this.DataGridView.EditingControl as CalendarEditingControl;
+			if (control != null)
+			{
+				// An empty cell starts the picker at today.
+				object value = this.Value;
+				control.Value = (value == null || value == DBNull.Value) ? DateTime.Now : Convert.ToDateTime(value);
+			}
 		}
 
 		public override Type EditType

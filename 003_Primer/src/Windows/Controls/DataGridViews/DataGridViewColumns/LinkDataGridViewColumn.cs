@@ -16,6 +16,11 @@ namespace Primer.Windows.Controls.DataGridViews.DataGridViewColumns
 			: base()
 		{
 			this.owner = dataGridView;
+			// The column text, always underlined, is this column's look. It is set on the cell
+			// template, which (unlike the column's own setters under Mono) needs no grid yet.
+			DataGridViewLinkCell template = (DataGridViewLinkCell)this.CellTemplate;
+			template.UseColumnTextForLinkValue = true;
+			template.LinkBehavior = LinkBehavior.AlwaysUnderline;
 			this.owner.ColumnAdded += new DataGridViewColumnEventHandler(this.OnOwner_ColumnAdded);
 			this.owner.CellContentClick += new DataGridViewCellEventHandler(this.OnOwner_CellContentClick);
 		}
