@@ -37,7 +37,7 @@ namespace Crownwood.Magic.Menus
         public MenuCommand(string text)
         {
             if (text == "-")
-                item = new ToolStripSeparator();
+                item = new ToolStripSeparator { Text = text };
             else
                 item = menuItem = new ToolStripMenuItem(text);
             item.Click += delegate(object sender, EventArgs e) { OnClick(e); };
