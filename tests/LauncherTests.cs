@@ -245,7 +245,7 @@ namespace Tests
             Pump(50);
             Assert.Equal(2, gui.DockablePages.Count);
             Assert.Same(form.DockingManager.Contents[0].ParentWindowContent, form.DockingManager.Contents[1].ParentWindowContent);
-            Assert.False(first.Visible);
+            Assert.False(second.Visible);
 
             gui.DockablePages.ToggleContentAutoHide(first);
             Pump(50);

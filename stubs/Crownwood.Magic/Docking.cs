@@ -247,12 +247,11 @@ namespace Crownwood.Magic.Docking
             set { autoHidden = value; slidOut = null; UpdateContents(); }
         }
 
+        /// <summary>
+        /// Selects the content's tab; an auto-hidden window stays a strip until its button is clicked.
+        /// </summary>
         internal override void Select(Content c)
         {
-            if (autoHidden) {
-                slidOut = c;
-                UpdateContents();
-            }
             foreach (TabPage tabPage in tabControl.TabPages)
                 if (tabPage.Tag == c) tabControl.SelectedTab = tabPage;
         }
