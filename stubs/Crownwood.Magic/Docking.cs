@@ -217,7 +217,6 @@ namespace Crownwood.Magic.Docking
     /// </summary>
     public class WindowContentTabbed : WindowContent
     {
-        private const int StripSize = 24;
         private readonly Controls.TabControl tabControl = new Controls.TabControl();
         private readonly FlowLayoutPanel strip = new FlowLayoutPanel();
         private bool autoHidden;
@@ -294,7 +293,8 @@ namespace Crownwood.Magic.Docking
             Visible = shown.Count > 0;
             if (Splitter != null) Splitter.Visible = Visible && !autoHidden;
             if (shown.Count == 0) return;
-            Size size = autoHidden ? (slidOut == null ? new Size(StripSize, StripSize) : slidOut.AutoHideSize + new Size(StripSize, StripSize)) : shown[0].DisplaySize;
+            Size stripSize = strip.GetPreferredSize(Size.Empty);
+            Size size = !autoHidden ? shown[0].DisplaySize : slidOut == null ? stripSize : slidOut.AutoHideSize + stripSize;
             if (State == State.DockLeft || State == State.DockRight)
                 Width = size.Width;
             else
