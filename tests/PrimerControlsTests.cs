@@ -1,0 +1,277 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+using Primer.Windows.Controls;
+using Primer.Common;
+using Primer.Windows.Controls.CollapsiblePanels;
+using Primer.Windows.Controls.TextBoxes;
+using TextBox = Primer.Windows.Controls.TextBoxes.TextBox;
+using Primer.Windows.Controls.TreeView;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Helpers for driving WinForms controls under Mono: a shown form, and modifier keys held
+	/// down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
+	/// </summary>
+	internal static class Ui
+	{
+		public static Form Show(params Control[] controls)
+		{
+			Form form = new Form { Size = new Size(600, 400) };
+			form.Controls.AddRange(controls);
+			form.Show();
+			System.Windows.Forms.Application.DoEvents();
+			return form;
+		}
+
+		/// <summary>
+		/// Makes the form the active window, as a window manager would, so that SendKeys reaches
+		/// its focused control.
+		/// </summary>
+		public static void Activate(Form form)
+		{
+			Type x11 = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11");
+			Func<string, IntPtr> field = name => (IntPtr)x11.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			IntPtr window = form.Handle;
+			XChangeProperty(field("DisplayHandle"), field("RootWindow"), field("_NET_ACTIVE_WINDOW"), (IntPtr)33, 32, 0, ref window, 1);
+			form.Activate();
+			System.Windows.Forms.Application.DoEvents();
+		}
+
+		[DllImport("libX11")]
+		private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
+
+		public static IDisposable Hold(Keys modifier)
+		{
+			object keyboard = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11")
+				.GetField("Keyboard", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			byte[] state = (byte[])keyboard.GetType().GetField("key_state_table", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(keyboard);
+			int key = modifier == Keys.Control ? 0x11 : 0x10;
+			state[key] = 0x80;
+			return new Release(() => state[key] = 0);
+		}
+
+		private class Release : IDisposable
+		{
+			private readonly Action action;
+			public Release(Action action) { this.action = action; }
+			public void Dispose() { action(); }
+		}
+	}
+
+	/// <summary>
+	/// The shared look through the settings manager, the tree view's multi-select, search and
+	/// checks, and the collapsible panels.
+	/// </summary>
+	public class PrimerControlsTests
+	{
+		[Fact]
+		public void ControlsFollowTheSharedFontAndFlatStyle()
+		{
+			Font oldFont = Settings.Font;
+			FlatStyle oldStyle = Settings.FlatStyle;
+			var label = new Primer.Windows.Controls.Labels.Label();
+			var linkLabel = new Primer.Windows.Controls.LinkLabels.LinkLabel();
+			var groupBox = new Primer.Windows.Controls.GroupBoxes.GroupBox();
+			var radioButton = new Primer.Windows.Controls.RadioButtons.RadioButton();
+			var statusBar = new Primer.Windows.Controls.StatusBars.StatusBar();
+			var textBox = new TextBox();
+			var own = new Primer.Windows.Controls.Labels.Label { NotificationsEnabled = false };
+			using (Form form = Ui.Show(label, linkLabel, groupBox, radioButton, statusBar, textBox, own))
+			{
+				try
+				{
+					Font font = new Font(FontFamily.GenericSerif, 14f);
+					Settings.Font = font;
+					Settings.FlatStyle = FlatStyle.Flat;
+
+					foreach (Control control in new Control[] { label, linkLabel, groupBox, radioButton, statusBar, textBox })
+					{
+						Assert.Same(font, control.Font);
+					}
+					Assert.Equal(FlatStyle.Flat, label.FlatStyle);
+					Assert.Equal(FlatStyle.Flat, linkLabel.FlatStyle);
+					Assert.Equal(FlatStyle.Flat, groupBox.FlatStyle);
+					Assert.Equal(FlatStyle.Flat, radioButton.FlatStyle);
+					// A control with notifications off keeps what it has.
+					Assert.Same(oldFont, own.Font);
+					Assert.Equal(oldStyle, own.FlatStyle);
+				}
+				finally
+				{
+					Settings.Font = oldFont;
+					Settings.FlatStyle = oldStyle;
+				}
+			}
+		}
+
+		[Fact]
+		public void TextBoxEditMenuDirtyFlagAndClearAll()
+		{
+			TextBox box = new TextBox();
+			EditContextMenu menu = box.EditContextMenu;
+			using (Ui.Show(box))
+			{
+				Assert.False(box.IsDirty);
+				Assert.Same(menu, box.ContextMenuStrip);
+				box.Text = "abcdef";
+				Assert.True(box.IsDirty);
+
+				box.Select(2, 2);
+				menu.cutToolStripMenuItem.PerformClick();
+				Assert.Equal("abef", box.Text);
+				Assert.Equal("cd", Clipboard.GetText());
+				box.Select(0, 0);
+				menu.copyToolStripMenuItem.PerformClick();
+				Assert.Equal("abef", Clipboard.GetText());
+				box.Select(4, 0);
+				menu.pasteToolStripMenuItem.PerformClick();
+				Assert.Equal("abefabef", box.Text);
+				menu.undoToolStripMenuItem.PerformClick();
+				Assert.Equal("abef", box.Text);
+				menu.pasteToolStripMenuItem.PerformClick();
+				menu.selectAllToolStripMenuItem.PerformClick();
+				Assert.Equal("abefabef", box.SelectedText);
+				menu.clearToolStripMenuItem.PerformClick();
+				Assert.Equal("", box.Text);
+
+				box.Text = "kept";
+				box.ReadOnly = true;
+				Assert.True(menu.ReadOnlyMode);
+				Assert.False(menu.cutToolStripMenuItem.Enabled || menu.pasteToolStripMenuItem.Enabled || menu.clearToolStripMenuItem.Enabled || menu.undoToolStripMenuItem.Enabled);
+				Assert.True(menu.copyToolStripMenuItem.Enabled && menu.selectAllToolStripMenuItem.Enabled);
+				box.ReadOnly = false;
+
+				// The settings manager's clear-all empties every Primer text box.
+				Settings.Invalidate(new ClearAllEventArgs());
+				Assert.Equal("", box.Text);
+			}
+		}
+
+		private class Numeric : NumericTextBox
+		{
+			public bool Type(char c)
+			{
+				KeyPressEventArgs e = new KeyPressEventArgs(c);
+				OnKeyPress(e);
+				return !e.Handled;
+			}
+
+			public bool Validate(string text)
+			{
+				Text = text;
+				System.ComponentModel.CancelEventArgs e = new System.ComponentModel.CancelEventArgs();
+				OnValidating(e);
+				return !e.Cancel;
+			}
+		}
+
+		[Fact]
+		public void NumericTextBoxKeepsDigitsAndChecksMinValue()
+		{
+			Numeric box = new Numeric { MinValue = 10 };
+			using (Ui.Show(box))
+			{
+				Assert.True(box.Type('7'));
+				Assert.False(box.Type('x'));
+				Assert.False(box.Type('-'));
+				Assert.True(box.Type((char)8));
+
+				box.Text = "12-3a4";
+				Assert.Equal("1234", box.Text);
+				Assert.Equal(1234, box.Value);
+				Clipboard.SetText("a5,6");
+				box.Select(4, 0);
+				box.EditContextMenu.pasteToolStripMenuItem.PerformClick();
+				Assert.Equal("123456", box.Text);
+
+				Assert.False(box.Validate("9"));
+				Assert.True(box.Validate("10"));
+				Assert.True(box.Validate(""));
+			}
+		}
+
+		private class Tree : MultiSelectTreeview
+		{
+			public void ClickOn(TreeNode node)
+			{
+				MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0);
+				OnMouseDown(e);
+				OnMouseUp(e);
+			}
+		}
+
+		[Fact]
+		public void TreeviewSelectsWithCtrlAndShiftFindsAndCascadesChecks()
+		{
+			Tree tree = new Tree { Dock = DockStyle.Fill, CheckBoxes = true };
+			TreeNode root = tree.Nodes.Add("Root");
+			TreeNode[] kids = Enumerable.Range(0, 5).Select(i => root.Nodes.Add("Item " + i)).ToArray();
+			TreeNode grandChild = kids[1].Nodes.Add("Deep item");
+			root.Expand();
+			using (Ui.Show(tree))
+			{
+				tree.ClickOn(kids[0]);
+				Assert.Equal(new[] { kids[0] }, tree.SelectedNodes);
+				using (Ui.Hold(Keys.Control))
+				{
+					tree.ClickOn(kids[2]);
+				}
+				Assert.Equal(new[] { kids[0], kids[2] }, tree.SelectedNodes.OrderBy(n => n.Index));
+				using (Ui.Hold(Keys.Shift))
+				{
+					tree.ClickOn(kids[4]);
+				}
+				Assert.Equal(new[] { kids[2], kids[3], kids[4] }, tree.SelectedNodes.Where(n => n != kids[0]).OrderBy(n => n.Index));
+				// A plain click on a selected node leaves it alone selected.
+				tree.ClickOn(kids[3]);
+				Assert.Equal(new[] { kids[3] }, tree.SelectedNodes);
+
+				Assert.Same(kids[0], tree.FindTreeNode("item", false, MultiSelectTreeview.SearchDirection.Next));
+				Assert.Same(kids[1], tree.FindTreeNode("item", false, MultiSelectTreeview.SearchDirection.Next));
+				Assert.Same(grandChild, tree.FindTreeNode("item", false, MultiSelectTreeview.SearchDirection.Next));
+				Assert.Null(tree.FindTreeNode("Nothing", true, MultiSelectTreeview.SearchDirection.Next));
+
+				tree.ToggleCheckForChildNodes(root, true);
+				Assert.True(kids.All(k => k.Checked) && grandChild.Checked);
+				tree.ToggleCheckForChildNodes(root, false);
+				tree.CheckParents(grandChild, true);
+				Assert.True(kids[1].Checked && root.Checked);
+				Assert.False(kids[0].Checked);
+			}
+		}
+
+		[Fact]
+		public void CollapsiblePanelCollectionHoldsPanels()
+		{
+			CollapsiblePanelCollection panels = new CollapsiblePanelCollection();
+			CollapsiblePanel first = new CollapsiblePanel { Title = "First", Height = 120 };
+			CollapsiblePanel second = new CollapsiblePanel { Title = "Second" };
+			panels.Add(second);
+			panels.Insert(0, first);
+
+			Assert.Same(first, panels.Item(0));
+			Assert.Equal(1, panels.IndexOf(second));
+			Assert.Throws<IndexOutOfRangeException>(() => panels.Item(2));
+
+			PanelEventArgs raised = null;
+			first.PanelStateChanged += (sender, e) => raised = e;
+			using (Ui.Show(first))
+			{
+				first.PanelState = PanelState.Collapsed;
+				Assert.Same(first, raised.CollapsiblePanel);
+				Assert.True(first.Height < 120);
+				first.PanelState = PanelState.Expanded;
+				Assert.Equal(120, first.Height);
+			}
+
+			panels.Remove(0);
+			Assert.Same(second, panels.Item(0));
+		}
+	}
+}
