@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.DirectoryServices;
 using System.IO;
 using System.Linq;
@@ -18,8 +19,24 @@ namespace Tests
     /// connection settings, and the response serialized by ObjectToXmlString. Tests that change
     /// the directory work on their own entries under ou=Scratch.
     /// </summary>
-    public class DirectoryOperationsTests
+    public class DirectoryOperationsTests : IClassFixture<DirectoryOperationsTests.Directory>
     {
+        /// <summary>
+        /// Stops the directory stand-in when the tests are done (tests/run stops it again): the
+        /// server then closes Mono's LDAP connections and their reader threads end by themselves,
+        /// where Mono would abort them at exit, which can crash its runtime.
+        /// </summary>
+        public class Directory : IDisposable
+        {
+            public void Dispose()
+            {
+                using (Process stop = Process.Start(new ProcessStartInfo(Path.Combine(Path.GetDirectoryName(typeof(Directory).Assembly.Location), "../../../stubs/ldap/slapd-run"), "stop") { UseShellExecute = false }))
+                {
+                    stop.WaitForExit();
+                }
+            }
+        }
+
         private const string Base = "dc=northwind,dc=example";
         private static readonly int Port = int.Parse(Environment.GetEnvironmentVariable("LDAP_STUB_PORT") ?? "3890");
 
