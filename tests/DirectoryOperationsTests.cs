@@ -34,6 +34,8 @@ namespace Tests
                 {
                     stop.WaitForExit();
                 }
+                // Time for the reader threads to see the connections closed and end.
+                System.Threading.Thread.Sleep(500);
             }
         }
 
