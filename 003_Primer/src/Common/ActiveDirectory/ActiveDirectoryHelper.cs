@@ -960,7 +960,7 @@ namespace Primer.Common.ActiveDirectory
 
         /// <summary>
         /// Apart from Find because Mono's DirectorySearcher has no Tombstone and Mono refuses a
-        /// whole method that names it: only a tombstone search ends here there.
+        /// whole method that names it: there, only a tombstone search ends at this call.
         /// </summary>
         private void SetTombstone(DirectorySearcher search, bool tombstone)
         {
