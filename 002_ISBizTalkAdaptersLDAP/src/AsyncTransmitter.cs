@@ -20,25 +20,14 @@ namespace IS.BizTalk.Adapters.LDAP
         /// </summary>
         private readonly ControlledTermination control = new ControlledTermination();
 
+        /// <summary>
+        /// Of the adapter's registration data only the endpoint type is used here; the adapter
+        /// hands the property namespace and the batch size to its batches itself.
+        /// </summary>
         protected AsyncTransmitter(string name, string version, string description, string transportType, Guid clsid, string propertyNamespace, Type endpointType, int maxBatchSize)
         {
-            this.Name = name;
-            this.Version = version;
-            this.Description = description;
-            this.TransportType = transportType;
-            this.ClassID = clsid;
-            this.PropertyNamespace = propertyNamespace;
-            this.MaxBatchSize = maxBatchSize;
             this.endpointType = endpointType;
         }
-
-        public string Name { get; private set; }
-        public string Version { get; private set; }
-        public string Description { get; private set; }
-        public string TransportType { get; private set; }
-        public Guid ClassID { get; private set; }
-        public string PropertyNamespace { get; private set; }
-        public int MaxBatchSize { get; private set; }
 
         public IBTTransportProxy TransportProxy { get; private set; }
 

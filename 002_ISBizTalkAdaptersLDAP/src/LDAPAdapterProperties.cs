@@ -9,12 +9,12 @@ namespace IS.BizTalk.Adapters.LDAP
     /// </summary>
     public class LDAPAdapterProperties : ConfigProperties
     {
+        /// <summary>
+        /// The send port's address is not kept: the endpoint reads it from the message.
+        /// </summary>
         public LDAPAdapterProperties(string uri)
         {
-            this.Uri = uri;
         }
-
-        public string Uri { get; private set; }
 
         /// <summary>
         /// Customer name of the handler's licence.

@@ -21,9 +21,7 @@ namespace Microsoft.BizTalk.Adapter.Framework
     /// </summary>
     public enum Result
     {
-        Continue,
-        Back,
-        Cancel
+        Continue
     }
 
     public interface IAdapterInfo

@@ -100,10 +100,8 @@ namespace BizTalkHost
     /// </summary>
     public class Outcome
     {
-        public IBaseMessage Message;
         public IBaseMessage Response;
         public Exception Error;
-        public bool Deleted;
     }
 
     /// <summary>
@@ -138,7 +136,7 @@ namespace BizTalkHost
             {
                 Outcome outcome;
                 if (!outcomes.TryGetValue(message, out outcome))
-                    outcomes.Add(message, outcome = new Outcome { Message = message });
+                    outcomes.Add(message, outcome = new Outcome());
                 return outcome;
             }
 
@@ -147,9 +145,12 @@ namespace BizTalkHost
                 For(solicitMsgSent).Response = responseMsgToSubmit;
             }
 
+            /// <summary>
+            /// A message sent one-way has an outcome with neither reply nor error.
+            /// </summary>
             public void DeleteMessage(IBaseMessage msg)
             {
-                For(msg).Deleted = true;
+                For(msg);
             }
 
             public void MoveToSuspendQ(IBaseMessage msg)
