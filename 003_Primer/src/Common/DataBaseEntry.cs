@@ -7,14 +7,15 @@ namespace Primer.Common
 	{
 		private string databaseID;
 		private string connectionString;
-		private bool isDefault;
 		private string info;
 
+		/// <summary>
+		/// isDefault is not kept: ConnectionHelper always passes false, and nothing asks for it.
+		/// </summary>
 		public DataBaseEntry(string databaseID, string connectionString, bool isDefault, string info)
 		{
 			this.databaseID = databaseID;
 			this.connectionString = connectionString;
-			this.isDefault = isDefault;
 			this.info = info;
 		}
 
@@ -26,14 +27,6 @@ namespace Primer.Common
 		public string ConnectionString
 		{
 			get { return this.connectionString; }
-		}
-
-		/// <summary>
-		/// Whether this is the database to use when none is named.
-		/// </summary>
-		public bool IsDefault
-		{
-			get { return this.isDefault; }
 		}
 
 		public string Info

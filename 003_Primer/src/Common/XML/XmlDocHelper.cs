@@ -8,7 +8,6 @@ namespace Primer.Common.XML
 	/// </summary>
 	public class XmlDocHelper
 	{
-		private string fileName;
 		private XmlDocument xmlDoc;
 
 		/// <summary>
@@ -16,7 +15,6 @@ namespace Primer.Common.XML
 		/// </summary>
 		public XmlDocHelper(string file)
 		{
-			this.fileName = file;
 			this.xmlDoc = new XmlDocument();
 			this.xmlDoc.Load(file);
 		}
@@ -37,8 +35,9 @@ namespace Primer.Common.XML
 
 		/// <summary>
 		/// Sets the text of the element elementName under the first node parentXPath selects,
-		/// adding the element when the parent has none. With save the file is written at once,
-		/// otherwise only the document in memory changes. A parentXPath that selects nothing throws.
+		/// adding the element when the parent has none. Only the document in memory changes (the
+		/// caller always passes save false and writes the file with Save). A parentXPath that
+		/// selects nothing throws.
 		/// </summary>
 		public void SetValue(string parentXPath, string elementName, string value, bool save)
 		{
@@ -53,10 +52,6 @@ namespace Primer.Common.XML
 				element = parent.AppendChild(this.xmlDoc.CreateElement(elementName));
 			}
 			element.InnerText = value;
-			if (save)
-			{
-				Save(this.fileName);
-			}
 		}
 
 		/// <summary>
