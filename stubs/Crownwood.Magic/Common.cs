@@ -7,8 +7,7 @@ namespace Crownwood.Magic.Common
     /// </summary>
     public enum VisualStyle
     {
-        IDE,
-        Plain
+        IDE
     }
 
     /// <summary>

@@ -323,16 +323,16 @@ namespace Crownwood.Magic.Docking
     {
         private readonly ContentCollection contents;
 
+        /// <summary>
+        /// The stand-in draws with WinForms' own look whatever the visual style.
+        /// </summary>
         public DockingManager(ContainerControl container, VisualStyle vs)
         {
             Container = container;
-            Style = vs;
             contents = new ContentCollection(this);
         }
 
         internal ContainerControl Container { get; private set; }
-
-        internal VisualStyle Style { get; private set; }
 
         /// <summary>
         /// Docking windows sit just outside this control.

@@ -16,9 +16,7 @@ namespace Crownwood.Magic.Menus
     /// </summary>
     public enum Animation
     {
-        System,
-        Yes,
-        No
+        System
     }
 
     /// <summary>
@@ -142,7 +140,6 @@ namespace Crownwood.Magic.Menus
         public MenuControl()
         {
             menuCommands = new MenuCommandCollection(Items);
-            AnimateStyle = Animation.System;
         }
 
         public MenuCommandCollection MenuCommands

@@ -21,13 +21,10 @@ namespace Crownwood.Magic.Controls
     /// </summary>
     public class TGCloseRequestEventArgs : CancelEventArgs
     {
-        public TGCloseRequestEventArgs(TabGroupLeaf leaf, TabPage tabPage)
+        public TGCloseRequestEventArgs(TabPage tabPage)
         {
-            Leaf = leaf;
             TabPage = tabPage;
         }
-
-        public TabGroupLeaf Leaf { get; private set; }
 
         public TabPage TabPage { get; private set; }
     }
@@ -349,7 +346,7 @@ namespace Crownwood.Magic.Controls
         /// </summary>
         internal void ClosePage(TabGroupLeaf leaf, TabPage tabPage)
         {
-            TGCloseRequestEventArgs e = new TGCloseRequestEventArgs(leaf, tabPage);
+            TGCloseRequestEventArgs e = new TGCloseRequestEventArgs(tabPage);
             if (PageCloseRequest != null) PageCloseRequest(this, e);
             if (e.Cancel) return;
             leaf.TabPages.Remove(tabPage);
