@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.IO;
 using System.Windows.Forms;
 using Phrases = Primer.Common.Globalization.Language.Phrases;
 
@@ -10,7 +9,7 @@ namespace Primer.Windows.Launcher.Forms
     /// The launcher's About box: a picture on top (the Primer logo, or the image at ImagePath) over
     /// the name, version and company of the application and the version of Primer.
     /// </summary>
-    public class AboutForm : Form, IAboutForm
+    public class AboutForm : Form
     {
         private PictureBox topPictureBox;
         private Label applicationLabel;
@@ -66,53 +65,6 @@ namespace Primer.Windows.Launcher.Forms
                 return topPictureBox;
             }
         }
-
-        #region IAboutForm Members
-
-        /// <summary>
-        /// This form; it can not be replaced by another.
-        /// </summary>
-        Form IAboutForm.Form
-        {
-            get
-            {
-                return this;
-            }
-            set
-            {
-                if (value != this)
-                {
-                    throw new ArgumentException("The About form can not be replaced by another form.");
-                }
-            }
-        }
-
-        public void ShowAboutForm(bool showModal)
-        {
-            Init();
-            if (showModal)
-            {
-                ShowDialog();
-            }
-            else
-            {
-                Show();
-            }
-        }
-
-        public Image Image
-        {
-            get
-            {
-                return topPictureBox.Image;
-            }
-            set
-            {
-                topPictureBox.Image = value;
-            }
-        }
-
-        #endregion
 
         private void InitializeComponent()
         {

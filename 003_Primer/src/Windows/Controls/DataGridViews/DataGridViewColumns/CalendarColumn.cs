@@ -16,20 +16,6 @@ namespace Primer.Windows.Controls.DataGridViews.DataGridViewColumns
 			this.Name = mappingName;
 			this.ReadOnly = readOnly;
 		}
-
-		public override DataGridViewCell CellTemplate
-		{
-			get { return base.CellTemplate; }
-			set
-			{
-				// Only calendar cells belong in this column.
-				if (value != null && !value.GetType().IsAssignableFrom(typeof(CalendarCell)))
-				{
-					throw new InvalidCastException("Must be a CalendarCell");
-				}
-				base.CellTemplate = value;
-			}
-		}
 	}
 
 	/// <summary>
