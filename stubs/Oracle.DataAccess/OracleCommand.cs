@@ -41,20 +41,14 @@ namespace Oracle.DataAccess.Client
             set { Inner.CommandType = value; }
         }
 
-        public OracleConnection Connection
+        public IDbConnection Connection
         {
             get { return connection; }
             set
             {
-                connection = value;
-                Inner.Connection = value == null ? null : value.Inner;
+                connection = (OracleConnection)value;
+                Inner.Connection = connection == null ? null : connection.Inner;
             }
-        }
-
-        IDbConnection IDbCommand.Connection
-        {
-            get { return connection; }
-            set { Connection = (OracleConnection)value; }
         }
 
         /// <summary>
