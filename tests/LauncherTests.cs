@@ -36,16 +36,25 @@ namespace Tests
             Environment.CurrentDirectory = Path.GetDirectoryName(typeof(ExampleLauncher).Assembly.Location);
             launcher.QuitApplicationDialog = false;
             launcher.ActionRaised += (sender, e) => actions.Add(e);
-            form = PrimerLauncher.Program.OpenShell(launcher);
-            gui = launcher.GUI;
-            form.Show();
-            Pump(400);
+            try
+            {
+                form = PrimerLauncher.Program.OpenShell(launcher);
+                gui = launcher.GUI;
+                // The shell shows a failure of its start in the launcher's message box.
+                Assert.Null(Ui.Modal(() => { form.Show(); Pump(400); }));
+            }
+            catch
+            {
+                // xunit calls no Dispose when the constructor fails.
+                Dispose();
+                throw;
+            }
         }
 
         public void Dispose()
         {
             launcher.QuitApplicationDialog = false;
-            form.Close();
+            if (form != null) form.Close();
             Pump(50);
             PrimerApplication.Launcher = null;
             Environment.CurrentDirectory = directory;
@@ -104,26 +113,6 @@ namespace Tests
             menu.Items.Cast<ToolStripItem>().Single(i => i.Text == text).PerformClick();
             menu.Close();
             Pump(50);
-        }
-
-        /// <summary>
-        /// Runs act, which opens a modal dialog, and closes the dialog with result once it shows.
-        /// </summary>
-        private static Form CloseModal(Action act, DialogResult result)
-        {
-            Form dialog = null;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-            timer.Interval = 100;
-            timer.Tick += delegate {
-                dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (dialog == null) return;
-                timer.Stop();
-                dialog.DialogResult = result;
-            };
-            timer.Start();
-            act();
-            timer.Dispose();
-            return dialog;
         }
 
         [Fact]
@@ -293,7 +282,7 @@ namespace Tests
         [Fact]
         public void TheAboutFormOpensFromTheHelpMenuWithTheImageAtImagePath()
         {
-            Form about = CloseModal(() => Entry(Labels.MNU_HELP.Text(), Labels.MNU_ABOUT.Text()).PerformClick(), DialogResult.OK);
+            Form about = Ui.Modal(() => Entry(Labels.MNU_HELP.Text(), Labels.MNU_ABOUT.Text()).PerformClick(), DialogResult.OK);
             Assert.IsType<AboutForm>(about);
             Assert.Same(gui.AboutForm.Form, about);
 
@@ -326,7 +315,7 @@ namespace Tests
         public void ClosingTheFormAsksTheLauncherToQuit(DialogResult answer, bool closed)
         {
             launcher.QuitApplicationDialog = true;
-            Form asked = CloseModal(() => form.Close(), answer);
+            Form asked = Ui.Modal(() => form.Close(), answer);
             Pump(50);
             Assert.NotNull(asked);
             Assert.Equal(closed, launcher.IsClosingDown);

@@ -43,6 +43,33 @@ namespace Tests
 			System.Windows.Forms.Application.DoEvents();
 		}
 
+		/// <summary>
+		/// Runs act, which may open a modal dialog: once one shows, read (when given) sees it and
+		/// it is closed with result, so that no test waits on a dialog. Gives the dialog, or null
+		/// when none showed.
+		/// </summary>
+		public static Form Modal(Action act, DialogResult result = DialogResult.Cancel, Action<Form> read = null)
+		{
+			Form dialog = null;
+			Exception failure = null;
+			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+			{
+				timer.Tick += delegate
+				{
+					dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+					if (dialog == null) return;
+					timer.Stop();
+					try { if (read != null) read(dialog); }
+					catch (Exception e) { failure = e; }
+					dialog.DialogResult = result;
+				};
+				timer.Start();
+				act();
+			}
+			if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+			return dialog;
+		}
+
 		[DllImport("libX11")]
 		private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
 
@@ -201,8 +228,8 @@ namespace Tests
 			public void ClickOn(TreeNode node)
 			{
 				MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0);
-				OnMouseDown(e);
-				OnMouseUp(e);
+				// The tree shows its own failures in a message box.
+				Assert.Null(Ui.Modal(() => { OnMouseDown(e); OnMouseUp(e); }));
 			}
 		}
 

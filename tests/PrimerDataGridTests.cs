@@ -136,7 +136,8 @@ namespace Tests
 				int deletes = 0;
 				grid.ExternalDelete = true;
 				grid.DoExternalDelete += (sender, e) => { deletes++; e.Cancel = true; };
-				Assert.True(grid.PreKey(Keys.Delete));
+				// (Without it, the grid asks in a message box.)
+				Assert.Null(Ui.Modal(() => Assert.True(grid.PreKey(Keys.Delete))));
 				Assert.Equal(1, deletes);
 				Assert.Equal(3, orders.Rows.Count);
 			}
@@ -330,7 +331,7 @@ namespace Tests
 				Assert.Equal(2, changed.ColumnIndex);
 				Assert.Equal(1, changed.RowIndex);
 
-				view.Rows[5 - 5].Cells[5].Value = false;
+				view.Rows[0].Cells[5].Value = false;
 				Assert.Equal(false, changed.Value);
 				Assert.Equal(FilterChangeEnum.ColumnChanged, changed.FilterChange);
 

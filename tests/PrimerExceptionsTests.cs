@@ -47,37 +47,24 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs show, which shows the form modally; a timer in its message loop opens the
-        /// details, reads the message and the shown details, and closes every open form.
+        /// Runs show, which shows the form modally, and gives the message and the details it
+        /// shows on demand.
         /// </summary>
         private static string[] ShowAndRead(Action show)
         {
             string[] shown = null;
-            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            Ui.Modal(show, DialogResult.OK, form =>
             {
-                timer.Tick += delegate
-                {
-                    foreach (Form form in System.Windows.Forms.Application.OpenForms.Cast<Form>().ToArray())
-                    {
-                        if (form is PrimerExceptionForm && form.Visible)
-                        {
-                            ((Button)form.Controls["detailsButton"]).PerformClick();
-                            Control details = form.Controls["detailsTextBox"];
-                            shown = new[] { form.Controls["messageLabel"].Text, details.Visible ? details.Text : null };
-                        }
-                        form.Close();
-                    }
-                };
-                timer.Start();
-                show();
-            }
+                ((Button)form.Controls["detailsButton"]).PerformClick();
+                Control details = form.Controls["detailsTextBox"];
+                shown = new[] { form.Controls["messageLabel"].Text, details.Visible ? details.Text : null };
+            });
             return shown;
         }
 
         [Fact]
         public void ShowErrorShowsTheExceptionInTheForm()
         {
-            ExceptionMethods.SetCustomForm(new PrimerExceptionForm());
             string[] shown = ShowAndRead(() => ExceptionMethods.ShowError("Saving failed", Chain()));
 
             Assert.Equal("Saving failed", shown[0]);
@@ -122,7 +109,7 @@ namespace Tests
             {
                 ExceptionMethods.ShowErrors = false;
                 ExceptionMethods.Log2LocalEventLog = true;
-                ExceptionMethods.OnThreadException(this, new ThreadExceptionEventArgs(new PException(7, marker)));
+                Assert.Null(Ui.Modal(() => ExceptionMethods.OnThreadException(this, new ThreadExceptionEventArgs(new PException(7, marker)))));
             }
             finally
             {

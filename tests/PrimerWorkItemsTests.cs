@@ -67,8 +67,8 @@ namespace Tests
 				Assert.True(exclusive.Runs >= 1 && others.All(i => i.Runs == 0));
 				Assert.True(exclusive.TimerEnabled && others.All(i => i.TimerEnabled));
 
-				// Returns once every other item has paused.
-				controller.PauseAllExcept(exclusive);
+				// Returns once every other item has paused (waited for at most 5 s, not for ever).
+				Assert.True(System.Threading.Tasks.Task.Run(() => controller.PauseAllExcept(exclusive)).Wait(5000));
 				Assert.True(others.All(i => i.IsPausing && !i.TimerEnabled));
 				int runs = exclusive.Runs;
 				SpinWait.SpinUntil(() => exclusive.Runs > runs + 2, 5000);
