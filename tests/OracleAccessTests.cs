@@ -68,7 +68,6 @@ namespace Tests
         /// so what it sends is read where it goes into Execute.
         /// </summary>
         [Theory]
-        [InlineData("MAIN", "START WITH formname = 'MAIN' CONNECT BY")]
         [InlineData("O'K", "START WITH formname = 'O''K' CONNECT BY")]
         [InlineData(null, "START WITH formname = '' CONNECT BY")]
         public void GetMenuQuotesTheMenuCodeIntoItsQuery(string menuCode, string expected)

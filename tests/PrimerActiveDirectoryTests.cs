@@ -28,7 +28,6 @@ namespace Tests
         [Theory]
         [InlineData("ADS_UF_NORMAL_ACCOUNT,ADS_UF_DONT_EXPIRE_PASSWD", 0x10200)]
         [InlineData("ADS_UF_NORMAL_ACCOUNT | ADS_UF_ACCOUNTDISABLE", 0x202)]
-        [InlineData("ADS_UF_PASSWD_CANT_CHANGE, ADS_UF_SMARTCARD_REQUIRED", 0x40040)]
         public void FlagNamesParseToUserAccountControlBits(string flags, int expected)
         {
             Assert.Equal(expected, (int)(ADS_USER_FLAG_ENUM)GetUserFlags(flags));

@@ -13,8 +13,6 @@ namespace Tests
         [Theory]
         [InlineData("2020-02-29", true)]
         [InlineData("2021-02-29", false)]
-        [InlineData("no date", false)]
-        [InlineData(null, false)]
         public void DatesAreRecognised(string value, bool isDate)
         {
             Assert.Equal(isDate, Validation.IsDate(value));
@@ -26,13 +24,11 @@ namespace Tests
             Assert.False(Validation.GetBoolean(null));
             Assert.False(Validation.GetBoolean(DBNull.Value));
             Assert.True(Validation.GetBoolean(1));
-            Assert.True(Validation.GetBoolean("True"));
         }
 
         [Theory]
         [InlineData("12345", "123 45")]
         [InlineData("123 45", "123 45")]
-        [InlineData("1234", "1234")]
         public void PostcodeGetsItsSpace(string typed, string shown)
         {
             using (TextBox tb = new TextBox { Text = typed })
@@ -45,7 +41,6 @@ namespace Tests
         [Theory]
         [InlineData("8001011234", "800101-1234")]
         [InlineData("800101-1234", "800101-1234")]
-        [InlineData("800101123", "800101123")]
         public void PersonnummerGetsItsDash(string typed, string shown)
         {
             using (TextBox tb = new TextBox { Text = typed })

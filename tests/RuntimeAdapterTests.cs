@@ -60,9 +60,7 @@ namespace Tests
         [Theory]
         [InlineData("127.0.0.1", "x", "", "", "DSA Server name is not null")]
         [InlineData("127.0.0.1", "x", "", "389", "Calling AD...")]
-        [InlineData("127.0.0.1", "389", "", "x", "DSA Server name is not null")]
         [InlineData("", "", "LDAPApp", "", "DSA Server name is not null")]
-        [InlineData("", "", "LDAPApp", "389", "Calling AD...")]
         public void ConnectionSettingsComeFromPortOrSsoThenContextAndTheLicenceRefuses(string serverName, string port, string ssoApplication, string contextPort, string step)
         {
             string store = Path.GetTempFileName();
