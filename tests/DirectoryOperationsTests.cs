@@ -176,27 +176,6 @@ namespace Tests
             Assert.False(Exists("cn=Dora Delete,ou=Scratch"));
         }
 
-        [Fact]
-        public void UserRenameGivesTheNewCN()
-        {
-            Run run = Execute("<User><With CN='cn=Rita Rename' OU='ou=Scratch' DC='" + Base + "'/><Operations><Rename name='Rita Renamed'/></Operations></User>");
-
-            Succeeded(run);
-            Assert.Equal("CN=Rita Renamed", run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
-            Assert.False(Exists("cn=Rita Rename,ou=Scratch"));
-            Assert.True(Exists("cn=Rita Renamed,ou=Scratch"));
-        }
-
-        [Fact]
-        public void UserMoveToPutsTheUserInTheOtherOU()
-        {
-            Run run = Execute("<User><With CN='cn=Max Move' OU='ou=Scratch' DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></User>");
-
-            Succeeded(run);
-            Assert.False(Exists("cn=Max Move,ou=Scratch"));
-            Assert.True(Exists("cn=Max Move,ou=Archive,ou=Scratch"));
-        }
-
         #endregion Users
 
         #region Groups
@@ -233,26 +212,6 @@ namespace Tests
             Assert.False(Exists("cn=Old Group,ou=Scratch"));
         }
 
-        [Fact]
-        public void GroupRenameGivesTheNewCN()
-        {
-            Run run = Execute("<Group><With CN='cn=Rename Group' OU='ou=Scratch' DC='" + Base + "'/><Operations><Rename name='Renamed Group'/></Operations></Group>");
-
-            Succeeded(run);
-            Assert.True(Exists("cn=Renamed Group,ou=Scratch"));
-            Assert.False(Exists("cn=Rename Group,ou=Scratch"));
-        }
-
-        [Fact]
-        public void GroupMoveToPutsTheGroupInTheOtherOU()
-        {
-            Run run = Execute("<Group><With CN='cn=Move Group' OU='ou=Scratch' DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></Group>");
-
-            Succeeded(run);
-            Assert.True(Exists("cn=Move Group,ou=Archive,ou=Scratch"));
-            Assert.False(Exists("cn=Move Group,ou=Scratch"));
-        }
-
         #endregion Groups
 
         #region Organizational units
@@ -277,28 +236,38 @@ namespace Tests
             Assert.False(Exists("ou=Old Unit,ou=Scratch"));
         }
 
-        [Fact]
-        public void OrganizationalUnitRenameGivesTheNewOU()
-        {
-            Run run = Execute("<OrganizationalUnit><With OU='ou=Rename Unit,ou=Scratch' DC='" + Base + "'/><Operations><Rename name='Renamed Unit'/></Operations></OrganizationalUnit>");
-
-            Succeeded(run);
-            Assert.Equal("OU=Renamed Unit", run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
-            Assert.True(Exists("ou=Renamed Unit,ou=Scratch"));
-            Assert.False(Exists("ou=Rename Unit,ou=Scratch"));
-        }
-
-        [Fact]
-        public void OrganizationalUnitMoveToPutsTheOUInTheOtherOU()
-        {
-            Run run = Execute("<OrganizationalUnit><With OU='ou=Move Unit,ou=Scratch' DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></OrganizationalUnit>");
-
-            Succeeded(run);
-            Assert.True(Exists("ou=Move Unit,ou=Archive,ou=Scratch"));
-            Assert.False(Exists("ou=Move Unit,ou=Scratch"));
-        }
-
         #endregion Organizational units
+
+        #region Rename and move (users, groups, OUs)
+
+        [Theory]
+        [InlineData("User", "CN='cn=Rita Rename' OU='ou=Scratch'", "cn=Rita Rename", "Rita Renamed", "CN=Rita Renamed")]
+        [InlineData("Group", "CN='cn=Rename Group' OU='ou=Scratch'", "cn=Rename Group", "Renamed Group", "CN=Renamed Group")]
+        [InlineData("OrganizationalUnit", "OU='ou=Rename Unit,ou=Scratch'", "ou=Rename Unit", "Renamed Unit", "OU=Renamed Unit")]
+        public void RenameGivesTheNewName(string entity, string with, string rdn, string name, string newRdn)
+        {
+            Run run = Execute("<" + entity + "><With " + with + " DC='" + Base + "'/><Operations><Rename name='" + name + "'/></Operations></" + entity + ">");
+
+            Succeeded(run);
+            Assert.Equal(newRdn, run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
+            Assert.False(Exists(rdn + ",ou=Scratch"));
+            Assert.True(Exists(newRdn + ",ou=Scratch"));
+        }
+
+        [Theory]
+        [InlineData("User", "CN='cn=Max Move' OU='ou=Scratch'", "cn=Max Move")]
+        [InlineData("Group", "CN='cn=Move Group' OU='ou=Scratch'", "cn=Move Group")]
+        [InlineData("OrganizationalUnit", "OU='ou=Move Unit,ou=Scratch'", "ou=Move Unit")]
+        public void MoveToPutsTheEntryInTheOtherOU(string entity, string with, string rdn)
+        {
+            Run run = Execute("<" + entity + "><With " + with + " DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></" + entity + ">");
+
+            Succeeded(run);
+            Assert.False(Exists(rdn + ",ou=Scratch"));
+            Assert.True(Exists(rdn + ",ou=Archive,ou=Scratch"));
+        }
+
+        #endregion Rename and move (users, groups, OUs)
 
         #region Requests that fail
 
