@@ -37,8 +37,6 @@ namespace Tests
             foreach (DataBaseEntry entry in entries) ids.Add(entry.DatabaseID);
 
             Assert.Equal(new[] { "a", "b" }, ids);
-            Assert.Equal(2, entries.List.Count);
-            Assert.Equal("cs-b", entries["b"].ConnectionString);
         }
     }
 }

@@ -117,14 +117,8 @@ namespace Tests
 					Settings.Font = font;
 					Settings.FlatStyle = FlatStyle.Flat;
 
-					foreach (Control control in new Control[] { label, linkLabel, groupBox, radioButton, statusBar, textBox })
-					{
-						Assert.Same(font, control.Font);
-					}
-					Assert.Equal(FlatStyle.Flat, label.FlatStyle);
-					Assert.Equal(FlatStyle.Flat, linkLabel.FlatStyle);
-					Assert.Equal(FlatStyle.Flat, groupBox.FlatStyle);
-					Assert.Equal(FlatStyle.Flat, radioButton.FlatStyle);
+					Assert.All(new Control[] { label, linkLabel, groupBox, radioButton, statusBar, textBox }, c => Assert.Same(font, c.Font));
+					Assert.All(new[] { label.FlatStyle, linkLabel.FlatStyle, groupBox.FlatStyle, radioButton.FlatStyle }, s => Assert.Equal(FlatStyle.Flat, s));
 					// A control with notifications off keeps what it has.
 					Assert.Same(oldFont, own.Font);
 					Assert.Equal(oldStyle, own.FlatStyle);

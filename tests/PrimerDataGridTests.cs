@@ -161,7 +161,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DataGridMethodsCountSizeAndCommit()
+		public void DataGridMethodsCountRowsAndSizeColumns()
 		{
 			DataSet ds = Orders();
 			Grid grid = OrdersGrid(ds);
