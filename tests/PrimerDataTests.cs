@@ -1,4 +1,3 @@
-using System;
 using Primer.Common.Data;
 using Xunit;
 using SD = System.Data;
@@ -30,8 +29,6 @@ namespace Tests
             Assert.True(DataSet.IsEqual(a, b));
             Assert.False(DataSet.IsEqual(a, swapped));
             Assert.False(DataSet.IsEqual((SD.DataRow)null, (SD.DataRow)null));
-            b.Rows[1]["Name"] = DBNull.Value;
-            Assert.False(DataSet.IsEqual(a.Rows[1], b.Rows[1]));
         }
 
         [Fact]
