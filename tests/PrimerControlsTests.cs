@@ -15,8 +15,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Helpers for driving WinForms controls under Mono: a shown form, and modifier keys held
-	/// down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
+	/// Helpers for driving WinForms controls under Mono: a shown form, modal dialogs closed, and
+	/// modifier keys held down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
 	/// </summary>
 	internal static class Ui
 	{
@@ -24,8 +24,8 @@ namespace Tests
 		{
 			Form form = new Form { Size = new Size(600, 400) };
 			form.Controls.AddRange(controls);
-			form.Show();
-			System.Windows.Forms.Application.DoEvents();
+			// A control that fails in showing may say so in a message box.
+			Assert.Null(Modal(() => { form.Show(); System.Windows.Forms.Application.DoEvents(); }));
 			return form;
 		}
 
