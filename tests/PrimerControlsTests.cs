@@ -15,8 +15,8 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Helpers for driving WinForms controls under Mono: a shown form, and modifier keys held
-	/// down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
+	/// Helpers for driving WinForms controls under Mono: a shown form, modal dialogs closed, and
+	/// modifier keys held down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
 	/// </summary>
 	internal static class Ui
 	{
@@ -24,8 +24,8 @@ namespace Tests
 		{
 			Form form = new Form { Size = new Size(600, 400) };
 			form.Controls.AddRange(controls);
-			form.Show();
-			System.Windows.Forms.Application.DoEvents();
+			// A control that fails in showing may say so in a message box.
+			Assert.Null(Modal(() => { form.Show(); System.Windows.Forms.Application.DoEvents(); }));
 			return form;
 		}
 
@@ -41,6 +41,33 @@ namespace Tests
 			XChangeProperty(field("DisplayHandle"), field("RootWindow"), field("_NET_ACTIVE_WINDOW"), (IntPtr)33, 32, 0, ref window, 1);
 			form.Activate();
 			System.Windows.Forms.Application.DoEvents();
+		}
+
+		/// <summary>
+		/// Runs act, which may open a modal dialog: once one shows, read (when given) sees it and
+		/// it is closed with result, so that no test waits on a dialog. Gives the dialog, or null
+		/// when none showed.
+		/// </summary>
+		public static Form Modal(Action act, DialogResult result = DialogResult.Cancel, Action<Form> read = null)
+		{
+			Form dialog = null;
+			Exception failure = null;
+			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+			{
+				timer.Tick += delegate
+				{
+					dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+					if (dialog == null) return;
+					timer.Stop();
+					try { if (read != null) read(dialog); }
+					catch (Exception e) { failure = e; }
+					dialog.DialogResult = result;
+				};
+				timer.Start();
+				act();
+			}
+			if (failure != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+			return dialog;
 		}
 
 		[DllImport("libX11")]
@@ -90,14 +117,8 @@ namespace Tests
 					Settings.Font = font;
 					Settings.FlatStyle = FlatStyle.Flat;
 
-					foreach (Control control in new Control[] { label, linkLabel, groupBox, radioButton, statusBar, textBox })
-					{
-						Assert.Same(font, control.Font);
-					}
-					Assert.Equal(FlatStyle.Flat, label.FlatStyle);
-					Assert.Equal(FlatStyle.Flat, linkLabel.FlatStyle);
-					Assert.Equal(FlatStyle.Flat, groupBox.FlatStyle);
-					Assert.Equal(FlatStyle.Flat, radioButton.FlatStyle);
+					Assert.All(new Control[] { label, linkLabel, groupBox, radioButton, statusBar, textBox }, c => Assert.Same(font, c.Font));
+					Assert.All(new[] { label.FlatStyle, linkLabel.FlatStyle, groupBox.FlatStyle, radioButton.FlatStyle }, s => Assert.Equal(FlatStyle.Flat, s));
 					// A control with notifications off keeps what it has.
 					Assert.Same(oldFont, own.Font);
 					Assert.Equal(oldStyle, own.FlatStyle);
@@ -201,8 +222,8 @@ namespace Tests
 			public void ClickOn(TreeNode node)
 			{
 				MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0);
-				OnMouseDown(e);
-				OnMouseUp(e);
+				// The tree shows its own failures in a message box.
+				Assert.Null(Ui.Modal(() => { OnMouseDown(e); OnMouseUp(e); }));
 			}
 		}
 
