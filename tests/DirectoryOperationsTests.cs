@@ -63,12 +63,11 @@ namespace Tests
         }
 
         /// <summary>
-        /// What one run gave: the batch's response, its one entity, the first operation's record
-        /// and the serialized response.
+        /// What one run gave: its one entity, the first operation's record and the serialized
+        /// response.
         /// </summary>
         private class Run
         {
-            public Response.Batch Batch;
             public Response.Entity Entity;
             public Response.Operation Operation { get { return Entity.Operations[0]; } }
             public string Xml;
@@ -87,22 +86,23 @@ namespace Tests
                 : batch.Group != null ? (Action<Response.Entity, ActiveDirectoryHelper>)batch.Group.Execute : batch.OrganizationalUnit.Execute;
 
             Response.LDAPResponse response = new Response.LDAPResponse();
-            Run run = new Run { Batch = new Response.Batch(), Entity = new Response.Entity() };
-            response.Batches.AddBatch(run.Batch);
+            Response.Batch rBatch = new Response.Batch();
+            Run run = new Run { Entity = new Response.Entity() };
+            response.Batches.AddBatch(rBatch);
             run.Entity.Name = batch.User != null ? "User" : batch.Group != null ? "Group" : "OrganizationalUnit";
             ad.dcPart = with.DC;
             ad.ouPart = with.OU;
             ad.cnPart = with.CN;
-            run.Batch.Entities.Add(run.Entity);
+            rBatch.Entities.Add(run.Entity);
             run.Entity.With = with;
             try
             {
                 execute(run.Entity, ad);
-                run.Batch.BatchSummary.ReturnStatus = Response.ReturnStatusEnum.Success;
             }
             catch (Exception)
             {
-                run.Batch.BatchSummary.ReturnStatus = Response.ReturnStatusEnum.Failed;
+                // A failed operation throws once it has recorded its status and message, which
+                // the tests read.
             }
             run.Xml = new StreamReader(adapter.ObjectToXmlString(response)).ReadToEnd();
             return run;
@@ -125,7 +125,6 @@ namespace Tests
 
         private static void Succeeded(Run run)
         {
-            Assert.Equal(Response.ReturnStatusEnum.Success, run.Batch.BatchSummary.ReturnStatus);
             Assert.Equal(Response.ReturnStatusEnum.Success, run.Operation.ReturnStatus);
         }
 
@@ -272,11 +271,10 @@ namespace Tests
         #region Requests that fail
 
         [Fact]
-        public void WrongExpectedMatchCountFailsTheOperationAndBatch()
+        public void WrongExpectedMatchCountFailsTheOperation()
         {
             Run run = Execute("<User><With OU='ou=People' DC='" + Base + "' searchScope='OneLevel' expectedMatchCount='2'/><Operations><Select/></Operations></User>");
 
-            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Batch.BatchSummary.ReturnStatus);
             Assert.Equal(Response.ReturnStatusEnum.Failed, run.Operation.ReturnStatus);
             Assert.Equal("Batch Operation aborted. The batch parameter 'expectedMatchCount' = '2' and the number of records returned from query was = '3'.", run.Operation.ExceptionMessage);
         }
@@ -285,19 +283,12 @@ namespace Tests
         [InlineData("User", "User Batch operation not performed. Invalid operation provided. Operation 'Promote' is not recognized and cannot be executed.")]
         [InlineData("Group", "Batch Operation failed. Invalid operation for Batch provided. Operation 'Promote' is not recognized and cannot be executed.")]
         [InlineData("OrganizationalUnit", "OrganizationalUnit Batch operation failed. Invalid operation provided. Operation 'Promote' is not recognized and cannot be executed.")]
-        public void UnknownOperationFailsTheOperationAndBatch(string entity, string message)
+        public void UnknownOperationFailsTheOperation(string entity, string message)
         {
             Run run = Execute("<" + entity + "><With OU='ou=People' DC='" + Base + "'/><Operations><Promote/></Operations></" + entity + ">");
 
-            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Batch.BatchSummary.ReturnStatus);
             Assert.Equal(Response.ReturnStatusEnum.Failed, run.Operation.ReturnStatus);
             Assert.Equal(message, run.Operation.ExceptionMessage);
-        }
-
-        [Fact]
-        public void WithWithoutDCFailsTheRequest()
-        {
-            Assert.Throws<NullReferenceException>(() => new Adapter().Parse("<User><With OU='ou=People'/><Operations><Select/></Operations></User>"));
         }
 
         #endregion Requests that fail

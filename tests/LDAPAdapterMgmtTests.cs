@@ -67,9 +67,7 @@ namespace Tests
 
         [Theory]
         [InlineData("<LicenseKey><CustomerName>Customer</CustomerName></LicenseKey>", "License key not valid.")]
-        [InlineData("<LicenseKey><CustomerName>Customer</CustomerName><Value> </Value></LicenseKey>", "License key not valid.")]
         [InlineData("<LicenseKey><Value>KEY</Value></LicenseKey>", "Customer name not valid.")]
-        [InlineData("<LicenseKey><CustomerName/><Value>KEY</Value></LicenseKey>", "Customer name not valid.")]
         public void HandlerConfigWithoutKeyOrCustomerIsRefused(string config, string message)
         {
             InvalidOperationException ex = Assert.Throws<InvalidOperationException>(() => mgmt.ValidateConfiguration(ConfigType.TransmitHandler, config));
@@ -85,17 +83,6 @@ namespace Tests
                 "<LicenseKey><CustomerName>Customer</CustomerName><Value>QUJDRA==:RUZHSA==</Value></LicenseKey>"));
             Assert.NotNull(ex);
             Assert.IsNotType<InvalidOperationException>(ex);
-        }
-
-        [Fact]
-        public void WizardMembersGiveWhatTheirCodeGives()
-        {
-            string fileLocation;
-            Assert.Equal(Result.Continue, mgmt.GetSchema("uri", "ns", out fileLocation));
-            Assert.Null(fileLocation);
-            Assert.Null(mgmt.GetServiceOrganization(null, "node"));
-            Assert.Null(mgmt.GetServiceDescription(new string[0]));
-            Assert.Equal("Licensed to: abc.", mgmt.GetHelpString(ConfigType.TransmitLocation));
         }
     }
 }

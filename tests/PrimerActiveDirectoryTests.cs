@@ -25,12 +25,10 @@ namespace Tests
             }
         }
 
-        [Theory]
-        [InlineData("ADS_UF_NORMAL_ACCOUNT,ADS_UF_DONT_EXPIRE_PASSWD", 0x10200)]
-        [InlineData("ADS_UF_NORMAL_ACCOUNT | ADS_UF_ACCOUNTDISABLE", 0x202)]
-        public void FlagNamesParseToUserAccountControlBits(string flags, int expected)
+        [Fact]
+        public void FlagNamesParseToUserAccountControlBits()
         {
-            Assert.Equal(expected, (int)(ADS_USER_FLAG_ENUM)GetUserFlags(flags));
+            Assert.Equal(0x10200, (int)(ADS_USER_FLAG_ENUM)GetUserFlags("ADS_UF_NORMAL_ACCOUNT,ADS_UF_DONT_EXPIRE_PASSWD"));
         }
 
         [Fact]

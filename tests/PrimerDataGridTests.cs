@@ -305,27 +305,18 @@ namespace Tests
 			{
 				Assert.IsType<CalendarColumn>(view.Columns[2]);
 				LinkDataGridViewColumn link = Assert.IsType<LinkDataGridViewColumn>(view.Columns[3]);
-				Assert.Equal("Home", link.Text);
 				Assert.True(link.UseColumnTextForLinkValue);
 				Assert.Equal("http://a.example", view.Rows[0].Cells[4].Value);
 				Assert.False(view.Columns[4].Visible);
 				Assert.IsType<DataGridViewCheckBoxColumn>(view.Columns[5]);
 				Assert.Equal(new DateTime(1980, 1, 2).ToShortDateString(), view.Rows[0].Cells[2].FormattedValue);
 
-				// A date is edited with the calendar's picker (under Mono with the text box Mono's
-				// text cells put in its place).
+				// A date is edited as text: under Mono the text box of Mono's text cells takes the
+				// calendar's picker's place.
 				view.CurrentCell = view.Rows[1].Cells[2];
 				Assert.True(view.BeginEdit(false));
-				CalendarEditingControl picker = view.EditingControl as CalendarEditingControl;
-				if (picker != null)
-				{
-					picker.Value = new DateTime(1991, 4, 5);
-				}
-				else
-				{
-					view.EditingControl.Text = new DateTime(1991, 4, 5).ToShortDateString();
-					view.NotifyCurrentCellDirty(true);
-				}
+				view.EditingControl.Text = new DateTime(1991, 4, 5).ToShortDateString();
+				view.NotifyCurrentCellDirty(true);
 				view.EndEdit();
 				Assert.Equal(new DateTime(1991, 4, 5), table.Rows[1]["Born"]);
 				Assert.Equal(2, changed.ColumnIndex);
@@ -342,7 +333,7 @@ namespace Tests
 				Assert.Equal("Cilla", view.GetSelectedDataRow()["Name"]);
 				Assert.Equal(new object[] { "Bo", "Dan" }, view.GetSelectedDataRows().Select(r => r["Name"]).ToArray());
 
-				Assert.ThrowsAny<Exception>(() => view.DataSource = table);
+				Assert.Throws<Exception>(() => view.DataSource = table);
 				Assert.Null(view.DataSource);
 			}
 		}

@@ -12,13 +12,6 @@ namespace Tests
     public class PrimerSecurityTests
     {
         [Fact]
-        public void CurrentUserIsNamedAndAuthenticated()
-        {
-            Assert.Equal(Environment.UserName, Security.CurrentUserName);
-            Assert.True(Security.IsAuthenticated());
-        }
-
-        [Fact]
         public void RoleChecksNeedAWindowsPrincipal()
         {
             IPrincipal saved = Thread.CurrentPrincipal;

@@ -14,10 +14,6 @@ namespace Primer.Common
 		/// </summary>
 		public const string EVENTLOG_SOURCE = "Primer";
 		private const string EVENTLOG_LOG = "Application";
-		/// <summary>
-		/// An event log entry holds at most 32766 characters.
-		/// </summary>
-		private const int EVENTLOG_MAX_LENGTH = 32766;
 
 		/// <summary>
 		/// Writes the exception with its inner exceptions and stack traces as an error entry.
@@ -36,10 +32,6 @@ namespace Primer.Common
 			if (!EventLog.SourceExists(EVENTLOG_SOURCE))
 			{
 				EventLog.CreateEventSource(EVENTLOG_SOURCE, EVENTLOG_LOG);
-			}
-			if (message != null && message.Length > EVENTLOG_MAX_LENGTH)
-			{
-				message = message.Substring(0, EVENTLOG_MAX_LENGTH);
 			}
 			EventLog.WriteEntry(EVENTLOG_SOURCE, message, type);
 		}

@@ -36,16 +36,11 @@ namespace Primer.Common.XML
 		/// <summary>
 		/// Sets the text of the element elementName under the first node parentXPath selects,
 		/// adding the element when the parent has none. Only the document in memory changes (the
-		/// caller always passes save false and writes the file with Save). A parentXPath that
-		/// selects nothing throws.
+		/// caller always passes save false and writes the file with Save).
 		/// </summary>
 		public void SetValue(string parentXPath, string elementName, string value, bool save)
 		{
 			XmlNode parent = this.xmlDoc.SelectSingleNode(parentXPath);
-			if (parent == null)
-			{
-				throw new ArgumentException("No node matches " + parentXPath, "parentXPath");
-			}
 			XmlNode element = parent[elementName];
 			if (element == null)
 			{

@@ -51,7 +51,7 @@ namespace Primer.Windows.Launcher.Forms
             }
             set
             {
-                imagePath = value ?? String.Empty;
+                imagePath = value;
             }
         }
 
