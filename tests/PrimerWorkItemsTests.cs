@@ -87,13 +87,54 @@ namespace Tests
 			}
 			finally
 			{
+				StopAndRemove(others.Concat(new[] { exclusive }).ToArray());
+			}
+		}
+
+		/// <summary>
+		/// Adds the items to the controller and starts them all.
+		/// </summary>
+		private static WorkItemController StartAll(params CountingItem[] items)
+		{
+			WorkItemController controller = WorkItemController.Instance;
+			foreach (CountingItem item in items)
+			{
+				controller.AddWorkItem(item);
+			}
+			controller.StartAll();
+			return controller;
+		}
+
+		/// <summary>
+		/// Stops all and removes the items, leaving the controller without counts for the next test.
+		/// </summary>
+		private static void StopAndRemove(params CountingItem[] items)
+		{
+			WorkItemController controller = WorkItemController.Instance;
+			controller.StopAll();
+			foreach (CountingItem item in items)
+			{
+				controller.RemoveWorkItem(item);
+			}
+			controller.PauseEvent = null;
+			controller.StopEvent = null;
+		}
+
+		[Fact]
+		public void ItemStoppedAloneIsNotStoppedAgainByStopAll()
+		{
+			CountingItem[] items = { new CountingItem("first", 60000), new CountingItem("second", 60000), new CountingItem("third", 60000) };
+			WorkItemController controller = StartAll(items);
+			try
+			{
+				items[0].Stop();
 				controller.StopAll();
-				foreach (CountingItem item in others.Concat(new[] { exclusive }))
-				{
-					controller.RemoveWorkItem(item);
-				}
-				controller.PauseEvent = null;
-				controller.StopEvent = null;
+				Assert.True(controller.StopEvent.IsSet);
+				Assert.True(items.All(i => i.IsStopped));
+			}
+			finally
+			{
+				StopAndRemove(items);
 			}
 		}
 	}

@@ -122,14 +122,14 @@ namespace Primer.Windows.Services.WorkItems.Base
             Timer.Enabled = false;
             Timer.Stop();
 
-            // Only an idle item signals StopEvent here. Unlike StopService, this path does not set
-            // IsStopped, so a later StopAll can signal the same item a second time.
+            // Only an idle item signals StopEvent here.
             if (!IsRunning)
             {
                 Trace.WriteLine(string.Format("{0} has stopped.", WorkItemName));
 
                 // Signal that we are stopped if we are done with our task.
                 workItemController.StopEvent.Signal();
+                IsStopped = true;
             }
         }
 
