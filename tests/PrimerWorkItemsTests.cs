@@ -92,6 +92,24 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// Stays inside Run, from its first tick, until let go.
+		/// </summary>
+		private class BusyItem : CountingItem
+		{
+			public readonly ManualResetEventSlim Go = new ManualResetEventSlim();
+
+			public BusyItem(string name) : base(name, 50)
+			{
+			}
+
+			public override void Run()
+			{
+				base.Run();
+				Go.Wait();
+			}
+		}
+
+		/// <summary>
 		/// Adds the items to the controller and starts them all.
 		/// </summary>
 		private static WorkItemController StartAll(params CountingItem[] items)
@@ -135,6 +153,32 @@ namespace Tests
 			finally
 			{
 				StopAndRemove(items);
+			}
+		}
+
+		[Fact]
+		public void ItemPausedTwiceIsCountedOnce()
+		{
+			CountingItem exclusive = new CountingItem("exclusive", 60000);
+			CountingItem twice = new CountingItem("twice", 60000);
+			BusyItem busy = new BusyItem("busy");
+			WorkItemController controller = StartAll(exclusive, twice, busy);
+			try
+			{
+				Assert.True(SpinWait.SpinUntil(() => busy.IsRunning, 5000));
+				twice.Pause();
+				System.Threading.Tasks.Task pausing = System.Threading.Tasks.Task.Run(() => controller.PauseAllExcept(exclusive));
+				// Waits for the busy item, which pauses once its Run is done.
+				Assert.False(pausing.Wait(500));
+				busy.Go.Set();
+				Assert.True(SpinWait.SpinUntil(() => !busy.IsRunning, 5000));
+				busy.Pause();
+				Assert.True(pausing.Wait(5000));
+			}
+			finally
+			{
+				busy.Go.Set();
+				StopAndRemove(exclusive, twice, busy);
 			}
 		}
 	}

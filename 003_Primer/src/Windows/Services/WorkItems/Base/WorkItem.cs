@@ -169,7 +169,7 @@ namespace Primer.Windows.Services.WorkItems.Base
                     Trace.WriteLine(string.Format("{0} has paused.", WorkItemName));
                     // CountdownEvent.Signal throws InvalidOperationException at zero, so the count
                     // is checked first. A second Pause in the same round only logs.
-                    if (workItemController.PauseEvent.CurrentCount > 0)
+                    if (!Signaled && workItemController.PauseEvent.CurrentCount > 0)
                     {
                         workItemController.PauseEvent.Signal();
                         Signaled = true;
