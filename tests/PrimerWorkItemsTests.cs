@@ -181,5 +181,24 @@ namespace Tests
 				StopAndRemove(exclusive, twice, busy);
 			}
 		}
+
+		[Fact]
+		public void RemovedItemTakesNoPartInStopAll()
+		{
+			CountingItem removed = new CountingItem("removed", 60000);
+			CountingItem[] kept = { new CountingItem("second", 60000), new CountingItem("third", 60000) };
+			WorkItemController controller = StartAll(kept.Concat(new[] { removed }).ToArray());
+			try
+			{
+				controller.RemoveWorkItem(removed);
+				controller.StopAll();
+				Assert.True(controller.StopEvent.IsSet);
+				Assert.True(kept.All(i => i.IsStopped) && !removed.IsStopped);
+			}
+			finally
+			{
+				StopAndRemove(kept);
+			}
+		}
 	}
 }

@@ -133,6 +133,7 @@ namespace Primer.Windows.Services.WorkItems
                 workItem.workItemController.StopEvent.Signal();
 
             workItems.Remove(workItem);
+            Stopping -= workItem.StopService;
         }
 
         /// <summary>

@@ -89,8 +89,7 @@ namespace Primer.Windows.Services.WorkItems.Base
             Timer.Elapsed += OnTimer_Elapsed;
             Timer.Interval = interval;
 
-            // Each item adds itself to the singleton's Stopping event and is never removed, so an
-            // item stays referenced by the controller even after RemoveWorkItem.
+            // Each item adds itself to the singleton's Stopping event; RemoveWorkItem takes it off.
             workItemController.Stopping += StopService;
         }
 
