@@ -91,6 +91,26 @@ namespace Tests
         }
 
         [Fact]
+        public void DisposedManagementFormIsReplacedForAnUnhandledException()
+        {
+            PrimerExceptionForm saved = ExceptionManagement.ExceptionManagementForm;
+            try
+            {
+                ExceptionManagement.ExceptionManagementForm = new PrimerExceptionForm();
+                ExceptionManagement.ExceptionManagementForm.Dispose();
+                string[] shown = ShowAndRead(() => ExceptionManagement.CurrentDomain_UnhandledException(this,
+                    new UnhandledExceptionEventArgs(new InvalidOperationException("Saving order 4711 failed"), false)));
+
+                Assert.Contains("Description = Saving order 4711 failed", shown[1]);
+            }
+            finally
+            {
+                ExceptionManagement.ExceptionManagementForm.Dispose();
+                ExceptionManagement.ExceptionManagementForm = saved;
+            }
+        }
+
+        [Fact]
         public void ShowOldErrorSplitsMessageAndDetails()
         {
             string[] shown = ShowAndRead(() => ExceptionMethods.ShowOldError("Bad OLDDETAILS:server said no"));

@@ -48,13 +48,11 @@ namespace Primer.Exceptions
         {
             try
             {
-                // A disposed form is cleared so it is not used again, but nothing creates a new
-                // one. ShowException then dereferences null, and the catch below shows a
-                // MessageBox.
+                // A disposed form is replaced by a new one so it is not used again.
                 if (_primerExceptionForm != null &&
                        _primerExceptionForm.IsDisposed)
                 {
-                    _primerExceptionForm = null;
+                    _primerExceptionForm = new PrimerExceptionForm();
                 }
                 // The cast assumes ExceptionObject is an Exception. A non-CLS throw object would
                 // fail the cast and end up in the fallback box.
@@ -80,7 +78,7 @@ namespace Primer.Exceptions
                 if (_primerExceptionForm != null &&
                     _primerExceptionForm.IsDisposed)
                 {
-                    _primerExceptionForm = null;
+                    _primerExceptionForm = new PrimerExceptionForm();
                 }
                 ExceptionManagement.ShowException(Phrases.Dialogs.UNHANDLED_EXCEPTION.Text(), e.Exception);
             }
