@@ -37,23 +37,17 @@ namespace Tests
         public void TranslationWrittenToXmlAndReadBackIsShown()
         {
             string file = Path.GetTempFileName();
-            DataSet defaults = PhraseBase.PhraseDataSet;
             try
             {
                 Phrases.Buttons.BTN_OK.WriteToXML(file);
                 File.WriteAllText(file, File.ReadAllText(file).Replace(">&amp;Cancel<", ">&amp;Avbryt<"));
                 Phrases.Buttons.BTN_OK.ReadFromXML(file);
-                DataSet translation = PhraseBase.PhraseDataSet;
-                PhraseBase.PhraseDataSet = defaults;
-
-                PhraseBase.LanguageDataSet = translation;
 
                 Assert.Equal("&Avbryt", Phrases.Buttons.BTN_CANCEL.Text());
                 Assert.Equal("&Cancel", Phrases.Buttons.BTN_CANCEL.DefaultPhrase());
             }
             finally
             {
-                PhraseBase.PhraseDataSet = defaults;
                 DataSet original = new DataSet();
                 original.Tables.Add(PhraseBase.DefaultPhrasesDataTable.Copy());
                 PhraseBase.LanguageDataSet = original;

@@ -93,9 +93,8 @@ namespace Primer.Common.Globalization.Language
             DataSet ds = new DataSet();
             ds.ReadXml(xtr, XmlReadMode.ReadSchema);
             xtr.Close();
-            // Swaps in a new set; DataViews of existing Phrase objects still point at the old
-            // table.
-            _dsPhrases = ds;
+            // Merged as LanguageDataSet does, so the DataViews of existing Phrase objects see it.
+            LanguageDataSet = ds;
         }
         #endregion
     }
