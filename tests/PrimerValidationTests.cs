@@ -55,6 +55,7 @@ namespace Tests
         [InlineData("800101", '-', false)]
         [InlineData("800101-", '-', true)]
         [InlineData("800101", 'x', true)]
+        [InlineData("800101", ':', true)]
         [InlineData("800101", '\b', false)]
         public void PersonnummerTakesDigitsAndOneDash(string text, char key, bool refused)
         {

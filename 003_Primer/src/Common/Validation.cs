@@ -83,7 +83,7 @@ namespace Primer.Common
 				if(tb.Text.Split(Convert.ToChar("-")).Length > 1)
 					e.Handled = true;
 			}
-			else if (e.KeyChar >= 48 && e.KeyChar <= 58 || e.KeyChar == '-' || e.KeyChar == 8)
+			else if (e.KeyChar >= 48 && e.KeyChar <= 57 || e.KeyChar == '-' || e.KeyChar == 8)
 				e.Handled = false;
 			else
 				e.Handled = true;
