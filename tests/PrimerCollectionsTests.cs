@@ -26,6 +26,28 @@ namespace Tests
             Assert.Equal("2", back["b"]);
         }
 
+        /// <summary>The hashtable as a member, with a member after it.</summary>
+        public class Holder
+        {
+            public SerializableHashtable Table = new SerializableHashtable();
+            public int After;
+        }
+
+        [Fact]
+        public void SerializableHashtableAsAMemberLeavesTheNextMemberToBeRead()
+        {
+            Holder holder = new Holder { After = 7 };
+            holder.Table.Add("a", "1");
+            XmlSerializer serializer = new XmlSerializer(typeof(Holder));
+            StringWriter xml = new StringWriter();
+
+            serializer.Serialize(xml, holder);
+            Holder back = (Holder)serializer.Deserialize(new StringReader(xml.ToString()));
+
+            Assert.Equal("1", back.Table["a"]);
+            Assert.Equal(7, back.After);
+        }
+
         [Fact]
         public void CollectionBaseEnumeratesValuesInKeyOrder()
         {

@@ -15,7 +15,7 @@ namespace Primer.Common.Collections
         public void ReadXml(XmlReader reader)
         {
             // Skips the wrapper element the serializer leaves the reader on before the dictionary
-            // element.
+            // element; its end tag is read after the dictionary's.
             reader.Read();
             reader.ReadStartElement("dictionary");
             while (reader.NodeType != XmlNodeType.EndElement)
@@ -29,6 +29,7 @@ namespace Primer.Common.Collections
                 // key throws ArgumentException.
                 this.Add(key, value);
             }
+            reader.ReadEndElement();
             reader.ReadEndElement();
         }
 
