@@ -13,10 +13,14 @@ namespace Tests
     public abstract class PrimerTestPluginBase : IPrimerTestPlugin { }
     public class PrimerTestPlugin : PrimerTestPluginBase { }
 
-    /// <summary>The only ICloneable of this assembly: the plugin found in a folder.</summary>
-    public class PrimerTestCloneablePlugin : ICloneable
+    /// <summary>The only ICloneables of this assembly: an abstract one and the plugin found in a folder.</summary>
+    public abstract class PrimerTestCloneablePluginBase : ICloneable
     {
-        public object Clone() { return new PrimerTestCloneablePlugin(); }
+        public abstract object Clone();
+    }
+    public class PrimerTestCloneablePlugin : PrimerTestCloneablePluginBase
+    {
+        public override object Clone() { return new PrimerTestCloneablePlugin(); }
     }
 
     /// <summary>A remoting service of this assembly, with a long, delimited name.</summary>
@@ -32,7 +36,7 @@ namespace Tests
         }
 
         [Fact]
-        public void PluginsAreFoundInTheAssembliesOfAFolder()
+        public void PluginsAreFoundInTheAssembliesOfAFolderLeavingOutAbstractOnes()
         {
             string folder = Path.Combine(Path.GetTempPath(), "primer-plugins-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

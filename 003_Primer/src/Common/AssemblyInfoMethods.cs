@@ -416,7 +416,7 @@ namespace Primer.Common
 			foreach(string assembly in assemblies)
 			{
 				Type type = typeof(T);
-				foreach(Type gType in System.Reflection.Assembly.LoadFile(assembly).GetTypes().Where(p => type.IsAssignableFrom(p)))
+				foreach(Type gType in System.Reflection.Assembly.LoadFile(assembly).GetTypes().Where(p => type.IsAssignableFrom(p) && ! p.IsAbstract))
 				{
 					T o = (T)Activator.CreateInstance(gType);
 					objectList.Add(o);
