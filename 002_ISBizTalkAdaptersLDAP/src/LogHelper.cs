@@ -7,7 +7,7 @@ namespace IS.BizTalk.Adapters.LDAP
     /// </summary>
     public static class LogHelper
     {
-        public const string EVENTSOURCE = "IS.BizTalk.Adapters.LDAP";
+        public const string EVENTSOURCE = Primer.Common.Log.EVENTLOG_SOURCE;
         private const string EVENTLOG = "Application";
 
         public static void CreateEventSource()
