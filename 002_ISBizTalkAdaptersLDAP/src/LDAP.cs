@@ -197,7 +197,7 @@ namespace IS.BizTalk.Adapters.LDAP
                     Response.Batch rBatch = new Response.Batch();
                     rBatch.BatchSummary.PartialExecution = false;
                     rBatch.guid = batch.guid;
-                    rBatch.index = batchIndex;
+                    rBatch.index = batchIndex++;
                     // The batch is added to the response before it runs, so a batch that throws
                     // still shows up with its index, status and duration.
                     response.Batches.AddBatch(rBatch);
@@ -282,9 +282,6 @@ namespace IS.BizTalk.Adapters.LDAP
                         Trace.WriteLine(string.Format("Stop batchloop stopwatch {0} ms",stopWatch.ElapsedMilliseconds));
                         outerStopwatch.Stop();
                         rBatch.BatchSummary.ExecutionDuration = outerStopwatch.ElapsedMilliseconds;
-                        // The index only advances on success, so after a tolerated failure the
-                        // next batch reuses the same index.
-                        batchIndex++;
                         // An entity's Execute may already have set a status such as Warning or
                         // Failed; only an untouched NotExecuted is promoted to Success.
                         if ( rBatch.BatchSummary.ReturnStatus == Response.ReturnStatusEnum.NotExecuted )
