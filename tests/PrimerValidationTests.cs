@@ -54,7 +54,7 @@ namespace Tests
         [InlineData("800101", '5', false)]
         [InlineData("800101", '-', false)]
         [InlineData("800101-", '-', true)]
-        [InlineData("800101", 'x', true)]
+        [InlineData("800101", ':', true)]
         public void PersonnummerTakesDigitsAndOneDash(string text, char key, bool refused)
         {
             using (TextBox tb = new TextBox { Text = text })

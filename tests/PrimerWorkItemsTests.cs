@@ -87,13 +87,117 @@ namespace Tests
 			}
 			finally
 			{
+				StopAndRemove(others.Concat(new[] { exclusive }).ToArray());
+			}
+		}
+
+		/// <summary>
+		/// Stays inside Run, from its first tick, until let go.
+		/// </summary>
+		private class BusyItem : CountingItem
+		{
+			public readonly ManualResetEventSlim Go = new ManualResetEventSlim();
+
+			public BusyItem(string name) : base(name, 50)
+			{
+			}
+
+			public override void Run()
+			{
+				base.Run();
+				Go.Wait();
+			}
+		}
+
+		/// <summary>
+		/// Adds the items to the controller and starts them all.
+		/// </summary>
+		private static WorkItemController StartAll(params CountingItem[] items)
+		{
+			WorkItemController controller = WorkItemController.Instance;
+			foreach (CountingItem item in items)
+			{
+				controller.AddWorkItem(item);
+			}
+			controller.StartAll();
+			return controller;
+		}
+
+		/// <summary>
+		/// Stops all and removes the items, leaving the controller without counts for the next test.
+		/// </summary>
+		private static void StopAndRemove(params CountingItem[] items)
+		{
+			WorkItemController controller = WorkItemController.Instance;
+			controller.StopAll();
+			foreach (CountingItem item in items)
+			{
+				controller.RemoveWorkItem(item);
+			}
+			controller.PauseEvent = null;
+			controller.StopEvent = null;
+		}
+
+		[Fact]
+		public void ItemStoppedAloneIsNotStoppedAgainByStopAll()
+		{
+			CountingItem[] items = { new CountingItem("first", 60000), new CountingItem("second", 60000), new CountingItem("third", 60000) };
+			WorkItemController controller = StartAll(items);
+			try
+			{
+				items[0].Stop();
 				controller.StopAll();
-				foreach (CountingItem item in others.Concat(new[] { exclusive }))
-				{
-					controller.RemoveWorkItem(item);
-				}
-				controller.PauseEvent = null;
-				controller.StopEvent = null;
+				Assert.True(controller.StopEvent.IsSet);
+				Assert.True(items.All(i => i.IsStopped));
+			}
+			finally
+			{
+				StopAndRemove(items);
+			}
+		}
+
+		[Fact]
+		public void ItemPausedTwiceIsCountedOnce()
+		{
+			CountingItem exclusive = new CountingItem("exclusive", 60000);
+			CountingItem twice = new CountingItem("twice", 60000);
+			BusyItem busy = new BusyItem("busy");
+			WorkItemController controller = StartAll(exclusive, twice, busy);
+			try
+			{
+				Assert.True(SpinWait.SpinUntil(() => busy.IsRunning, 5000));
+				twice.Pause();
+				System.Threading.Tasks.Task pausing = System.Threading.Tasks.Task.Run(() => controller.PauseAllExcept(exclusive));
+				// Waits for the busy item, which pauses once its Run is done.
+				Assert.False(pausing.Wait(500));
+				busy.Go.Set();
+				Assert.True(SpinWait.SpinUntil(() => !busy.IsRunning, 5000));
+				busy.Pause();
+				Assert.True(pausing.Wait(5000));
+			}
+			finally
+			{
+				busy.Go.Set();
+				StopAndRemove(exclusive, twice, busy);
+			}
+		}
+
+		[Fact]
+		public void RemovedItemTakesNoPartInStopAll()
+		{
+			CountingItem removed = new CountingItem("removed", 60000);
+			CountingItem[] kept = { new CountingItem("second", 60000), new CountingItem("third", 60000) };
+			WorkItemController controller = StartAll(kept.Concat(new[] { removed }).ToArray());
+			try
+			{
+				controller.RemoveWorkItem(removed);
+				controller.StopAll();
+				Assert.True(controller.StopEvent.IsSet);
+				Assert.True(kept.All(i => i.IsStopped) && !removed.IsStopped);
+			}
+			finally
+			{
+				StopAndRemove(kept);
 			}
 		}
 	}

@@ -89,8 +89,7 @@ namespace Primer.Windows.Services.WorkItems.Base
             Timer.Elapsed += OnTimer_Elapsed;
             Timer.Interval = interval;
 
-            // Each item adds itself to the singleton's Stopping event and is never removed, so an
-            // item stays referenced by the controller even after RemoveWorkItem.
+            // Each item adds itself to the singleton's Stopping event; RemoveWorkItem takes it off.
             workItemController.Stopping += StopService;
         }
 
@@ -122,14 +121,14 @@ namespace Primer.Windows.Services.WorkItems.Base
             Timer.Enabled = false;
             Timer.Stop();
 
-            // Only an idle item signals StopEvent here. Unlike StopService, this path does not set
-            // IsStopped, so a later StopAll can signal the same item a second time.
+            // Only an idle item signals StopEvent here.
             if (!IsRunning)
             {
                 Trace.WriteLine(string.Format("{0} has stopped.", WorkItemName));
 
                 // Signal that we are stopped if we are done with our task.
                 workItemController.StopEvent.Signal();
+                IsStopped = true;
             }
         }
 
@@ -169,7 +168,7 @@ namespace Primer.Windows.Services.WorkItems.Base
                     Trace.WriteLine(string.Format("{0} has paused.", WorkItemName));
                     // CountdownEvent.Signal throws InvalidOperationException at zero, so the count
                     // is checked first. A second Pause in the same round only logs.
-                    if (workItemController.PauseEvent.CurrentCount > 0)
+                    if (!Signaled && workItemController.PauseEvent.CurrentCount > 0)
                     {
                         workItemController.PauseEvent.Signal();
                         Signaled = true;
