@@ -136,6 +136,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ShellOpensInTheWindowStateOfLauncherXml()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Launcher.xml"), File.ReadAllText("Launcher.xml").Replace(">Normal<", ">Maximized<"));
+            Environment.CurrentDirectory = folder;
+            try {
+                LauncherBaseForm maximized = PrimerLauncher.Program.OpenShell(new ExampleLauncher(new string[0]) { QuitApplicationDialog = false });
+                // Under Xvfb no window manager maximizes the window, so what the shell asks of one is checked.
+                Assert.True(Ui.AsksForState("_NET_WM_STATE_MAXIMIZED_HORZ", () => { maximized.Show(); Pump(400); }));
+                maximized.Close();
+            }
+            finally {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void PagesGoIntoNewOrExistingLeavesAndAreSelectedRetitledAndRemoved()
         {
             UserControl a = new UserControl(), b = new UserControl(), c = new UserControl();

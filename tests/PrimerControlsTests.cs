@@ -15,8 +15,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Helpers for driving WinForms controls under Mono: a shown form, modal dialogs closed, and
-	/// modifier keys held down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
+	/// Helpers for driving WinForms controls under Mono: a shown form, modal dialogs closed, the
+	/// window manager's part where Xvfb has none, and modifier keys held down (Mono reads
+	/// Control.ModifierKeys from its X11 keyboard state table).
 	/// </summary>
 	internal static class Ui
 	{
@@ -70,8 +71,63 @@ namespace Tests
 			return dialog;
 		}
 
+		/// <summary>
+		/// Runs act and tells whether a window asked the window manager to add the given state,
+		/// as a window manager hears it: a _NET_WM_STATE message to the root window.
+		/// </summary>
+		public static bool AsksForState(string state, Action act)
+		{
+			IntPtr display = XOpenDisplay(IntPtr.Zero);
+			try
+			{
+				// SubstructureNotifyMask: the messages sent to the root window for its manager.
+				XSelectInput(display, XDefaultRootWindow(display), (IntPtr)0x80000);
+				XFlush(display);
+				act();
+				IntPtr message = XInternAtom(display, "_NET_WM_STATE", false), asked = XInternAtom(display, state, false);
+				// A client message: type, serial, send_event, display, window, message type, format,
+				// then the action (1 adds) and up to two states.
+				IntPtr[] e = new IntPtr[24];
+				bool found = false;
+				while (XPending(display) > 0)
+				{
+					XNextEvent(display, e);
+					found |= (int)(long)e[0] == 33 && e[5] == message && e[7] == (IntPtr)1 && (e[8] == asked || e[9] == asked);
+				}
+				return found;
+			}
+			finally
+			{
+				XCloseDisplay(display);
+			}
+		}
+
 		[DllImport("libX11")]
 		private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
+
+		[DllImport("libX11")]
+		private static extern IntPtr XOpenDisplay(IntPtr name);
+
+		[DllImport("libX11")]
+		private static extern int XCloseDisplay(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern IntPtr XDefaultRootWindow(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern int XSelectInput(IntPtr display, IntPtr window, IntPtr mask);
+
+		[DllImport("libX11")]
+		private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+
+		[DllImport("libX11")]
+		private static extern int XFlush(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern int XPending(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern int XNextEvent(IntPtr display, IntPtr[] e);
 
 		public static IDisposable Hold(Keys modifier)
 		{

@@ -713,6 +713,7 @@ namespace Primer.Windows.Launcher.Forms {
           System.Windows.Forms.Cursor.Current = Cursors.Default;
           this.Visible = true;
           this.Opacity = 100;
+          showMainFormTimer.Enabled = true;
         }
       }
       catch (Exception exc) {
