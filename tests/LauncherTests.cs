@@ -260,6 +260,25 @@ namespace Tests
         }
 
         [Fact]
+        public void AClosedDockablePageShowsAgainFromItsViewMenuEntry()
+        {
+            UserControl uc = new UserControl();
+            gui.DockablePages.Add(uc, "Tasks", PageAddPositionEnum.Left, null, 0, false, true, false);
+            WindowContentTabbed window = (WindowContentTabbed) form.DockingManager.Contents[0].ParentWindowContent;
+            ContextMenuStrip menu = window.TabControl.ContextMenuStrip;
+            menu.Show(window, Point.Empty);
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Close").PerformClick();
+            menu.Close();
+            Pump(50);
+            Assert.False(window.Visible);
+
+            Entry(Labels.MNU_VIEW.Text(), "Tasks").PerformClick();
+            Pump(50);
+            Assert.True(window.Visible);
+            Assert.True(uc.Visible);
+        }
+
+        [Fact]
         public void MenusAreAddedRetitledCheckedHiddenAndRemovedAndTheirClicksReachTheHandlers()
         {
             List<object> clicks = new List<object>();

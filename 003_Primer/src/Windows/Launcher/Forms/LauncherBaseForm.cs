@@ -546,6 +546,7 @@ namespace Primer.Windows.Launcher.Forms {
       c.CloseButton = closeButtonVisible; 
       if (c.CloseButton) {
         var menuItem = new MenuItem(title);
+        menuItem.UserControl = uc;
         this.AddMenu(menuItem, new EventHandler(this.OnCustomTabbedPageMenu_Click), Application.Launcher.GUI.Menu.DefaultMenuItems.View, imageList, imageIndex);
         this.SetMenuIsVisible(menuItem, true);
       }
@@ -868,6 +869,7 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
     private void OnCustomTabbedPageMenu_Click(object sender, EventArgs e) {
+      this.BringToFrontDockedUserControl(mainMenuCollection.FWMenuItem(sender as MenuCommand).UserControl);
     }
 
     #region Windows/DLL-functions
