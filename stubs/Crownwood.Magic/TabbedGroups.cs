@@ -102,6 +102,15 @@ namespace Crownwood.Magic.Controls
                 tabControl.Leaf.Owner.ActiveLeaf = tabControl.Leaf;
             }
         }
+
+        /// <summary>
+        /// Shows the page in front of the other pages of its leaf, as its selected tab; the tabs
+        /// keep their order.
+        /// </summary>
+        public new void BringToFront()
+        {
+            Selected = true;
+        }
     }
 
     /// <summary>
