@@ -273,6 +273,23 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void NumericTextBoxRaisesTextChangedAsItIsTyped()
+		{
+			NumericTextBox box = new NumericTextBox();
+			int changes = 0;
+			box.TextChanged += (sender, e) => changes++;
+			using (Form form = Ui.Show(box))
+			{
+				Ui.Activate(form);
+				box.Focus();
+				SendKeys.SendWait("123");
+				Assert.Equal("123", box.Text);
+				Assert.Equal(3, changes);
+				Assert.True(box.IsDirty);
+			}
+		}
+
 		private class Tree : MultiSelectTreeview
 		{
 			public void ClickOn(TreeNode node)

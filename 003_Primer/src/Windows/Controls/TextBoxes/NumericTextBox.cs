@@ -78,7 +78,8 @@ namespace Primer.Windows.Controls.TextBoxes
 		protected override void OnTextChanged(EventArgs e)
 		{
 			// Strips pasted or assigned text, so "12-3a4" becomes "1234". The reassignment
-			// re-enters this method, which then finds nothing to change.
+			// re-enters this method, which then finds nothing to change. The event is passed on
+			// after, so its subscribers see the digits only.
 			StringBuilder sb = new StringBuilder();
 
 			string test = Text;
@@ -97,6 +98,7 @@ namespace Primer.Windows.Controls.TextBoxes
 			{
 				Text = sb.ToString();
 			}
+			base.OnTextChanged(e);
 		}
 		#endregion
 
