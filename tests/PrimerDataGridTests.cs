@@ -74,7 +74,7 @@ namespace Tests
 			Grid grid = new Grid { Dock = DockStyle.Fill, AnchorLastColumn = true, CountInCaption = true, Caption = "Orders" };
 			DataGridTableStyle style = DataGridMethods.StandardDataGridTableStyle("Orders", true, true);
 			DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Id", "Id", "", true);
-			DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Name", "Name", "", false);
+			DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Name", "Name", "n/a", false);
 			style.GridColumnStyles.Add(new BooleanColumn("Done", "Done"));
 			style.GridColumnStyles.Add(new DataGridJoinBooleanColumn("VIP", "CustomerOrders", "Vip"));
 			grid.TableStyles.Add(style);
@@ -157,6 +157,19 @@ namespace Tests
 				Assert.True(grid.Key(Keys.Return));
 				System.Windows.Forms.Application.DoEvents();
 				Assert.Equal(new DataGridCell(0, 2), grid.CurrentCell);
+			}
+		}
+
+		[Fact]
+		public void AnEmptyTextCellShowsTheColumnsNullText()
+		{
+			DataSet ds = Orders();
+			ds.Tables["Orders"].Rows[1]["Name"] = DBNull.Value;
+			Grid grid = OrdersGrid(ds);
+			using (Ui.Show(grid))
+			{
+				grid.CurrentCell = new DataGridCell(1, 1);
+				Assert.Equal("n/a", ((System.Windows.Forms.DataGridTextBoxColumn)grid.TableStyles[0].GridColumnStyles[1]).TextBox.Text);
 			}
 		}
 

@@ -10,12 +10,6 @@ namespace Primer.Windows.Controls.DataGrid.ColumnStyles
 	public class DataGridTextBoxColumn : System.Windows.Forms.DataGridTextBoxColumn
 	{
 		/// <summary>
-		/// Stored only in this class and never passed to the base column, so the NullText the grid
-		/// itself draws with is not set by this property.
-		/// </summary>
-		private string _NullText;
-
-		/// <summary>
 		/// Hides the inherited KeyDown event; handlers attached through this type go to this field,
 		/// which nothing in this class raises.
 		/// </summary>
@@ -54,10 +48,10 @@ namespace Primer.Windows.Controls.DataGrid.ColumnStyles
 		/// <summary>
 		/// Gets or sets the column's null text(is displayed if the field is left empty)
 		/// </summary>
-		public string NullText
+		public new string NullText
 		{
-			get { return _NullText; }
-			set { _NullText = value; }
+			get { return base.NullText; }
+			set { base.NullText = value; }
 		}
 
 		/// <summary>
