@@ -230,6 +230,23 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void StatusBarDrawsEachOwnerDrawnPanelsOwnName()
+		{
+			var statusBar = new Primer.Windows.Controls.StatusBars.StatusBar { ShowPanels = true };
+			statusBar.Panels.Add(new StatusBarPanel { Style = StatusBarPanelStyle.OwnerDraw });
+			statusBar.Panels.Add(new StatusBarPanel { Name = "Ready", Style = StatusBarPanelStyle.OwnerDraw });
+			Rectangle ready = Rectangle.Empty;
+			statusBar.DrawItem += (sender, e) => { if (e.Index == 1) ready = e.Bounds; };
+			using (Ui.Show(statusBar))
+			using (Bitmap bitmap = new Bitmap(statusBar.Width, statusBar.Height))
+			{
+				statusBar.DrawToBitmap(bitmap, new Rectangle(Point.Empty, statusBar.Size));
+				// The second panel's back colour is green; its name is written on it in yellow.
+				Assert.Contains(Enumerable.Range(ready.Left, ready.Width).SelectMany(x => Enumerable.Range(ready.Top, ready.Height).Select(y => bitmap.GetPixel(x, y))), c => c.ToArgb() != Color.Green.ToArgb());
+			}
+		}
+
 		private class Numeric : NumericTextBox
 		{
 			public bool Type(char c)

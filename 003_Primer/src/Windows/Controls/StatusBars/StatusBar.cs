@@ -103,7 +103,7 @@ namespace Primer.Windows.Controls.StatusBars
 			gr.DrawRectangle(p, sbdevent.Bounds); 
 			//paint back with special color using index
 			sbdevent.Graphics.FillRectangle(arBrushes[sbdevent.Index], sbdevent.Bounds); 
-			gr.DrawString(Panels[0].Name, sb.Font, brYellowFontBrush, r);                
+			gr.DrawString(Panels[sbdevent.Index].Name, sb.Font, brYellowFontBrush, r);                
 		}
 		#endregion
 	}
