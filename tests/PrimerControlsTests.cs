@@ -358,6 +358,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TreeviewFindsBackwardsAndWrapsToTheLastMatch()
+		{
+			MultiSelectTreeview tree = new MultiSelectTreeview();
+			TreeNode paper = tree.Nodes.Add("Paper"), a4 = tree.Nodes.Add("Paper A4");
+			tree.Nodes.Add("Pens");
+			TreeNode a3 = tree.Nodes.Add("Paper A3");
+			Assert.Same(paper, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Next));
+			Assert.Same(a4, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Next));
+			Assert.Same(paper, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
+			Assert.Same(a3, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
+		}
+
+		[Fact]
 		public void CollapsiblePanelCollectionHoldsPanels()
 		{
 			CollapsiblePanelCollection panels = new CollapsiblePanelCollection();

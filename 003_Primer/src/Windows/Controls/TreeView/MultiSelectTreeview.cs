@@ -512,8 +512,8 @@ namespace Primer.Windows.Controls.TreeView
 
 		/// <summary>
 		/// A new text rebuilds the hit list and returns the first hit. Repeating the same text with
-		/// Next advances and wraps, so with 3 hits, index 2 goes back to 0. Previous and an empty
-		/// list return null.
+		/// Next advances and wraps, so with 3 hits, index 2 goes back to 0. Previous steps back and
+		/// wraps, so index 0 goes to 2. An empty list returns null.
 		/// </summary>
 		public TreeNode FindTreeNode(string nodeText, bool caseSensitive, SearchDirection direction)
 		{
@@ -543,6 +543,11 @@ namespace Primer.Windows.Controls.TreeView
 					else if (direction == MultiSelectTreeview.SearchDirection.Next && lastSearchIndex == lastSeachTreeNodeList.Count - 1)
 					{
 						lastSearchIndex = 0;
+						return lastSeachTreeNodeList[lastSearchIndex];
+					}
+					else if (direction == MultiSelectTreeview.SearchDirection.Previous)
+					{
+						lastSearchIndex = lastSearchIndex > 0 ? lastSearchIndex - 1 : lastSeachTreeNodeList.Count - 1;
 						return lastSeachTreeNodeList[lastSearchIndex];
 					}
 				}
@@ -866,9 +871,6 @@ namespace Primer.Windows.Controls.TreeView
 		}
 		#endregion
 
-		/// <summary>
-		/// FindTreeNode returns results only for Next.
-		/// </summary>
 		public enum SearchDirection { Next, Previous }
 	}
 
