@@ -136,6 +136,24 @@ namespace Tests
         }
 
         [Fact]
+        public void ShellOpensInTheWindowStateOfLauncherXml()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "Launcher.xml"), File.ReadAllText("Launcher.xml").Replace(">Normal<", ">Maximized<"));
+            Environment.CurrentDirectory = folder;
+            try {
+                LauncherBaseForm maximized = PrimerLauncher.Program.OpenShell(new ExampleLauncher(new string[0]) { QuitApplicationDialog = false });
+                // Under Xvfb no window manager maximizes the window, so what the shell asks of one is checked.
+                Assert.True(Ui.AsksForState("_NET_WM_STATE_MAXIMIZED_HORZ", () => { maximized.Show(); Pump(400); }));
+                maximized.Close();
+            }
+            finally {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void PagesGoIntoNewOrExistingLeavesAndAreSelectedRetitledAndRemoved()
         {
             UserControl a = new UserControl(), b = new UserControl(), c = new UserControl();
@@ -239,6 +257,25 @@ namespace Tests
             gui.DockablePages.ToggleContentAutoHide(first);
             Pump(50);
             Assert.True(second.Visible);
+        }
+
+        [Fact]
+        public void AClosedDockablePageShowsAgainFromItsViewMenuEntry()
+        {
+            UserControl uc = new UserControl();
+            gui.DockablePages.Add(uc, "Tasks", PageAddPositionEnum.Left, null, 0, false, true, false);
+            WindowContentTabbed window = (WindowContentTabbed) form.DockingManager.Contents[0].ParentWindowContent;
+            ContextMenuStrip menu = window.TabControl.ContextMenuStrip;
+            menu.Show(window, Point.Empty);
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "Close").PerformClick();
+            menu.Close();
+            Pump(50);
+            Assert.False(window.Visible);
+
+            Entry(Labels.MNU_VIEW.Text(), "Tasks").PerformClick();
+            Pump(50);
+            Assert.True(window.Visible);
+            Assert.True(uc.Visible);
         }
 
         [Fact]

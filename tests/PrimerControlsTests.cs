@@ -15,8 +15,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// Helpers for driving WinForms controls under Mono: a shown form, modal dialogs closed, and
-	/// modifier keys held down (Mono reads Control.ModifierKeys from its X11 keyboard state table).
+	/// Helpers for driving WinForms controls under Mono: a shown form, modal dialogs closed, the
+	/// window manager's part where Xvfb has none, and modifier keys held down (Mono reads
+	/// Control.ModifierKeys from its X11 keyboard state table).
 	/// </summary>
 	internal static class Ui
 	{
@@ -70,8 +71,63 @@ namespace Tests
 			return dialog;
 		}
 
+		/// <summary>
+		/// Runs act and tells whether a window asked the window manager to add the given state,
+		/// as a window manager hears it: a _NET_WM_STATE message to the root window.
+		/// </summary>
+		public static bool AsksForState(string state, Action act)
+		{
+			IntPtr display = XOpenDisplay(IntPtr.Zero);
+			try
+			{
+				// SubstructureNotifyMask: the messages sent to the root window for its manager.
+				XSelectInput(display, XDefaultRootWindow(display), (IntPtr)0x80000);
+				XFlush(display);
+				act();
+				IntPtr message = XInternAtom(display, "_NET_WM_STATE", false), asked = XInternAtom(display, state, false);
+				// A client message: type, serial, send_event, display, window, message type, format,
+				// then the action (1 adds) and up to two states.
+				IntPtr[] e = new IntPtr[24];
+				bool found = false;
+				while (XPending(display) > 0)
+				{
+					XNextEvent(display, e);
+					found |= (int)(long)e[0] == 33 && e[5] == message && e[7] == (IntPtr)1 && (e[8] == asked || e[9] == asked);
+				}
+				return found;
+			}
+			finally
+			{
+				XCloseDisplay(display);
+			}
+		}
+
 		[DllImport("libX11")]
 		private static extern int XChangeProperty(IntPtr display, IntPtr window, IntPtr property, IntPtr type, int format, int mode, ref IntPtr data, int count);
+
+		[DllImport("libX11")]
+		private static extern IntPtr XOpenDisplay(IntPtr name);
+
+		[DllImport("libX11")]
+		private static extern int XCloseDisplay(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern IntPtr XDefaultRootWindow(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern int XSelectInput(IntPtr display, IntPtr window, IntPtr mask);
+
+		[DllImport("libX11")]
+		private static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+
+		[DllImport("libX11")]
+		private static extern int XFlush(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern int XPending(IntPtr display);
+
+		[DllImport("libX11")]
+		private static extern int XNextEvent(IntPtr display, IntPtr[] e);
 
 		public static IDisposable Hold(Keys modifier)
 		{
@@ -174,6 +230,23 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void StatusBarDrawsEachOwnerDrawnPanelsOwnName()
+		{
+			var statusBar = new Primer.Windows.Controls.StatusBars.StatusBar { ShowPanels = true };
+			statusBar.Panels.Add(new StatusBarPanel { Style = StatusBarPanelStyle.OwnerDraw });
+			statusBar.Panels.Add(new StatusBarPanel { Name = "Ready", Style = StatusBarPanelStyle.OwnerDraw });
+			Rectangle ready = Rectangle.Empty;
+			statusBar.DrawItem += (sender, e) => { if (e.Index == 1) ready = e.Bounds; };
+			using (Ui.Show(statusBar))
+			using (Bitmap bitmap = new Bitmap(statusBar.Width, statusBar.Height))
+			{
+				statusBar.DrawToBitmap(bitmap, new Rectangle(Point.Empty, statusBar.Size));
+				// The second panel's back colour is green; its name is written on it in yellow.
+				Assert.Contains(Enumerable.Range(ready.Left, ready.Width).SelectMany(x => Enumerable.Range(ready.Top, ready.Height).Select(y => bitmap.GetPixel(x, y))), c => c.ToArgb() != Color.Green.ToArgb());
+			}
+		}
+
 		private class Numeric : NumericTextBox
 		{
 			public bool Type(char c)
@@ -214,6 +287,23 @@ namespace Tests
 				Assert.False(box.Validate("9"));
 				Assert.True(box.Validate("10"));
 				Assert.True(box.Validate(""));
+			}
+		}
+
+		[Fact]
+		public void NumericTextBoxRaisesTextChangedAsItIsTyped()
+		{
+			NumericTextBox box = new NumericTextBox();
+			int changes = 0;
+			box.TextChanged += (sender, e) => changes++;
+			using (Form form = Ui.Show(box))
+			{
+				Ui.Activate(form);
+				box.Focus();
+				SendKeys.SendWait("123");
+				Assert.Equal("123", box.Text);
+				Assert.Equal(3, changes);
+				Assert.True(box.IsDirty);
 			}
 		}
 
@@ -265,6 +355,19 @@ namespace Tests
 				Assert.True(kids[1].Checked && root.Checked);
 				Assert.False(kids[0].Checked);
 			}
+		}
+
+		[Fact]
+		public void TreeviewFindsBackwardsAndWrapsToTheLastMatch()
+		{
+			MultiSelectTreeview tree = new MultiSelectTreeview();
+			TreeNode paper = tree.Nodes.Add("Paper"), a4 = tree.Nodes.Add("Paper A4");
+			tree.Nodes.Add("Pens");
+			TreeNode a3 = tree.Nodes.Add("Paper A3");
+			Assert.Same(paper, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Next));
+			Assert.Same(a4, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Next));
+			Assert.Same(paper, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
+			Assert.Same(a3, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
 		}
 
 		[Fact]
