@@ -13,7 +13,7 @@ namespace Tests
 {
 	/// <summary>
 	/// The Primer DataGrid (filler column, caption count, delete, Enter as Tab, row selection,
-	/// boolean column styles), DataGridMethods, and the Primer DataGridView (filters, sorting,
+	/// boolean column styles), DataGridMethods, and the Primer DataGridView (filters,
 	/// freezing, column menu, column kinds, selected rows).
 	/// </summary>
 	public class PrimerDataGridTests
@@ -283,7 +283,6 @@ namespace Tests
 				Assert.Equal(FilterChangeEnum.FilterCleared, events.Last().FilterChange);
 
 				// Sorting and freezing from the context menu act on the current cell.
-				view.CurrentCell = view.Rows[1].Cells[0];
 				ContextMenuStrip menu = view.MenuFor(1, 0);
 				// (The sort items set BindingSource.Sort to "[Name] DESC", which Mono's
 				// BindingSource cannot parse: it looks for a property named "[Name]".)

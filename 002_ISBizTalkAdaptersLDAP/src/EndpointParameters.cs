@@ -1,15 +1,12 @@
 namespace IS.BizTalk.Adapters.LDAP
 {
     /// <summary>
-    /// What an endpoint is opened for: the outbound location of its send port.
+    /// What an endpoint is opened for: the outbound location of its send port, which is not kept.
     /// </summary>
     public class EndpointParameters
     {
         public EndpointParameters(string outboundLocation)
         {
-            this.OutboundLocation = outboundLocation;
         }
-
-        public string OutboundLocation { get; private set; }
     }
 }

@@ -5,7 +5,7 @@ namespace IS.BizTalk.Adapters.LDAP
 {
     /// <summary>
     /// The LDAP adapter's configuration: the send port's address, and the handler's licence
-    /// settings shared by all its send ports.
+    /// customer shared by all its send ports.
     /// </summary>
     public class LDAPAdapterProperties : ConfigProperties
     {
@@ -22,18 +22,12 @@ namespace IS.BizTalk.Adapters.LDAP
         public static string CustomerName { get; private set; }
 
         /// <summary>
-        /// Licence key of the handler.
-        /// </summary>
-        public static string LicenseKey { get; private set; }
-
-        /// <summary>
         /// Takes the handler-wide settings from the handler configuration; a missing element
         /// gives an empty string.
         /// </summary>
         public static void TransmitHandlerConfiguration(XmlDocument configDOM)
         {
             CustomerName = Extract(configDOM, "/LicenseKey/CustomerName", String.Empty);
-            LicenseKey = Extract(configDOM, "/LicenseKey/Value", String.Empty);
         }
     }
 }

@@ -6,7 +6,6 @@ namespace Microsoft.BizTalk.Component.Interop
     public interface IPropertyBag
     {
         void Read(string propName, out object ptrVar, int errorLog);
-        void Write(string propName, ref object ptrVar);
     }
 
     public interface IPersistPropertyBag

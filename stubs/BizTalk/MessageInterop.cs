@@ -89,7 +89,6 @@ namespace Microsoft.BizTalk.Message.Interop
     internal class BaseMessage : IBaseMessage
     {
         private readonly BaseMessageContext context = new BaseMessageContext();
-        private readonly Dictionary<string, IBaseMessagePart> parts = new Dictionary<string, IBaseMessagePart>();
         private IBaseMessagePart bodyPart;
         private Exception errorInfo;
 
@@ -105,7 +104,6 @@ namespace Microsoft.BizTalk.Message.Interop
 
         public void AddPart(string partName, IBaseMessagePart part, bool bBody)
         {
-            parts.Add(partName, part);
             if (bBody)
                 bodyPart = part;
         }

@@ -175,10 +175,5 @@ namespace BizTalkHost
         {
             TryGetValue(propName, out ptrVar);
         }
-
-        public void Write(string propName, ref object ptrVar)
-        {
-            this[propName] = ptrVar;
-        }
     }
 }

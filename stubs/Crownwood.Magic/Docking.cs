@@ -395,9 +395,8 @@ namespace Crownwood.Magic.Docking
                     Container.Controls.SetChildIndex(window.Splitter, Container.Controls.GetChildIndex(window));
                 }
             }
-            window.AddContent(c);
             c.Hidden = false;
-            window.UpdateContents();
+            window.AddContent(c);
             OnContentShown(c);
             return window;
         }

@@ -16,11 +16,10 @@ namespace Primer.Common
 		/// </summary>
 		public static void Print(Form form, bool showPrintDialog)
 		{
-			Bitmap image = new Bitmap(form.Width, form.Height);
-			form.DrawToBitmap(image, new Rectangle(0, 0, form.Width, form.Height));
-
+			using (Bitmap image = new Bitmap(form.Width, form.Height))
 			using (PrintDocument document = new PrintDocument())
 			{
+				form.DrawToBitmap(image, new Rectangle(0, 0, form.Width, form.Height));
 				document.DocumentName = form.Text;
 				document.PrintPage += delegate(object sender, PrintPageEventArgs e)
 				{
@@ -34,14 +33,12 @@ namespace Primer.Common
 						dialog.Document = document;
 						if (dialog.ShowDialog(form) != DialogResult.OK)
 						{
-							image.Dispose();
 							return;
 						}
 					}
 				}
 				document.Print();
 			}
-			image.Dispose();
 		}
 
 		/// <summary>

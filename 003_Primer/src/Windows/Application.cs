@@ -3,7 +3,6 @@
 using System;
 using System.Data.SqlClient;
 using Primer.Common;
-using static Primer.Common.Security;
 using System.Windows.Forms;
 
 #endregion Using

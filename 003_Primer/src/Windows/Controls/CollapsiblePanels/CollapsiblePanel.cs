@@ -36,7 +36,6 @@ namespace Primer.Windows.Controls.CollapsiblePanels
 			this.titleLabel.TextAlign = ContentAlignment.MiddleLeft;
 			this.titleLabel.Click += new EventHandler(this.OnTitleLabel_Click);
 			this.Controls.Add(this.titleLabel);
-			this.expandedHeight = this.Height;
 		}
 
 		#endregion

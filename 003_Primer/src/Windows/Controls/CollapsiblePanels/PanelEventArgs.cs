@@ -18,10 +18,5 @@ namespace Primer.Windows.Controls.CollapsiblePanels
 		{
 			get { return this.panel; }
 		}
-
-		public PanelState PanelState
-		{
-			get { return this.panel.PanelState; }
-		}
 	}
 }

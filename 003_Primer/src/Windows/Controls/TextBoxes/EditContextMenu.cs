@@ -24,13 +24,6 @@ namespace Primer.Windows.Controls.TextBoxes
 
 		public EditContextMenu()
 		{
-			this.undoToolStripMenuItem.Name = "undoToolStripMenuItem";
-			this.cutToolStripMenuItem.Name = "cutToolStripMenuItem";
-			this.copyToolStripMenuItem.Name = "copyToolStripMenuItem";
-			this.pasteToolStripMenuItem.Name = "pasteToolStripMenuItem";
-			this.clearToolStripMenuItem.Name = "clearToolStripMenuItem";
-			this.selectAllToolStripMenuItem.Name = "selectAllToolStripMenuItem";
-
 			this.Items.AddRange(new ToolStripItem[] {
 				this.undoToolStripMenuItem,
 				new ToolStripSeparator(),
