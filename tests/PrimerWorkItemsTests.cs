@@ -139,20 +139,22 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ItemStoppedAloneIsNotStoppedAgainByStopAll()
+		public void ItemStoppedAloneOrRemovedIsNotSignalledAgainByStopAll()
 		{
-			CountingItem[] items = { new CountingItem("first", 60000), new CountingItem("second", 60000), new CountingItem("third", 60000) };
-			WorkItemController controller = StartAll(items);
+			CountingItem removed = new CountingItem("removed", 60000);
+			CountingItem[] kept = { new CountingItem("first", 60000), new CountingItem("second", 60000), new CountingItem("third", 60000) };
+			WorkItemController controller = StartAll(kept.Concat(new[] { removed }).ToArray());
 			try
 			{
-				items[0].Stop();
+				kept[0].Stop();
+				controller.RemoveWorkItem(removed);
 				controller.StopAll();
 				Assert.True(controller.StopEvent.IsSet);
-				Assert.True(items.All(i => i.IsStopped));
+				Assert.True(kept.All(i => i.IsStopped) && !removed.IsStopped);
 			}
 			finally
 			{
-				StopAndRemove(items);
+				StopAndRemove(kept);
 			}
 		}
 
@@ -179,25 +181,6 @@ namespace Tests
 			{
 				busy.Go.Set();
 				StopAndRemove(exclusive, twice, busy);
-			}
-		}
-
-		[Fact]
-		public void RemovedItemTakesNoPartInStopAll()
-		{
-			CountingItem removed = new CountingItem("removed", 60000);
-			CountingItem[] kept = { new CountingItem("second", 60000), new CountingItem("third", 60000) };
-			WorkItemController controller = StartAll(kept.Concat(new[] { removed }).ToArray());
-			try
-			{
-				controller.RemoveWorkItem(removed);
-				controller.StopAll();
-				Assert.True(controller.StopEvent.IsSet);
-				Assert.True(kept.All(i => i.IsStopped) && !removed.IsStopped);
-			}
-			finally
-			{
-				StopAndRemove(kept);
 			}
 		}
 	}
