@@ -229,7 +229,7 @@ namespace Tests
             Pump(50);
             Assert.True(gui.DockablePages.Exists(uc));
             Assert.Equal(1, gui.DockablePages.Count);
-            WindowContent window = form.DockingManager.Contents[0].ParentWindowContent;
+            WindowContentTabbed window = form.DockingManager.Contents[0].ParentWindowContent;
             Assert.Equal(dock, window.Dock);
             Assert.Equal(position == PageAddPositionEnum.Float, window.FindForm() != form);
             Assert.True(uc.Visible);

@@ -1,5 +1,5 @@
 // Stand-in for Crownwood Magic's docking (Crownwood.Magic.Docking.DockingManager, Content, State,
-// WindowContent, WindowContentTabbed) as the Primer launcher calls it: each window is a panel of tabs
+// WindowContentTabbed) as the Primer launcher calls it: each window is a panel of tabs
 // docked to an edge of the form between the inner and outer controls, with a splitter, or held in a
 // floating tool window; an auto-hidden window shrinks to a strip of buttons that slide it out.
 using System;
@@ -41,7 +41,6 @@ namespace Crownwood.Magic.Docking
             this.manager = manager;
             Control = control;
             this.title = fullTitle = title;
-            ImageIndex = -1;
             CloseOnHide = true;
         }
 
@@ -81,7 +80,7 @@ namespace Crownwood.Magic.Docking
         /// </summary>
         public bool CloseOnHide { get; set; }
 
-        public WindowContent ParentWindowContent { get; internal set; }
+        public WindowContentTabbed ParentWindowContent { get; internal set; }
 
         /// <summary>
         /// Shows the content (again, if hidden) as the selected tab of its window.
@@ -166,25 +165,37 @@ namespace Crownwood.Magic.Docking
     }
 
     /// <summary>
-    /// A docking window holding contents; docked to an edge of the form, or floating.
+    /// A docking window showing its contents as tabs; docked to an edge of the form, or floating.
+    /// Auto-hidden, it shows a strip of their titles.
     /// </summary>
-    public abstract class WindowContent : Panel
+    public class WindowContentTabbed : Panel
     {
         internal readonly DockingManager Manager;
         internal readonly List<Content> Contents = new List<Content>();
         internal State State;
         internal Splitter Splitter;
         internal Form FloatingForm;
+        private readonly Controls.TabControl tabControl = new Controls.TabControl();
+        private readonly FlowLayoutPanel strip = new FlowLayoutPanel();
+        private bool autoHidden;
+        private Content slidOut;
 
-        protected WindowContent(DockingManager manager, State state)
+        internal WindowContentTabbed(DockingManager manager, State state)
         {
             Manager = manager;
             State = state;
+            DockStyle edge = state == State.DockLeft ? DockStyle.Left : state == State.DockRight ? DockStyle.Right : state == State.DockTop ? DockStyle.Top : DockStyle.Bottom;
+            Dock = state == State.Floating ? DockStyle.Fill : edge;
+            tabControl.Dock = DockStyle.Fill;
+            tabControl.ContextMenuStrip = new ContextMenuStrip();
+            tabControl.ContextMenuStrip.Opening += delegate { FillContextMenu(); };
+            strip.Visible = false;
+            strip.AutoSize = true;
+            strip.FlowDirection = state == State.DockLeft || state == State.DockRight ? FlowDirection.TopDown : FlowDirection.LeftToRight;
+            strip.Dock = edge;
+            Controls.Add(tabControl);
+            Controls.Add(strip);
         }
-
-        internal abstract void UpdateContents();
-
-        internal abstract void Select(Content c);
 
         internal void AddContent(Content c)
         {
@@ -210,30 +221,6 @@ namespace Crownwood.Magic.Docking
             if (FloatingForm != null) FloatingForm.Dispose();
             Dispose();
         }
-    }
-
-    /// <summary>
-    /// A docking window showing its contents as tabs; auto-hidden, it shows a strip of their titles.
-    /// </summary>
-    public class WindowContentTabbed : WindowContent
-    {
-        private readonly Controls.TabControl tabControl = new Controls.TabControl();
-        private readonly FlowLayoutPanel strip = new FlowLayoutPanel();
-        private bool autoHidden;
-        private Content slidOut;
-
-        internal WindowContentTabbed(DockingManager manager, State state) : base(manager, state)
-        {
-            tabControl.Dock = DockStyle.Fill;
-            tabControl.ContextMenuStrip = new ContextMenuStrip();
-            tabControl.ContextMenuStrip.Opening += delegate { FillContextMenu(); };
-            strip.Visible = false;
-            strip.AutoSize = true;
-            strip.FlowDirection = state == State.DockLeft || state == State.DockRight ? FlowDirection.TopDown : FlowDirection.LeftToRight;
-            strip.Dock = state == State.DockLeft ? DockStyle.Left : state == State.DockRight ? DockStyle.Right : state == State.DockTop ? DockStyle.Top : DockStyle.Bottom;
-            Controls.Add(tabControl);
-            Controls.Add(strip);
-        }
 
         public Controls.TabControl TabControl
         {
@@ -249,7 +236,7 @@ namespace Crownwood.Magic.Docking
         /// <summary>
         /// Selects the content's tab; an auto-hidden window stays a strip until its button is clicked.
         /// </summary>
-        internal override void Select(Content c)
+        internal void Select(Content c)
         {
             foreach (TabPage tabPage in tabControl.TabPages)
                 if (tabPage.Tag == c) tabControl.SelectedTab = tabPage;
@@ -258,7 +245,7 @@ namespace Crownwood.Magic.Docking
         /// <summary>
         /// Rebuilds the tabs (and the auto-hide strip) from the shown contents, and sizes the window.
         /// </summary>
-        internal override void UpdateContents()
+        internal void UpdateContents()
         {
             List<Content> shown = Contents.FindAll(delegate(Content c) { return !c.Hidden; });
             Content selected = tabControl.SelectedTab == null ? null : (Content) tabControl.SelectedTab.Tag;
@@ -363,7 +350,7 @@ namespace Crownwood.Magic.Docking
         /// <summary>
         /// Shows a content in a new window in the given state.
         /// </summary>
-        public WindowContent AddContentWithState(Content c, State state)
+        public WindowContentTabbed AddContentWithState(Content c, State state)
         {
             WindowContentTabbed window = new WindowContentTabbed(this, state);
             if (state == State.Floating) {
@@ -373,16 +360,15 @@ namespace Crownwood.Magic.Docking
                 form.StartPosition = FormStartPosition.CenterParent;
                 form.ClientSize = c.FloatingSize;
                 form.Owner = Container as Form;
-                window.Dock = DockStyle.Fill;
                 form.Controls.Add(window);
                 form.FormClosing += delegate(object sender, FormClosingEventArgs e) {
                     if (e.CloseReason != CloseReason.UserClosing) return;
                     e.Cancel = true;
-                    ShowAll(window, false);
+                    foreach (Content content in window.Contents) content.Hidden = true;
+                    window.UpdateContents();
                 };
                 window.FloatingForm = form;
             } else {
-                window.Dock = state == State.DockLeft ? DockStyle.Left : state == State.DockRight ? DockStyle.Right : state == State.DockTop ? DockStyle.Top : DockStyle.Bottom;
                 window.Splitter = new Splitter();
                 window.Splitter.Dock = window.Dock;
                 Control before = InnerControl ?? OuterControl;
@@ -404,7 +390,7 @@ namespace Crownwood.Magic.Docking
         /// <summary>
         /// Moves a content into another window, as one more tab there.
         /// </summary>
-        public WindowContent AddContentToWindowContent(Content c, WindowContent wc)
+        public WindowContentTabbed AddContentToWindowContent(Content c, WindowContentTabbed wc)
         {
             wc.AddContent(c);
             return wc;
@@ -415,7 +401,7 @@ namespace Crownwood.Magic.Docking
         /// </summary>
         public void ToggleContentAutoHide(Content c)
         {
-            WindowContentTabbed window = c.ParentWindowContent as WindowContentTabbed;
+            WindowContentTabbed window = c.ParentWindowContent;
             if (window != null && window.State != State.Floating) window.AutoHidden = !window.AutoHidden;
         }
 
@@ -438,12 +424,6 @@ namespace Crownwood.Magic.Docking
             }
         }
 
-        private void ShowAll(WindowContent window, bool show)
-        {
-            foreach (Content c in window.Contents) c.Hidden = !show;
-            window.UpdateContents();
-        }
-
         /// <summary>
         /// Writes each content's title, state, auto-hide and hidden flags.
         /// </summary>
@@ -457,7 +437,7 @@ namespace Crownwood.Magic.Docking
                 XmlElement element = doc.CreateElement("Content");
                 element.SetAttribute("Title", c.Title);
                 element.SetAttribute("State", c.ParentWindowContent.State.ToString());
-                element.SetAttribute("AutoHidden", (c.ParentWindowContent is WindowContentTabbed && ((WindowContentTabbed) c.ParentWindowContent).AutoHidden).ToString());
+                element.SetAttribute("AutoHidden", c.ParentWindowContent.AutoHidden.ToString());
                 element.SetAttribute("Hidden", c.Hidden.ToString());
                 root.AppendChild(element);
             }
@@ -474,7 +454,6 @@ namespace Crownwood.Magic.Docking
             foreach (XmlElement element in doc.SelectNodes("/DockingConfig/Content")) {
                 Content c = contents[element.GetAttribute("Title")];
                 if (c == null) continue;
-                if (c.ParentWindowContent != null) c.ParentWindowContent.RemoveContent(c);
                 AddContentWithState(c, (State) Enum.Parse(typeof(State), element.GetAttribute("State")));
                 if (bool.Parse(element.GetAttribute("AutoHidden"))) ToggleContentAutoHide(c);
                 c.Hidden = bool.Parse(element.GetAttribute("Hidden"));
