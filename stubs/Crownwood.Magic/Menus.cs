@@ -38,7 +38,7 @@ namespace Crownwood.Magic.Menus
                 item = new ToolStripSeparator { Text = text };
             else
                 item = menuItem = new ToolStripMenuItem(text);
-            item.Click += delegate(object sender, EventArgs e) { OnClick(e); };
+            item.Click += delegate(object sender, EventArgs e) { if (Click != null) Click(this, e); };
             menuCommands = new MenuCommandCollection(menuItem == null ? null : menuItem.DropDownItems);
         }
 
@@ -57,11 +57,6 @@ namespace Crownwood.Magic.Menus
         /// Raised with the command as sender when the user picks it.
         /// </summary>
         public event EventHandler Click;
-
-        public virtual void OnClick(EventArgs e)
-        {
-            if (Click != null) Click(this, e);
-        }
 
         public string Text
         {
