@@ -35,8 +35,8 @@ namespace Tests
             DataBaseEntryCollection entries = ConnectionHelper.DataBaseEntryCollection(2, file);
 
             Assert.Equal(new[] { "Primer", "Primer1" }, entries.Cast<DataBaseEntry>().Select(e => e.DatabaseID));
-            Assert.Equal("user id=primer2;", entries["Primer"].ConnectionString);
-            Assert.Equal("Primer Test 1", entries["Primer1"].Info);
+            Assert.Equal("user id=primer2;", ((DataBaseEntry)entries.List["Primer"]).ConnectionString);
+            Assert.Equal("Primer Test 1", ((DataBaseEntry)entries.List["Primer1"]).Info);
             Assert.Empty(ConnectionHelper.DataBaseEntryCollection(3, file));
         }
 

@@ -14,13 +14,5 @@ namespace Primer.Common
 		{
 			this.sortedList.Add(item.DatabaseID, item);
 		}
-
-		/// <summary>
-		/// The item of the DatabaseID, or null.
-		/// </summary>
-		public DataBaseEntry this[string key]
-		{
-			get { return (DataBaseEntry)this.sortedList[key]; }
-		}
 	}
 }
