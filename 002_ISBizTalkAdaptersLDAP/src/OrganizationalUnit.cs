@@ -86,7 +86,6 @@ namespace IS.BizTalk.Adapters.LDAP
                                 });
                                 break;
                             default:
-                                operationResponse.ReturnStatus = ReturnStatusEnum.Failed;
                                 throw new NotImplementedException(string.Format("OrganizationalUnit Batch operation failed. Invalid operation provided. Operation '{0}' is not recognized and cannot be executed.", operationXElement.Name));
                         }
                         operationRecordId++;
@@ -112,14 +111,11 @@ namespace IS.BizTalk.Adapters.LDAP
         /// <summary>
         /// Called when the search found no OU: with expectedMatchCount given, the operation fails.
         /// </summary>
-        protected void EvaluateExpectedMatchCount(Operation operationResponse)
+        private void EvaluateExpectedMatchCount(Operation operationResponse)
         {
             operationResponse.RecordsFoundCount = 0;
             if (!string.IsNullOrEmpty(With.expectedMatchCount))
-            {
-                operationResponse.ReturnStatus = ReturnStatusEnum.Failed;
                 throw new InvalidOperationException(string.Format("OrganizationalUnit operations failed and data was requested. expectedMatchCount={0}. CN Part is '{1}'.", With.expectedMatchCount, With.CN));
-            }
         }
 
         /// <summary>
