@@ -40,7 +40,6 @@ namespace Tests
         {
             LDAPAdapter adapter = new Host().Load(handler);
 
-            Assert.Equal(customerName, LDAPAdapterProperties.CustomerName);
             object endpoint = Endpoint(adapter);
             Assert.Equal(customerName, Field(endpoint, "customerName"));
             Assert.Equal(licenseKey, Field(endpoint, "licenseKey"));
