@@ -40,6 +40,7 @@ namespace Tests
         {
             LDAPAdapter adapter = new Host().Load(handler);
 
+            Assert.Equal(customerName, LDAPAdapterProperties.CustomerName);
             object endpoint = Endpoint(adapter);
             Assert.Equal(customerName, Field(endpoint, "customerName"));
             Assert.Equal(licenseKey, Field(endpoint, "licenseKey"));
