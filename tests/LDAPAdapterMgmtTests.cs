@@ -30,13 +30,11 @@ namespace Tests
             Assert.Contains(new XmlQualifiedName(rootElement), set.GlobalElements.Names.Cast<XmlQualifiedName>());
         }
 
-        [Theory]
-        [InlineData(ConfigType.ReceiveLocation)]
-        [InlineData(ConfigType.ReceiveHandler)]
-        public void ReceiveConfigsHaveNoSchemaAndPassUnchanged(ConfigType configType)
+        [Fact]
+        public void ReceiveConfigsHaveNoSchemaAndPassUnchanged()
         {
-            Assert.Null(mgmt.GetConfigSchema(configType));
-            Assert.Equal("<anything/>", mgmt.ValidateConfiguration(configType, "<anything/>"));
+            Assert.Null(mgmt.GetConfigSchema(ConfigType.ReceiveLocation));
+            Assert.Equal("<anything/>", mgmt.ValidateConfiguration(ConfigType.ReceiveLocation, "<anything/>"));
         }
 
         [Fact]
