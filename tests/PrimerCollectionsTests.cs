@@ -24,6 +24,10 @@ namespace Tests
             Assert.Equal(2, back.Count);
             Assert.Equal("1", back["a"]);
             Assert.Equal("2", back["b"]);
+
+            StringWriter empty = new StringWriter();
+            serializer.Serialize(empty, new SerializableHashtable());
+            Assert.Empty((SerializableHashtable)serializer.Deserialize(new StringReader(empty.ToString())));
         }
 
         /// <summary>The hashtable as a member, with a member after it.</summary>
@@ -46,6 +50,10 @@ namespace Tests
 
             Assert.Equal("1", back.Table["a"]);
             Assert.Equal(7, back.After);
+
+            StringWriter empty = new StringWriter();
+            serializer.Serialize(empty, new Holder { After = 8 });
+            Assert.Equal(8, ((Holder)serializer.Deserialize(new StringReader(empty.ToString()))).After);
         }
 
         [Fact]

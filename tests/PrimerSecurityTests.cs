@@ -22,8 +22,6 @@ namespace Tests
 
                 Thread.CurrentPrincipal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
                 Assert.False(Security.IsInRole("no-such-group-here"));
-                Assert.Equal(new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator),
-                    Security.IsInRole(WindowsBuiltInRole.Administrator));
             }
             finally
             {

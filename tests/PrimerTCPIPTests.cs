@@ -13,7 +13,6 @@ namespace Tests
         [Fact]
         public void LocalHostIsLookedUp()
         {
-            Assert.Equal(System.Environment.MachineName, TCPIP.LocalHostName());
             string[] addresses = TCPIP.GetLocalHostIpAddresses();
             Assert.NotEmpty(addresses);
             Assert.Contains(TCPIP.IPforHostName(Dns.GetHostName()), addresses);

@@ -46,7 +46,7 @@ namespace Primer.Common.Collections
                 writer.WriteElementString("value", value.ToString());
                 writer.WriteEndElement();
             }
-            writer.WriteEndElement();
+            writer.WriteFullEndElement();
         }        
     }
 
