@@ -57,10 +57,12 @@ namespace Tests
             DataTable parameters = new DataTable();
             parameters.Columns.Add("kind", typeof(string));
 
-            Exception e = Assert.Throws<Exception>(() => access.Execute(connectionString, "primer_test.no_such_proc", parameters.Rows.Add("tool"), "Items"));
+            Exception e = Assert.Throws<Exception>(() => access.Execute(connectionString + ";Password=pw-4711", "primer_test.no_such_proc", parameters.Rows.Add("tool"), "Items"));
 
             Assert.Equal("Database operation failed For datatable in return with name=Items", e.Message);
             Assert.StartsWith("Database command failed Command could not be created for: [Command Type=StoredProcedureDbCall,", e.InnerException.Message);
+            Assert.Contains("primer_test.no_such_proc", e.InnerException.Message);
+            Assert.DoesNotContain("pw-4711", e.InnerException.Message);
         }
 
         /// <summary>

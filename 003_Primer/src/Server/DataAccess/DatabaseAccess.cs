@@ -313,7 +313,8 @@ namespace Primer.Server.DataAccess {
 					conn.Close();
 					conn.Dispose();
 				}
-				// The message includes dbCall.ToString(), which contains the connection string.
+				// The message includes dbCall.ToString(), which leaves out the connection string and
+				// its credentials.
 				throw new Exception("Database command failed Command could not be created for: " + dbCall.ToString(), e);
 			}
 		}
@@ -388,9 +389,9 @@ namespace Primer.Server.DataAccess {
 		/// <returns>string</returns>
 		public override string ToString() {
 			// The "Command Type" shown is the name of the DbCall subclass, not the CommandType
-			// property.
-			return String.Format("[Command Type={0}, Connection={1}, Command Text={2}]",
-			GetType().Name, ConnectionString, CommandText);
+			// property. The connection string is left out, as it may hold a password.
+			return String.Format("[Command Type={0}, Command Text={1}]",
+			GetType().Name, CommandText);
 		}
 	}
 }
