@@ -52,6 +52,18 @@ namespace Tests
         }
 
         [Fact]
+        public void CallsGiveTheirConnectionBackToThePool()
+        {
+            string poolOfOne = connectionString + ";Maximum Pool Size=1;Timeout=5";
+
+            Assert.Throws<Exception>(() => access.Execute(poolOfOne, "select nothing from primer_test.nowhere", "Items"));
+            access.Execute(poolOfOne, "select code from primer_test.item", "Items");
+            DataSet ds = access.Execute(poolOfOne, "select code from primer_test.item", "Items");
+
+            Assert.Equal(3, ds.Tables["Items"].Rows.Count);
+        }
+
+        [Fact]
         public void UnknownProcedureFailsWhenTheCommandIsCreated()
         {
             DataTable parameters = new DataTable();

@@ -223,8 +223,8 @@ namespace Primer.Server.DataAccess {
 		protected virtual DataSet PopulateDataSet(DbCall dbCall, DataRow parameterDataRow, string resultsetTableName, DataSet dsret, bool autoMapParameters, bool returnOutputParameters) {
 			IDbCommand cmd = null;
 			try {
-				// The command returned here is bound to an open connection. This method does not
-				// close that connection.
+				// The command returned here is bound to an open connection. Both are closed and
+				// released in the finally block below.
 				cmd = BorrowOrCreateCommand(dbCall);
 				if (parameterDataRow != null) {
 					// Parameters are filled only when a row is given. A stored procedure then runs
@@ -271,6 +271,15 @@ namespace Primer.Server.DataAccess {
 				throw new Exception(
 					String.Concat("Database operation failed For datatable in return with name=",
 					Convert.ToString(resultsetTableName)), e);
+			}
+			finally {
+				if (cmd != null) {
+					if (cmd.Connection != null) {
+						cmd.Connection.Close();
+						cmd.Connection.Dispose();
+					}
+					cmd.Dispose();
+				}
 			}
 		}
 
