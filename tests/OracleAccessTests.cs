@@ -43,6 +43,25 @@ namespace Tests
         }
 
         [Fact]
+        public void BinaryOutputParameterIsReturnedInOutParams()
+        {
+            DataTable parameters = new DataTable();
+            parameters.Columns.Add("code", typeof(string));
+
+            DataSet ds = new WithOutputParameters().Call(connectionString, "primer_test.code_bytes", parameters.Rows.Add("A1"));
+
+            Assert.Equal(new byte[] { 0x41, 0x31 }, ds.Tables["OutParams"].Rows[0]["bytes"]);
+        }
+
+        private class WithOutputParameters : OracleAccess
+        {
+            public DataSet Call(string connectionString, string storedProcedureName, DataRow parameterDataRow)
+            {
+                return PopulateDataSet(new StoredProcedureDbCall(connectionString, storedProcedureName), parameterDataRow, "Result", new DataSet(), true, true);
+            }
+        }
+
+        [Fact]
         public void BadQueryFailsWithTheTableName()
         {
             Exception e = Assert.Throws<Exception>(() => access.Execute(connectionString, "select nothing from primer_test.nowhere", "Items"));

@@ -10,3 +10,7 @@ RETURNS TABLE (code varchar, price numeric) AS $$
     SELECT i.code, i.price FROM primer_test.item i
     WHERE i.kind = pkind AND i.price <= pmaxprice ORDER BY i.code
 $$ LANGUAGE sql STABLE;
+
+CREATE FUNCTION primer_test.code_bytes(pcode varchar, OUT pbytes bytea) AS $$
+    SELECT convert_to(pcode, 'UTF8')
+$$ LANGUAGE sql STABLE;

@@ -129,7 +129,7 @@ namespace Primer.Server.DataAccess {
 			{
 				case DbType.AnsiString: { return typeof(string); }
 				case DbType.AnsiStringFixedLength: { return typeof(string); }
-				case DbType.Binary: { return typeof(byte); }
+				case DbType.Binary: { return typeof(byte[]); }
 				case DbType.Boolean: { return typeof(bool); }
 				case DbType.StringFixedLength: { return typeof(string); }
 				case DbType.String: { return typeof(string); }
