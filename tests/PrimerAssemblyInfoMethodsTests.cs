@@ -83,6 +83,7 @@ namespace Tests
             XmlElement channel = (XmlElement)doc.SelectSingleNode("//channels/channel");
             Assert.Equal("tcp", channel.GetAttribute("ref"));
             Assert.Equal("8085", channel.GetAttribute("port"));
+            Assert.Equal("Low", ((XmlElement)channel.SelectSingleNode("serverProviders/formatter")).GetAttribute("typeFilterLevel"));
         }
 
         [Fact]

@@ -173,7 +173,8 @@ namespace Primer.Common
 			ret += "\t\t\t\t\t\t<formatter ref=\"binary\" /> " + Environment.NewLine;
 			ret += "\t\t\t\t\t</clientProviders>" + Environment.NewLine;
 			ret += "\t\t\t\t\t<serverProviders>" + Environment.NewLine;
-			ret += "\t\t\t\t\t\t<formatter ref=\"binary\" typeFilterLevel=\"Full\" /> " + Environment.NewLine;
+			//Low: the generated client config opens no channel for callbacks, so its clients send no object references or delegates
+			ret += "\t\t\t\t\t\t<formatter ref=\"binary\" typeFilterLevel=\"Low\" /> " + Environment.NewLine;
 			ret += "\t\t\t\t\t</serverProviders>" + Environment.NewLine;
 			ret += "\t\t\t\t</channel>" + Environment.NewLine;
 			ret += "\t\t\t</channels>" + Environment.NewLine;
