@@ -108,6 +108,13 @@ namespace Tests
         }
 
         [Fact]
+        public void SerializableIsTrueOnlyForASerializableObject()
+        {
+            Assert.True(AssemblyInfoMethods.IsSerializable("text"));
+            Assert.False(AssemblyInfoMethods.IsSerializable(new PrimerTestPlugin()));
+        }
+
+        [Fact]
         public void VersionInfoIsOfTheObjectsAssembly()
         {
             Assert.Equal(typeof(string).Assembly.GetName().Version.ToString(), AssemblyInfoMethods.GetVersionInfo("any"));

@@ -369,9 +369,9 @@ namespace Primer.Common
 				binary.Serialize(streamToTestObjectOn, obj);
 				return true;
 			}
-			catch(Exception exp)
+			catch
 			{
-				throw new Exception("Object cannot be serialized.", exp);
+				return false;
 			}
 		}
 
