@@ -116,19 +116,19 @@ namespace Primer.Common
 										if(assemblyName == "Primer.Server")
 										{
 											if(DBLogin && type.Name.StartsWith("ConnectionStringBroker"))
-												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, true, delimiter)) + Environment.NewLine;
+												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, limitURI, delimiter)) + Environment.NewLine;
 											if(Priv && type.Name.StartsWith("SecurityService"))
-												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, true, delimiter)) + Environment.NewLine;
+												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, limitURI, delimiter)) + Environment.NewLine;
 											if(Language && type.Name.StartsWith("LanguageService"))
-												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, true, delimiter)) + Environment.NewLine;
+												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, limitURI, delimiter)) + Environment.NewLine;
 											if(CustomView && type.Name.StartsWith("CustomViewService"))
-												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, true, delimiter)) + Environment.NewLine;
+												configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, limitURI, delimiter)) + Environment.NewLine;
 										}
 										else
-											configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, true, delimiter)) + Environment.NewLine;
+											configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, limitURI, delimiter)) + Environment.NewLine;
 									}
 									else
-										configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, true, delimiter)) + Environment.NewLine;
+										configurationData += "\t\t\t\t" + string.Format("<wellknown mode=\"SingleCall\" type=\"{0}, {1}\" objectUri=\"{2}\"/> ", type.Namespace + "." + type.Name, assemblyName, LimitURI(type.Name, limitURI, delimiter)) + Environment.NewLine;
 								}
 					}
 					if(i < (iCount - 1))
@@ -234,7 +234,7 @@ namespace Primer.Common
 							if(type.BaseType!=null)
 								if(type.BaseType.Name=="DataAccessor" || type.BaseType.Name == "MarshalByRefObject" || type.BaseType.Name == "MarshalByRefObject" || (type.BaseType.Name == "DataAccessorWithOutputParams" && type.IsPublic))
 								{
-									configurationData += "\t\t\t\t" + String.Format("<wellknown type=\"{0},{1}\" url=\"{2}://{3}:{4}/{5}\"/>", type.Namespace + "." + type.Name, assemblyName, protocol, server, port, LimitURI(type.Name, true, delimiter)) + Environment.NewLine;
+									configurationData += "\t\t\t\t" + String.Format("<wellknown type=\"{0},{1}\" url=\"{2}://{3}:{4}/{5}\"/>", type.Namespace + "." + type.Name, assemblyName, protocol, server, port, LimitURI(type.Name, limitURI, delimiter)) + Environment.NewLine;
 								}
 					}
 					if(i < (iCount - 1))
