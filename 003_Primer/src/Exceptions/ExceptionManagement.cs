@@ -32,8 +32,8 @@ namespace Primer.Exceptions
         #endregion Overriden methods
 
         /// <summary>
-        /// Shared by all threads; it must be set through ExceptionManagementForm before any
-        /// exception arrives.
+        /// Shared by all threads; set through ExceptionManagementForm, or else created by the
+        /// handlers when the first exception arrives.
         /// </summary>
         protected static PrimerExceptionForm _primerExceptionForm = null;
 
@@ -48,8 +48,8 @@ namespace Primer.Exceptions
         {
             try
             {
-                // A disposed form is replaced by a new one so it is not used again.
-                if (_primerExceptionForm != null &&
+                // A missing form is created, and a disposed one replaced so it is not used again.
+                if (_primerExceptionForm == null ||
                        _primerExceptionForm.IsDisposed)
                 {
                     _primerExceptionForm = new PrimerExceptionForm();
@@ -75,7 +75,7 @@ namespace Primer.Exceptions
         {
             try
             {
-                if (_primerExceptionForm != null &&
+                if (_primerExceptionForm == null ||
                     _primerExceptionForm.IsDisposed)
                 {
                     _primerExceptionForm = new PrimerExceptionForm();
