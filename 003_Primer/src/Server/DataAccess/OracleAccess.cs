@@ -75,8 +75,9 @@ namespace Primer.Server.DataAccess {
 
 
         /// <summary>
-        /// Maps a provider type to a CLR TypeCode. Long is mapped to Int64 here, and any type
-        /// without a case, such as Varchar2, TimeStamp or RefCursor, falls back to Object.
+        /// Maps a provider type to a CLR TypeCode. Long, Oracle's long character type, is mapped to
+        /// String, and any type without a case, such as Varchar2, TimeStamp or RefCursor, falls
+        /// back to Object.
         /// </summary>
         protected virtual TypeCode ConvertOracleDBTypeToNativeTypeCode(OracleDbType type) {
             switch (type) 
@@ -88,7 +89,7 @@ namespace Primer.Server.DataAccess {
                 case OracleDbType.Int64 :
                     return TypeCode.Int64;
                 case OracleDbType.Long:
-                    return TypeCode.Int64;
+                    return TypeCode.String;
                 case OracleDbType.Byte :
                     return TypeCode.Byte;
                 case OracleDbType.Char :
