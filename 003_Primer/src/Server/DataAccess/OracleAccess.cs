@@ -209,11 +209,7 @@ namespace Primer.Server.DataAccess {
                                     }
                                     catch (Exception ex)
                                     {
-                                        // The message reads the same column again. If the original
-                                        // failure was a missing column, this line throws
-                                        // ArgumentException in its place, and the wrapping
-                                        // exception is never built.
-                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Value={1}, Stored procedure='{2}'", oracleCommand.Parameters[i].ParameterName, parameterDataRow[oracleCommand.Parameters[i].ParameterName.ToString().Remove(0, 1), DataRowVersion.Original], cmdText), ex);
+                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Stored procedure='{1}'", oracleCommand.Parameters[i].ParameterName, cmdText), ex);
                                     }
                                 }
                                 else
@@ -224,7 +220,7 @@ namespace Primer.Server.DataAccess {
                                     }
                                     catch (Exception ex)
                                     {
-                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Value={1}, Stored procedure='{2}'", oracleCommand.Parameters[i].ParameterName, parameterDataRow[oracleCommand.Parameters[i].ParameterName.ToString().Remove(0, 1)], cmdText), ex);
+                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Stored procedure='{1}'", oracleCommand.Parameters[i].ParameterName, cmdText), ex);
                                     }
                                 }
                             }
