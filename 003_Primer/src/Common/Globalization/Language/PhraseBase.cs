@@ -86,13 +86,19 @@ namespace Primer.Common.Globalization.Language
 
         public void ReadFromXML(string fileName)
         {
-            // ReadSchema restores the key written by WriteToXML; the stream is left open if
-            // ReadXml throws.
+            // ReadSchema restores the key written by WriteToXML; the reader closes the stream
+            // also if ReadXml throws.
             XmlTextReader xtr = new XmlTextReader(new FileStream(fileName, FileMode.Open));
             xtr.XmlResolver = null;
             DataSet ds = new DataSet();
-            ds.ReadXml(xtr, XmlReadMode.ReadSchema);
-            xtr.Close();
+            try
+            {
+                ds.ReadXml(xtr, XmlReadMode.ReadSchema);
+            }
+            finally
+            {
+                xtr.Close();
+            }
             // Merged as LanguageDataSet does, so the DataViews of existing Phrase objects see it.
             LanguageDataSet = ds;
         }
