@@ -20,8 +20,9 @@ namespace Primer.Drawing.Icons {
 		private static Icon GetEmbeddedIcon(string fileName) {
 			// An unknown file name makes the stream null, and the Icon constructor then fails
 			// instead of returning null.
-			Stream ICONSTREAM = Assembly.GetExecutingAssembly().GetManifestResourceStream(ICONPATH + fileName);
-			return new Icon(ICONSTREAM);
+			using (Stream ICONSTREAM = Assembly.GetExecutingAssembly().GetManifestResourceStream(ICONPATH + fileName)) {
+				return new Icon(ICONSTREAM);
+			}
 		}
 
 		public static Icon Network { get { return GetEmbeddedIcon("network32x32.ico"               ); } }
