@@ -43,6 +43,25 @@ namespace Tests
         }
 
         [Fact]
+        public void BinaryOutputParameterIsReturnedInOutParams()
+        {
+            DataTable parameters = new DataTable();
+            parameters.Columns.Add("code", typeof(string));
+
+            DataSet ds = new WithOutputParameters().Call(connectionString, "primer_test.code_bytes", parameters.Rows.Add("A1"));
+
+            Assert.Equal(new byte[] { 0x41, 0x31 }, ds.Tables["OutParams"].Rows[0]["bytes"]);
+        }
+
+        private class WithOutputParameters : OracleAccess
+        {
+            public DataSet Call(string connectionString, string storedProcedureName, DataRow parameterDataRow)
+            {
+                return PopulateDataSet(new StoredProcedureDbCall(connectionString, storedProcedureName), parameterDataRow, "Result", new DataSet(), true, true);
+            }
+        }
+
+        [Fact]
         public void BadQueryFailsWithTheTableName()
         {
             Exception e = Assert.Throws<Exception>(() => access.Execute(connectionString, "select nothing from primer_test.nowhere", "Items"));
@@ -52,15 +71,29 @@ namespace Tests
         }
 
         [Fact]
+        public void CallsGiveTheirConnectionBackToThePool()
+        {
+            string poolOfOne = connectionString + ";Maximum Pool Size=1;Timeout=5";
+
+            Assert.Throws<Exception>(() => access.Execute(poolOfOne, "select nothing from primer_test.nowhere", "Items"));
+            access.Execute(poolOfOne, "select code from primer_test.item", "Items");
+            DataSet ds = access.Execute(poolOfOne, "select code from primer_test.item", "Items");
+
+            Assert.Equal(3, ds.Tables["Items"].Rows.Count);
+        }
+
+        [Fact]
         public void UnknownProcedureFailsWhenTheCommandIsCreated()
         {
             DataTable parameters = new DataTable();
             parameters.Columns.Add("kind", typeof(string));
 
-            Exception e = Assert.Throws<Exception>(() => access.Execute(connectionString, "primer_test.no_such_proc", parameters.Rows.Add("tool"), "Items"));
+            Exception e = Assert.Throws<Exception>(() => access.Execute(connectionString + ";Password=pw-4711", "primer_test.no_such_proc", parameters.Rows.Add("tool"), "Items"));
 
             Assert.Equal("Database operation failed For datatable in return with name=Items", e.Message);
             Assert.StartsWith("Database command failed Command could not be created for: [Command Type=StoredProcedureDbCall,", e.InnerException.Message);
+            Assert.Contains("primer_test.no_such_proc", e.InnerException.Message);
+            Assert.DoesNotContain("pw-4711", e.InnerException.Message);
         }
 
         /// <summary>

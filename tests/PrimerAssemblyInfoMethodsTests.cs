@@ -83,6 +83,7 @@ namespace Tests
             XmlElement channel = (XmlElement)doc.SelectSingleNode("//channels/channel");
             Assert.Equal("tcp", channel.GetAttribute("ref"));
             Assert.Equal("8085", channel.GetAttribute("port"));
+            Assert.Equal("Low", ((XmlElement)channel.SelectSingleNode("serverProviders/formatter")).GetAttribute("typeFilterLevel"));
         }
 
         [Fact]
@@ -104,6 +105,13 @@ namespace Tests
             Icon icon = AssemblyInfoMethods.GetEmbeddedIcon("Primer.Drawing.Icons.x16.anchor.ico", primer);
             Assert.Equal(16, icon.Width);
             Assert.Throws<Exception>(() => AssemblyInfoMethods.GetEmbeddedIcon("Primer.Drawing.Icons.x16.none.ico", primer));
+        }
+
+        [Fact]
+        public void SerializableIsTrueOnlyForASerializableObject()
+        {
+            Assert.True(AssemblyInfoMethods.IsSerializable("text"));
+            Assert.False(AssemblyInfoMethods.IsSerializable(new PrimerTestPlugin()));
         }
 
         [Fact]

@@ -129,7 +129,7 @@ namespace Primer.Server.DataAccess {
 			{
 				case DbType.AnsiString: { return typeof(string); }
 				case DbType.AnsiStringFixedLength: { return typeof(string); }
-				case DbType.Binary: { return typeof(byte); }
+				case DbType.Binary: { return typeof(byte[]); }
 				case DbType.Boolean: { return typeof(bool); }
 				case DbType.StringFixedLength: { return typeof(string); }
 				case DbType.String: { return typeof(string); }
@@ -223,8 +223,8 @@ namespace Primer.Server.DataAccess {
 		protected virtual DataSet PopulateDataSet(DbCall dbCall, DataRow parameterDataRow, string resultsetTableName, DataSet dsret, bool autoMapParameters, bool returnOutputParameters) {
 			IDbCommand cmd = null;
 			try {
-				// The command returned here is bound to an open connection. This method does not
-				// close that connection.
+				// The command returned here is bound to an open connection. Both are closed and
+				// released in the finally block below.
 				cmd = BorrowOrCreateCommand(dbCall);
 				if (parameterDataRow != null) {
 					// Parameters are filled only when a row is given. A stored procedure then runs
@@ -272,6 +272,15 @@ namespace Primer.Server.DataAccess {
 					String.Concat("Database operation failed For datatable in return with name=",
 					Convert.ToString(resultsetTableName)), e);
 			}
+			finally {
+				if (cmd != null) {
+					if (cmd.Connection != null) {
+						cmd.Connection.Close();
+						cmd.Connection.Dispose();
+					}
+					cmd.Dispose();
+				}
+			}
 		}
 
 		/// <summary>
@@ -313,7 +322,8 @@ namespace Primer.Server.DataAccess {
 					conn.Close();
 					conn.Dispose();
 				}
-				// The message includes dbCall.ToString(), which contains the connection string.
+				// The message includes dbCall.ToString(), which leaves out the connection string and
+				// its credentials.
 				throw new Exception("Database command failed Command could not be created for: " + dbCall.ToString(), e);
 			}
 		}
@@ -388,9 +398,9 @@ namespace Primer.Server.DataAccess {
 		/// <returns>string</returns>
 		public override string ToString() {
 			// The "Command Type" shown is the name of the DbCall subclass, not the CommandType
-			// property.
-			return String.Format("[Command Type={0}, Connection={1}, Command Text={2}]",
-			GetType().Name, ConnectionString, CommandText);
+			// property. The connection string is left out, as it may hold a password.
+			return String.Format("[Command Type={0}, Command Text={1}]",
+			GetType().Name, CommandText);
 		}
 	}
 }

@@ -75,8 +75,9 @@ namespace Primer.Server.DataAccess {
 
 
         /// <summary>
-        /// Maps a provider type to a CLR TypeCode. Long is mapped to Int64 here, and any type
-        /// without a case, such as Varchar2, TimeStamp or RefCursor, falls back to Object.
+        /// Maps a provider type to a CLR TypeCode. Long, Oracle's long character type, is mapped to
+        /// String, and any type without a case, such as Varchar2, TimeStamp or RefCursor, falls
+        /// back to Object.
         /// </summary>
         protected virtual TypeCode ConvertOracleDBTypeToNativeTypeCode(OracleDbType type) {
             switch (type) 
@@ -88,7 +89,7 @@ namespace Primer.Server.DataAccess {
                 case OracleDbType.Int64 :
                     return TypeCode.Int64;
                 case OracleDbType.Long:
-                    return TypeCode.Int64;
+                    return TypeCode.String;
                 case OracleDbType.Byte :
                     return TypeCode.Byte;
                 case OracleDbType.Char :
@@ -208,11 +209,7 @@ namespace Primer.Server.DataAccess {
                                     }
                                     catch (Exception ex)
                                     {
-                                        // The message reads the same column again. If the original
-                                        // failure was a missing column, this line throws
-                                        // ArgumentException in its place, and the wrapping
-                                        // exception is never built.
-                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Value={1}, Stored procedure='{2}'", oracleCommand.Parameters[i].ParameterName, parameterDataRow[oracleCommand.Parameters[i].ParameterName.ToString().Remove(0, 1), DataRowVersion.Original], cmdText), ex);
+                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Stored procedure='{1}'", oracleCommand.Parameters[i].ParameterName, cmdText), ex);
                                     }
                                 }
                                 else
@@ -223,7 +220,7 @@ namespace Primer.Server.DataAccess {
                                     }
                                     catch (Exception ex)
                                     {
-                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Value={1}, Stored procedure='{2}'", oracleCommand.Parameters[i].ParameterName, parameterDataRow[oracleCommand.Parameters[i].ParameterName.ToString().Remove(0, 1)], cmdText), ex);
+                                        throw new Exception(String.Format("Value assignment failed. Parameter name={0}, Stored procedure='{1}'", oracleCommand.Parameters[i].ParameterName, cmdText), ex);
                                     }
                                 }
                             }
