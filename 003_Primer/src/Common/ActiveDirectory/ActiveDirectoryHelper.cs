@@ -874,28 +874,24 @@ namespace Primer.Common.ActiveDirectory
 
                 string filter = string.Empty;
 
-                // In a tombstone search search.Filter is never assigned, so objectFilter and
-                // extendedSearchFilter are not applied.
+                // A tombstone search adds "(isDeleted=TRUE)" to the caller's filters.
                 if (tombstoneSearch)
                 {
                     filter += "(isDeleted=TRUE)";
                     SetTombstone(search, tombstoneSearch);
                 }
-                else
+                if (!string.IsNullOrEmpty(extendedSearchFilter))
                 {
-                    if (!string.IsNullOrEmpty(extendedSearchFilter))
-                    {
-                        filter += extendedSearchFilter;
-                    }
-                    // The object filter always gets a leading "&", so "(objectClass=user)" plus
-                    // extra "(cn=a*)" becomes "(&(objectClass=user)(cn=a*))".
-                    search.Filter = string.Format("({0}{1})", objectFilter.StartsWith("&") ? objectFilter : "&" + objectFilter, filter);
+                    filter += extendedSearchFilter;
+                }
+                // The object filter always gets a leading "&", so "(objectClass=user)" plus
+                // extra "(cn=a*)" becomes "(&(objectClass=user)(cn=a*))".
+                search.Filter = string.Format("({0}{1})", objectFilter.StartsWith("&") ? objectFilter : "&" + objectFilter, filter);
 
-                    //This was just the && without anything inside ())
-                    if (search.Filter == "(&)")
-                    {
-                        search.Filter = string.Empty;
-                    }
+                //This was just the && without anything inside ())
+                if (search.Filter == "(&)")
+                {
+                    search.Filter = string.Empty;
                 }
 
                 if (sizeLimit > 0)
