@@ -188,9 +188,13 @@ namespace Primer.Common.ActiveDirectory
         {
             using (var coll = Find("&(objectCategory=person)", SearchScope.Subtree, true, 0, null, null))
             {
-                // Only the first tombstoned person returned by the search is restored; the entry
-                // passed in supplies just its Name for the fallback path and the error text.
-                var r = coll[0];
+                // The given entry's tombstone is the search result with its path; the entry's Name
+                // also serves the fallback path and the error text.
+                var r = coll.Cast<SearchResult>().FirstOrDefault(s => s.Path == de.Path);
+                if (r == null)
+                {
+                    throw new InvalidOperationException(string.Format("Failed to recover deleted user '{0}'.", de.Name));
+                }
                 var re = r.GetDirectoryEntry();
 
                 var rootDSE = new DirectoryEntry("LDAP://rootDSE", ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType);
