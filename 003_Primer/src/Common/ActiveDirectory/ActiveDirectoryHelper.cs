@@ -221,6 +221,13 @@ namespace Primer.Common.ActiveDirectory
                         cnPart = string.Format("CN={0}", de.Name);
                         parentDN = DistinguishedName;
                     }
+                    else
+                    {
+                        // The object gets back its RDN: the tombstone's RDN without the
+                        // "\0ADEL:<guid>" the deletion appended.
+                        var tombstoneDN = re.Properties["distinguishedName"][0].ToString();
+                        parentDN = string.Format("{0},{1}", tombstoneDN.Substring(0, tombstoneDN.IndexOf("\\0ADEL:")), parentDN);
+                    }
 
                     var moveObjectAttr = new DirectoryAttributeModification();
                     moveObjectAttr.Name = "distinguishedName";
