@@ -37,5 +37,12 @@ namespace Tests
             ArgumentException e = Assert.Throws<ArgumentException>(() => GetUserFlags("ADS_UF_NORMAL_ACCOUNT,ADS_UF_NO_SUCH_FLAG"));
             Assert.Equal("flags", e.ParamName);
         }
+
+        [Fact]
+        public void PathOfAServerWithNoPortUsesPort389()
+        {
+            ActiveDirectoryHelper helper = new ActiveDirectoryHelper(new ConnectionInfo { DSAServer = "127.0.0.1" }, "ou=Sales", "dc=northwind,dc=example");
+            Assert.Equal("LDAP://127.0.0.1:389/ou=Sales,dc=northwind,dc=example", helper.DistinguishedName);
+        }
     }
 }

@@ -798,7 +798,8 @@ namespace Primer.Common.ActiveDirectory
                 ou = null;
             }
 
-            return string.Concat(ldap, this.ConnectionInfo.DSAServer, ":", this.ConnectionInfo.DSAServerPort, "/", cn == null ? "" : cn + ",", ou == null ? "" : ou + ",", localDc);
+            // A port of 0 falls back to the standard LDAP port 389, as in DsaServer.
+            return string.Concat(ldap, this.ConnectionInfo.DSAServer, ":", this.ConnectionInfo.DSAServerPort != 0 ? this.ConnectionInfo.DSAServerPort : 389, "/", cn == null ? "" : cn + ",", ou == null ? "" : ou + ",", localDc);
         }
 
         public string ToString(DirectoryEntry directoryEntry)
@@ -1093,11 +1094,11 @@ namespace Primer.Common.ActiveDirectory
             // Without a user name the context binds with the current process credentials.
             if (string.IsNullOrEmpty(this.ConnectionInfo.UserName))
             {
-                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort));
+                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort != 0 ? this.ConnectionInfo.DSAServerPort : 389));
             }
             else
             {
-                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort), this.ConnectionInfo.UserName, this.ConnectionInfo.Password);
+                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort != 0 ? this.ConnectionInfo.DSAServerPort : 389), this.ConnectionInfo.UserName, this.ConnectionInfo.Password);
             }
 
             return context;
