@@ -30,6 +30,22 @@ namespace Tests
             Assert.Empty((SerializableHashtable)serializer.Deserialize(new StringReader(empty.ToString())));
         }
 
+        [Fact]
+        public void SerializableHashtableWritesANullValue()
+        {
+            SerializableHashtable table = new SerializableHashtable();
+            table.Add("a", null);
+            table.Add("b", "2");
+            XmlSerializer serializer = new XmlSerializer(typeof(SerializableHashtable));
+            StringWriter xml = new StringWriter();
+
+            serializer.Serialize(xml, table);
+            SerializableHashtable back = (SerializableHashtable)serializer.Deserialize(new StringReader(xml.ToString()));
+
+            Assert.Equal("", back["a"]);
+            Assert.Equal("2", back["b"]);
+        }
+
         /// <summary>The hashtable as a member, with a member after it.</summary>
         public class Holder
         {

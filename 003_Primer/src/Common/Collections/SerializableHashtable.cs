@@ -41,9 +41,9 @@ namespace Primer.Common.Collections
                 object value = this[key];
                 writer.WriteStartElement("item");
                 writer.WriteElementString("key", key.ToString());
-                // Written with ToString, so a null value throws and typed values lose their type
-                // on the round trip.
-                writer.WriteElementString("value", value.ToString());
+                // Written with ToString, so typed values lose their type on the round trip; a null
+                // value is written empty and reads back as an empty string.
+                writer.WriteElementString("value", value == null ? string.Empty : value.ToString());
                 writer.WriteEndElement();
             }
             writer.WriteFullEndElement();
