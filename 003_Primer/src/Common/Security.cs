@@ -37,6 +37,9 @@ namespace Primer.Common
 
         [DllImport("Kernel32.dll")]
         private static extern int GetLastError();
+
+        [DllImport("Kernel32.dll")]
+        private static extern bool CloseHandle(IntPtr hObject);
         /// <summary>
         /// Shared by all threads; each RunAs call replaces the previous context, so only the latest
         /// one can be reverted.
@@ -92,9 +95,15 @@ namespace Primer.Common
                 throw new PException(Convert.ToInt32(ErrorEnum.ImpersonationFailed), "Impersonation failed. Error: " + GetLastError().ToString());
             }
             // Level 2 is SecurityImpersonation; the duplicate is written back over the same handle
-            // variable.
+            // variable. The identity keeps its own copy of the token, so both handles are closed.
+            IntPtr logonTokenHandle = tokenHandle;
             DuplicateToken(tokenHandle, 2, ref tokenHandle);
             WindowsIdentity identity = new WindowsIdentity(tokenHandle);
+            CloseHandle(tokenHandle);
+            if (logonTokenHandle != tokenHandle)
+            {
+                CloseHandle(logonTokenHandle);
+            }
             return identity;
         }
 
