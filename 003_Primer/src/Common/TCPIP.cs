@@ -97,11 +97,15 @@ namespace Primer.Common
             var nam = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapter");
             foreach (var network in nam.Get())
             {
-                // Only the first adapter returned is reported; a null Availability property
-                // throws.
-                return (NetworkAvailabilityEnum)int.Parse(((ManagementObject)network)["Availability"].ToString());
+                // The first adapter that reports an Availability is reported; adapters with none,
+                // such as virtual miniports, are passed over.
+                var availability = ((ManagementObject)network)["Availability"];
+                if (availability != null)
+                {
+                    return (NetworkAvailabilityEnum)int.Parse(availability.ToString());
+                }
             }
-            // Reached only when WMI returns no adapters.
+            // Reached only when WMI returns no adapter with an Availability.
             return NetworkAvailabilityEnum.Unknown;
         }
 
