@@ -94,15 +94,18 @@ namespace Primer.Common
         public static NetworkAvailabilityEnum GetNetworkAvailability()
         {
             // WMI query over every network adapter on the machine.
-            var nam = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapter");
-            foreach (var network in nam.Get())
+            using (var nam = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapter"))
+            using (var adapters = nam.Get())
             {
-                // The first adapter that reports an Availability is reported; adapters with none,
-                // such as virtual miniports, are passed over.
-                var availability = ((ManagementObject)network)["Availability"];
-                if (availability != null)
+                foreach (var network in adapters)
                 {
-                    return (NetworkAvailabilityEnum)int.Parse(availability.ToString());
+                    // The first adapter that reports an Availability is reported; adapters with
+                    // none, such as virtual miniports, are passed over.
+                    var availability = ((ManagementObject)network)["Availability"];
+                    if (availability != null)
+                    {
+                        return (NetworkAvailabilityEnum)int.Parse(availability.ToString());
+                    }
                 }
             }
             // Reached only when WMI returns no adapter with an Availability.
