@@ -90,7 +90,10 @@ namespace Primer.Common
             if (CurrentControlSet != null)
             {
                 // Returns null when the key exists but has no value of this name.
-                return CurrentControlSet.GetValue(Name);
+                using (CurrentControlSet)
+                {
+                    return CurrentControlSet.GetValue(Name);
+                }
             }
             else
             {
