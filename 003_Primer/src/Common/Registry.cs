@@ -122,7 +122,10 @@ namespace Primer.Common
             }
 
             // The registry value kind is inferred from the runtime type of value.
-            CurrentControlSet.SetValue(valueName, value);
+            using (CurrentControlSet)
+            {
+                CurrentControlSet.SetValue(valueName, value);
+            }
         }
 
         public static void DeleteSubKey(RegistryHive registryHive, string subKey, bool throwErrorOnMissingSubKey)
