@@ -90,7 +90,10 @@ namespace Primer.Common
             if (CurrentControlSet != null)
             {
                 // Returns null when the key exists but has no value of this name.
-                return CurrentControlSet.GetValue(Name);
+                using (CurrentControlSet)
+                {
+                    return CurrentControlSet.GetValue(Name);
+                }
             }
             else
             {
@@ -119,7 +122,10 @@ namespace Primer.Common
             }
 
             // The registry value kind is inferred from the runtime type of value.
-            CurrentControlSet.SetValue(valueName, value);
+            using (CurrentControlSet)
+            {
+                CurrentControlSet.SetValue(valueName, value);
+            }
         }
 
         public static void DeleteSubKey(RegistryHive registryHive, string subKey, bool throwErrorOnMissingSubKey)

@@ -188,9 +188,13 @@ namespace Primer.Common.ActiveDirectory
         {
             using (var coll = Find("&(objectCategory=person)", SearchScope.Subtree, true, 0, null, null))
             {
-                // Only the first tombstoned person returned by the search is restored; the entry
-                // passed in supplies just its Name for the fallback path and the error text.
-                var r = coll[0];
+                // The given entry's tombstone is the search result with its path; the entry's Name
+                // also serves the fallback path and the error text.
+                var r = coll.Cast<SearchResult>().FirstOrDefault(s => s.Path == de.Path);
+                if (r == null)
+                {
+                    throw new InvalidOperationException(string.Format("Failed to recover deleted user '{0}'.", de.Name));
+                }
                 var re = r.GetDirectoryEntry();
 
                 var rootDSE = new DirectoryEntry("LDAP://rootDSE", ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType);
@@ -216,6 +220,13 @@ namespace Primer.Common.ActiveDirectory
                         // restored afterwards.
                         cnPart = string.Format("CN={0}", de.Name);
                         parentDN = DistinguishedName;
+                    }
+                    else
+                    {
+                        // The object gets back its RDN: the tombstone's RDN without the
+                        // "\0ADEL:<guid>" the deletion appended.
+                        var tombstoneDN = re.Properties["distinguishedName"][0].ToString();
+                        parentDN = string.Format("{0},{1}", tombstoneDN.Substring(0, tombstoneDN.IndexOf("\\0ADEL:")), parentDN);
                     }
 
                     var moveObjectAttr = new DirectoryAttributeModification();
@@ -787,7 +798,8 @@ namespace Primer.Common.ActiveDirectory
                 ou = null;
             }
 
-            return string.Concat(ldap, this.ConnectionInfo.DSAServer, ":", this.ConnectionInfo.DSAServerPort, "/", cn == null ? "" : cn + ",", ou == null ? "" : ou + ",", localDc);
+            // A port of 0 falls back to the standard LDAP port 389, as in DsaServer.
+            return string.Concat(ldap, this.ConnectionInfo.DSAServer, ":", this.ConnectionInfo.DSAServerPort != 0 ? this.ConnectionInfo.DSAServerPort : 389, "/", cn == null ? "" : cn + ",", ou == null ? "" : ou + ",", localDc);
         }
 
         public string ToString(DirectoryEntry directoryEntry)
@@ -874,28 +886,24 @@ namespace Primer.Common.ActiveDirectory
 
                 string filter = string.Empty;
 
-                // In a tombstone search search.Filter is never assigned, so objectFilter and
-                // extendedSearchFilter are not applied.
+                // A tombstone search adds "(isDeleted=TRUE)" to the caller's filters.
                 if (tombstoneSearch)
                 {
                     filter += "(isDeleted=TRUE)";
                     SetTombstone(search, tombstoneSearch);
                 }
-                else
+                if (!string.IsNullOrEmpty(extendedSearchFilter))
                 {
-                    if (!string.IsNullOrEmpty(extendedSearchFilter))
-                    {
-                        filter += extendedSearchFilter;
-                    }
-                    // The object filter always gets a leading "&", so "(objectClass=user)" plus
-                    // extra "(cn=a*)" becomes "(&(objectClass=user)(cn=a*))".
-                    search.Filter = string.Format("({0}{1})", objectFilter.StartsWith("&") ? objectFilter : "&" + objectFilter, filter);
+                    filter += extendedSearchFilter;
+                }
+                // The object filter always gets a leading "&", so "(objectClass=user)" plus
+                // extra "(cn=a*)" becomes "(&(objectClass=user)(cn=a*))".
+                search.Filter = string.Format("({0}{1})", objectFilter.StartsWith("&") ? objectFilter : "&" + objectFilter, filter);
 
-                    //This was just the && without anything inside ())
-                    if (search.Filter == "(&)")
-                    {
-                        search.Filter = string.Empty;
-                    }
+                //This was just the && without anything inside ())
+                if (search.Filter == "(&)")
+                {
+                    search.Filter = string.Empty;
                 }
 
                 if (sizeLimit > 0)
@@ -1086,11 +1094,11 @@ namespace Primer.Common.ActiveDirectory
             // Without a user name the context binds with the current process credentials.
             if (string.IsNullOrEmpty(this.ConnectionInfo.UserName))
             {
-                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort));
+                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort != 0 ? this.ConnectionInfo.DSAServerPort : 389));
             }
             else
             {
-                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort), this.ConnectionInfo.UserName, this.ConnectionInfo.Password);
+                context = new DirectoryContext(DirectoryContextType.DirectoryServer, string.Format("{0}:{1}", this.ConnectionInfo.DSAServer, this.ConnectionInfo.DSAServerPort != 0 ? this.ConnectionInfo.DSAServerPort : 389), this.ConnectionInfo.UserName, this.ConnectionInfo.Password);
             }
 
             return context;
