@@ -29,6 +29,12 @@ namespace Tests
 				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, cell.X + 3, cell.Y + 3, 0));
 			}
 
+			public void ClickHeader(int column)
+			{
+				System.Drawing.Rectangle cell = GetCellBounds(0, column);
+				OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, cell.X + 3, cell.Y - 3, 0));
+			}
+
 			public bool Key(Keys key)
 			{
 				Message msg = Message.Create(Handle, WM_KEYDOWN, (IntPtr)(int)(key & Keys.KeyCode), IntPtr.Zero);
@@ -69,12 +75,19 @@ namespace Tests
 			return ds;
 		}
 
-		private static Grid OrdersGrid(DataSet ds)
+		private static Grid OrdersGrid(DataSet ds, DataGridColumnStyle name = null)
 		{
 			Grid grid = new Grid { Dock = DockStyle.Fill, AnchorLastColumn = true, CountInCaption = true, Caption = "Orders" };
 			DataGridTableStyle style = DataGridMethods.StandardDataGridTableStyle("Orders", true, true);
 			DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Id", "Id", "", true);
-			DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Name", "Name", "n/a", false);
+			if (name == null)
+			{
+				DataGridMethods.AddDataGridTextBoxColumnToDataGridTableStyle(style, "Name", "Name", "n/a", false);
+			}
+			else
+			{
+				style.GridColumnStyles.Add(name);
+			}
 			style.GridColumnStyles.Add(new BooleanColumn("Done", "Done"));
 			style.GridColumnStyles.Add(new DataGridJoinBooleanColumn("VIP", "CustomerOrders", "Vip"));
 			grid.TableStyles.Add(style);
@@ -132,10 +145,10 @@ namespace Tests
 				Assert.Equal(false, orders.Rows[2]["Vip"]);
 				Assert.Equal(false, grid[2, 2]);
 
-				// Delete goes to the external handler when one is set.
+				// Delete goes to the external handler alone when one is set.
 				int deletes = 0;
 				grid.ExternalDelete = true;
-				grid.DoExternalDelete += (sender, e) => { deletes++; e.Cancel = true; };
+				grid.DoExternalDelete += (sender, e) => deletes++;
 				// (Without it, the grid asks in a message box.)
 				Assert.Null(Ui.Modal(() => Assert.True(grid.PreKey(Keys.Delete))));
 				Assert.Equal(1, deletes);
@@ -198,6 +211,101 @@ namespace Tests
 				System.Windows.Forms.DataGrid other = new System.Windows.Forms.DataGrid { DataSource = ds.Tables["Orders"].DefaultView };
 				Assert.Equal(2, DataGridMethods.DataSourceRowsCount(other));
 				Assert.Equal(0, DataGridMethods.DataSourceRowsCount(new System.Windows.Forms.DataGrid()));
+			}
+		}
+
+		/// <summary>
+		/// A drop-down column of names, not a boolean one.
+		/// </summary>
+		private class NameColumn : Primer.Windows.Controls.DataGrid.ColumnStyles.ComboBox
+		{
+		}
+
+		[Fact]
+		public void TwoClickModeTogglesBooleansOnlyOfAnEditableGrid()
+		{
+			DataSet ds = Orders();
+			DataTable orders = ds.Tables["Orders"];
+			Grid grid = OrdersGrid(ds, new NameColumn { MappingName = "Name", HeaderText = "Name" });
+			grid.TwoClickMode = true;
+			using (Ui.Show(grid))
+			{
+				grid.CurrentRowIndex = 0;
+				grid.Select(0);
+				// A click on a drop-down column that holds no boolean goes to the grid's own handling.
+				grid.ClickCell(0, 1);
+				Assert.Equal("Pens", orders.Rows[0]["Name"]);
+
+				// A read-only grid toggles neither kind of boolean column. (The grid's own handling
+				// of a click clears the selection.)
+				grid.ReadOnly = true;
+				grid.Select(0);
+				grid.ClickCell(0, 2);
+				grid.Select(0);
+				grid.ClickCell(0, 3);
+				Assert.Equal(false, orders.Rows[0]["Done"]);
+				Assert.Equal(false, orders.Rows[0]["Vip"]);
+				Assert.Equal(false, ds.Tables["Customers"].Rows[0]["Vip"]);
+			}
+		}
+
+		[Fact]
+		public void SelectedRowsAndTheDataSetHoldEveryRow()
+		{
+			DataSet ds = Orders();
+			Grid grid = OrdersGrid(ds);
+			using (Form form = Ui.Show(grid))
+			{
+				// A selected row below the ones the grid shows is read too.
+				form.Height = 90;
+				System.Windows.Forms.Application.DoEvents();
+				Assert.True(grid.VisibleRowCount < 3);
+				grid.Select(2);
+				Assert.Equal(new object[] { 3 }, grid.GetSelectedRows().Tables[0].Rows.Cast<DataRow>().Select(r => r["Id"]).ToArray());
+
+				// A DataSet source gives its table's rows.
+				grid.SetDataBinding(ds, "Orders");
+				Assert.Equal(3, grid.GetDataSet().Tables[0].Rows.Count);
+
+				// A view counts the rows it shows.
+				ds.Tables["Orders"].DefaultView.RowFilter = "Id > 9";
+				grid.DataSource = ds.Tables["Orders"].DefaultView;
+				Assert.Null(grid.GetCurrentRow("Orders"));
+			}
+		}
+
+		[Fact]
+		public void CtrlClickOnAHeaderSortsTheRows()
+		{
+			DataSet ds = Orders();
+			DataTable orders = ds.Tables["Orders"];
+			Grid grid = OrdersGrid(ds);
+			using (Ui.Show(grid))
+			{
+				using (Ui.Hold(Keys.Control))
+				{
+					grid.ClickHeader(1);
+					Assert.Equal("[Name]", orders.DefaultView.Sort);
+					grid.DataSource = orders.DefaultView;
+					grid.ClickHeader(1);
+				}
+				Assert.Equal("[Name] DESC", orders.DefaultView.Sort);
+			}
+		}
+
+		[Fact]
+		public void EnterOnTheFirstFullRowGoesToItsHandler()
+		{
+			DataSet ds = Orders();
+			Grid grid = OrdersGrid(ds);
+			using (Ui.Show(grid))
+			{
+				int entered = -1;
+				grid.FullRowSelectedEnter += row => entered = row;
+				grid.CurrentRowIndex = 0;
+				grid.Select(0);
+				Assert.True(grid.Key(Keys.Return));
+				Assert.Equal(0, entered);
 			}
 		}
 

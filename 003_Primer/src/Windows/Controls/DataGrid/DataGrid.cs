@@ -187,7 +187,7 @@ namespace Primer.Windows.Controls.DataGrid
             DataSet ds = new DataSet();
             if (MyGrid.DataSource != null)
             {
-                RowCount = MyGrid.VisibleRowCount;
+                RowCount = MyGrid.BindingContext[MyGrid.DataSource, MyGrid.DataMember].Count;
             }
             else
             {
@@ -201,8 +201,7 @@ namespace Primer.Windows.Controls.DataGrid
             else if (MyGrid.DataSource is System.Data.DataView)
             {
                 ds.Tables.Add(((System.Data.DataView)( MyGrid.DataSource)).Table.Clone());
-                // For a DataView source, the row count is the underlying table's Rows.Count, not
-                // the view's count.
+                // For a DataView source, the row count is the view's count.
                 RowCount = GetNumberOfRows(ds.Tables[0].TableName.ToString());
             }
             else if (MyGrid.DataSource is System.Data.DataSet)
@@ -650,9 +649,9 @@ namespace Primer.Windows.Controls.DataGrid
             }
             else if (MyGrid.DataSource is System.Data.DataView)
             {
-                // For a DataView, the table name is ignored and all rows of the underlying table
-                // are counted, including rows the view filters out.
-                return ((System.Data.DataView)(MyGrid.DataSource)).Table.Rows.Count;
+                // For a DataView, the table name is ignored and the rows the view shows are
+                // counted.
+                return ((System.Data.DataView)(MyGrid.DataSource)).Count;
             }
             else
             {
@@ -803,6 +802,7 @@ namespace Primer.Windows.Controls.DataGrid
                     // The first null cell ends the measurement and returns 0.
                     if (this[i, col] == null)
                     {
+                        gr.Dispose();
                         return 0;
                     }
                     valueSize = gr.MeasureString(this[i, col].ToString(), MyGrid.Font, 500, strFormat);
@@ -818,7 +818,6 @@ namespace Primer.Windows.Controls.DataGrid
                     }
                     i++;
                 }
-                gr.Dispose();
                 // When no value is non-empty and empty columns are hidden, the width becomes 1.
                 // The check below still keeps any wider current width.
                 if (!hasValue && !ShowEmptyColumns)
@@ -826,6 +825,7 @@ namespace Primer.Windows.Controls.DataGrid
                     colWidth = 1;
                 }
             }
+            gr.Dispose();
             // The result is never less than the column's current width, so auto-sizing only widens
             // columns.
             if (colWidth > MyGrid.TableStyles[TableStyle_TableName].GridColumnStyles[col].Width)
@@ -974,6 +974,10 @@ namespace Primer.Windows.Controls.DataGrid
             {
                 ds.Tables.Add(((System.Data.DataView)(MyGrid.DataSource)).Table.Clone());
             }
+            else if (MyGrid.DataSource is System.Data.DataSet)
+            {
+                ds.Tables.Add(((System.Data.DataSet)(MyGrid.DataSource)).Tables[MyGrid.DataMember].Clone());
+            }
 
             {
                 DataRow r;
@@ -1069,10 +1073,9 @@ namespace Primer.Windows.Controls.DataGrid
                     {
                         System.ComponentModel.CancelEventArgs e = new System.ComponentModel.CancelEventArgs();
                         DoExternalDelete(this, e);
-                        // Returning e.Cancel means a handler that sets Cancel consumes the Delete
-                        // key. When Cancel is left false, the key goes on to normal key
-                        // processing.
-                        return e.Cancel;
+                        // The Delete key is consumed whatever the handler sets, so the grid's own
+                        // delete never runs besides the external one.
+                        return true;
                     }
                     else if (System.Windows.Forms.MessageBox.Show("Delete entry?",
                         FWComLanguage.Phrases.Dialogs.QUERY.Text(),
@@ -1142,7 +1145,7 @@ namespace Primer.Windows.Controls.DataGrid
             System.Windows.Forms.DataGrid MyGrid = this;
             //Do full row enter processing here.
             int RowNumber = MyGrid.CurrentCell.RowNumber;
-            if (RowNumber > 0)
+            if (RowNumber >= 0)
             {
                 if (MyGrid.IsSelected(RowNumber))
                 {
@@ -1563,8 +1566,8 @@ namespace Primer.Windows.Controls.DataGrid
 
                                 SortString = this.ColumnSorting(MappingName, SortString);
 
-                                //Pre-check mapping name to see if it matches the datatable that the data comes from.
-                                if (MappingName == ((System.Data.DataTable)(MyGrid.DataSource)).TableName)
+                                //Pre-check mapping name to see if it matches a column of the datatable that the data comes from.
+                                if (((System.Data.DataTable)(MyGrid.DataSource)).Columns.Contains(MappingName))
                                 {
                                     ((System.Data.DataTable)(MyGrid.DataSource)).DefaultView.Sort = SortString;
                                 }
@@ -1580,8 +1583,8 @@ namespace Primer.Windows.Controls.DataGrid
 
                                 SortString = this.ColumnSorting(MappingName, SortString);
 
-                                //Pre-check mapping name to see if it matches the datatable that the data comes from.
-                                if (MappingName == ((System.Data.DataView)(MyGrid.DataSource)).Table.TableName)
+                                //Pre-check mapping name to see if it matches a column of the datatable that the data comes from.
+                                if (((System.Data.DataView)(MyGrid.DataSource)).Table.Columns.Contains(MappingName))
                                 {
                                     ((System.Data.DataView)(MyGrid.DataSource)).Sort = SortString;
                                 }
@@ -1712,8 +1715,8 @@ namespace Primer.Windows.Controls.DataGrid
                                 dr.EndEdit();
                                 return;
                             }
-                            else if (MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType().BaseType == typeof(DataGridBoolColumn) ||
-                                MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType() == typeof(DataGridBoolColumn) && MyGrid.ReadOnly == false)
+                            else if ((MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType().BaseType == typeof(DataGridBoolColumn) ||
+                                MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType() == typeof(DataGridBoolColumn)) && MyGrid.ReadOnly == false)
                             {
                                 // The current row is moved first, so BindingContext.Current below
                                 // is the clicked row.
@@ -1729,8 +1732,8 @@ namespace Primer.Windows.Controls.DataGrid
                                 }
                                 return;
                             }
-                            else if (MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType().BaseType == typeof(FWCom.Windows.Controls.DataGrid.ColumnStyles.ComboBox) ||
-                                MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType() == typeof(FWCom.Windows.Controls.DataGrid.ColumnStyles.BooleanColumn) && MyGrid.ReadOnly == false)
+                            else if ((MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType().BaseType == typeof(FWCom.Windows.Controls.DataGrid.ColumnStyles.BooleanColumn) ||
+                                MyGrid.TableStyles[0].GridColumnStyles[MyHT.Column].GetType() == typeof(FWCom.Windows.Controls.DataGrid.ColumnStyles.BooleanColumn)) && MyGrid.ReadOnly == false)
                             {
                                 FWCom.Windows.Controls.DataGrid.ColumnStyles.BooleanColumn MyBoolCol;
                                 MyBoolCol =

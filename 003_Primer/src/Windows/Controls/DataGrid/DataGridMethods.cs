@@ -173,7 +173,10 @@ namespace Primer.Windows.Controls.DataGrid
 							// A null cell leaves this method at once, so this and every later
 							// column keep their old width.
 							if (dg[i, j] == null)
+							{
+								g.Dispose();
 								return;
+							}
 
 							size = g.MeasureString(dg[i, j].ToString(), dg.Font, 500, StrFormat);
 							if (dg[i, j].ToString() != "")
@@ -184,15 +187,12 @@ namespace Primer.Windows.Controls.DataGrid
 						}
 						while (i < totRows);
 
-						// Only disposed when rows were measured; with no visible rows the Graphics
-						// object is left for the finalizer.
-						g.Dispose();
-
 						// Despite its name, EmptyColumn is true when some cell has text; a column
 						// with no text shrinks to 1 unless ShowEmptyColumns is set.
 						if (!EmptyColumn && !ShowEmptyColumns)
 							w = 1;
 					}
+					g.Dispose();
 				}
 				dg.TableStyles[TableStyle_TableName].GridColumnStyles[j].Width = Convert.ToInt32(w);
 
