@@ -385,9 +385,11 @@ namespace Tests
 				Assert.Equal(1, set.ColumnIndex);
 				Assert.True(view.Columns[1].HeaderCell.Style.Font.Bold);
 
-				// Ctrl+click on a header clears filter and sort.
+				// Ctrl+click on a header clears filter and sort; the static filter stays.
+				source.Sort = "Born DESC";
 				view.CtrlClick(-1, 1);
-				Assert.Equal("", source.Filter);
+				Assert.Equal("Active = true", source.Filter);
+				Assert.True(string.IsNullOrEmpty(source.Sort));
 				Assert.Equal(FilterChangeEnum.FilterCleared, events.Last().FilterChange);
 
 				// Sorting and freezing from the context menu act on the current cell.
@@ -455,6 +457,52 @@ namespace Tests
 
 				Assert.Throws<Exception>(() => view.DataSource = table);
 				Assert.Null(view.DataSource);
+			}
+		}
+
+		[Fact]
+		public void DataGridViewShowsADataErrorWithoutALauncher()
+		{
+			DataTable table;
+			BindingSource source;
+			View view = People(out table, out source);
+			using (Ui.Show(view))
+			{
+				view.CurrentCell = view.Rows[1].Cells[2];
+				Assert.True(view.BeginEdit(false));
+				view.EditingControl.Text = "no date";
+				view.NotifyCurrentCellDirty(true);
+				Assert.NotNull(Ui.Modal(() => view.EndEdit()));
+			}
+		}
+
+		[Fact]
+		public void DataGridViewSwitchesSelectionOnAnEmptyGrid()
+		{
+			DataTable table;
+			BindingSource source;
+			View view = People(out table, out source);
+			view.ShowSettingsMenu = true;
+			table.Rows.Clear();
+			using (Ui.Show(view))
+			{
+				ToolStripItem fullRow = Item(view.MenuFor(0, 0), "fullRowSelectToolStripMenuItem");
+				fullRow.PerformClick();
+				Assert.Equal(DataGridViewSelectionMode.CellSelect, view.SelectionMode);
+				fullRow.PerformClick();
+				Assert.Equal(DataGridViewSelectionMode.FullRowSelect, view.SelectionMode);
+			}
+		}
+
+		[Fact]
+		public void DataGridViewMenuFlagsTurnedOnAreSaved()
+		{
+			View view = new View();
+			foreach (string name in new[] { "ShowContextMenu", "ShowFilterMenu", "ShowFreezeMenu", "ShowPrintMenu", "ShowSettingsMenu" })
+			{
+				System.ComponentModel.PropertyDescriptor flag = System.ComponentModel.TypeDescriptor.GetProperties(view)[name];
+				flag.SetValue(view, true);
+				Assert.True(flag.ShouldSerializeValue(view), name);
 			}
 		}
 	}

@@ -435,7 +435,7 @@ namespace Primer.Windows.Controls.DataGridViews
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Description("Set or get whether the DataGridView shows the extended right click context menu.")]
 		[Browsable(true)]
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		public bool ShowContextMenu
 		{
 			get { return this.showContextMenu; }
@@ -504,7 +504,7 @@ namespace Primer.Windows.Controls.DataGridViews
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Description("Set or get whether the DataGridView shows the filter menu in the context menu.")]
 		[Browsable(true)]
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		public virtual bool ShowFilterMenu
 		{
 			get { return this.showFilterMenu; }
@@ -589,7 +589,7 @@ namespace Primer.Windows.Controls.DataGridViews
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Description("Set or get whether the DataGridView shows the freeze menu in the context menu.")]
 		[Browsable(true)]
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		public virtual bool ShowFreezeMenu
 		{
 			get { return this.showFreezeMenu; }
@@ -667,7 +667,7 @@ namespace Primer.Windows.Controls.DataGridViews
 		/// </summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Description("Set or get whether the DataGridView shows the print menu in the context menu.")]
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		public virtual bool ShowPrintMenu
 		{
 			get { return this.showPrintMenu; }
@@ -727,7 +727,7 @@ namespace Primer.Windows.Controls.DataGridViews
 		/// </summary>
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Description("Set or get whether the DataGridView shows the settings menu in the context menu.")]
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		public virtual bool ShowSettingsMenu
 		{
 			get
@@ -754,7 +754,7 @@ namespace Primer.Windows.Controls.DataGridViews
 				this.fullRowSelectToolStripMenuItem.Checked = true;
 				this.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 				// Reselects the current row so the switch to row selection is visible at once.
-				this.CurrentRow.Selected = true;
+				if (this.CurrentRow != null) this.CurrentRow.Selected = true;
 			}
 		}
 
@@ -907,15 +907,16 @@ namespace Primer.Windows.Controls.DataGridViews
 		/// <param name="e">DataGridViewDataErrorEventArgs</param>
 		protected virtual void OnDataGridView_DataError(object sender, DataGridViewDataErrorEventArgs e)
 		{
-			// Errors go to the launcher's exception dialog when one is present. Otherwise the base
-			// DataGridView error handling is used.
+			// Errors go to the launcher's exception dialog when one is present. Otherwise they are
+			// shown in a message box, as the base DataGridView does when no handler is subscribed
+			// (base.OnDataError would raise DataError again, back into this handler).
 			if (Application.Launcher != null)
 			{
 				Application.Launcher.Exceptions.Show(Primer.Common.Globalization.Language.Phrases.Exceptions.ERROR_STANDARD_MESSAGE.Text(), e.Exception);
 			}
 			else
 			{
-				base.OnDataError(true, e);
+				MessageBox.Show(e.Exception.ToString());
 			}
 		}
 
@@ -1239,7 +1240,9 @@ namespace Primer.Windows.Controls.DataGridViews
 				}
 			}
 
-			this.Filter = "";
+			// The column terms are cleared above, so the filter left is the static filter alone.
+			this.Filter = this.Filter;
+			((BindingSource)this.DataSource).Sort = null;
 
 			RaiseFilterChangedEvent(FilterChangeEnum.FilterCleared);
 		}
