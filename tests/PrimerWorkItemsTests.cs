@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Timers;
 using Primer.Windows.Services.WorkItems;
@@ -181,6 +182,31 @@ namespace Tests
 			{
 				busy.Go.Set();
 				StopAndRemove(exclusive, twice, busy);
+			}
+		}
+
+		[Fact]
+		public void ItemPausedWhileAnotherHoldsTheLockStillSignals()
+		{
+			CountingItem exclusive = new CountingItem("exclusive", 60000);
+			CountingItem waiting = new CountingItem("waiting", 60000);
+			WorkItemController controller = StartAll(exclusive, waiting);
+			object lockObj = typeof(WorkItem).GetField("lockObj", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			try
+			{
+				System.Threading.Tasks.Task pausing;
+				// Another item's Pause holds the shared lock while this one pauses.
+				lock (lockObj)
+				{
+					pausing = System.Threading.Tasks.Task.Run(() => controller.PauseAllExcept(exclusive));
+					Assert.True(SpinWait.SpinUntil(() => waiting.IsPausing, 5000));
+					Thread.Sleep(200);
+				}
+				Assert.True(pausing.Wait(5000));
+			}
+			finally
+			{
+				StopAndRemove(exclusive, waiting);
 			}
 		}
 	}

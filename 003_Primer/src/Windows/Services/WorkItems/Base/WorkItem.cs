@@ -159,9 +159,9 @@ namespace Primer.Windows.Services.WorkItems.Base
             IsPausing = true;
             Timer.Enabled = false;
 
-            // An item in the middle of Run does not signal here. TryEnter never blocks, so when
-            // another item holds the lock this call skips signalling rather than waiting.
-            if (!IsRunning && Monitor.TryEnter(lockObj))
+            // An item in the middle of Run does not signal here. TryEnter waits for the lock while
+            // another item holds it, so every idle item signals.
+            if (!IsRunning && Monitor.TryEnter(lockObj, Timeout.Infinite))
             {
                 try
                 {
