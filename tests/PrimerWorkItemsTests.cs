@@ -209,5 +209,24 @@ namespace Tests
 				StopAndRemove(exclusive, waiting);
 			}
 		}
+
+		[Fact]
+		public void ItemAddedAfterAllWereRemovedIsCounted()
+		{
+			WorkItemController controller = WorkItemController.Instance;
+			CountingItem removed = new CountingItem("removed", 60000), added = new CountingItem("added", 60000);
+			controller.AddWorkItem(removed);
+			controller.RemoveWorkItem(removed);
+			try
+			{
+				controller.AddWorkItem(added);
+				Assert.Equal(1, controller.PauseEvent.CurrentCount);
+				Assert.Equal(1, controller.StopEvent.CurrentCount);
+			}
+			finally
+			{
+				StopAndRemove(added);
+			}
+		}
 	}
 }

@@ -111,7 +111,8 @@ namespace Primer.Windows.Services.WorkItems
         public void AddWorkItem(WorkItem workItem, bool runOnStartUp = false)
         {
             // The counts grow by one per item, so each CountdownEvent's initial count equals the
-            // number of items. The first item creates the event with a count of 1.
+            // number of items. The first item creates the event with a count of 1, and an item
+            // added once a count has reached zero starts it again at 1.
             SetUpCounterEvents();
             workItems.Add(workItem);
 
@@ -154,13 +155,13 @@ namespace Primer.Windows.Services.WorkItems
         {
             if (PauseEvent == null)
                 PauseEvent = new CountdownEvent(1);
-            else
-                PauseEvent.AddCount();
+            else if (!PauseEvent.TryAddCount())
+                PauseEvent.Reset(1);
 
             if (StopEvent == null)
                 StopEvent = new CountdownEvent(1);
-            else
-                StopEvent.AddCount();
+            else if (!StopEvent.TryAddCount())
+                StopEvent.Reset(1);
         }
     }
 }
