@@ -315,6 +315,11 @@ namespace Tests
 				// The tree shows its own failures in a message box.
 				Assert.Null(Ui.Modal(() => { OnMouseDown(e); OnMouseUp(e); }));
 			}
+
+			public void Press(Keys key)
+			{
+				Assert.Null(Ui.Modal(() => OnKeyDown(new KeyEventArgs(key))));
+			}
 		}
 
 		[Fact]
@@ -368,6 +373,21 @@ namespace Tests
 			Assert.Same(a4, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Next));
 			Assert.Same(paper, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
 			Assert.Same(a3, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
+		}
+
+		[Fact]
+		public void TreeviewEndSelectsTheLastVisibleNode()
+		{
+			Tree tree = new Tree { Dock = DockStyle.Fill };
+			TreeNode first = tree.Nodes.Add("First"), last = tree.Nodes.Add("Last");
+			TreeNode child = last.Nodes.Add("Child");
+			last.Expand();
+			using (Ui.Show(tree))
+			{
+				tree.ClickOn(first);
+				tree.Press(Keys.End);
+				Assert.Equal(new[] { child }, tree.SelectedNodes);
+			}
 		}
 
 		[Fact]

@@ -443,9 +443,9 @@ namespace Primer.Windows.Controls.TreeView
 					{
 						if (this.Nodes.Count > 0)
 						{
-							// Starts from the last child of the first root node and descends
-							// through expanded last children.
-							TreeNode trAux = this.Nodes[0].LastNode;
+							// Starts from the last root node and descends through expanded last
+							// children.
+							TreeNode trAux = this.Nodes[this.Nodes.Count - 1];
 							while (trAux.IsExpanded && trAux.LastNode != null)
 							{
 								trAux = trAux.LastNode;
