@@ -72,6 +72,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void SearchFormClosesWhenTheBrowsersDataNoLongerMatches()
+		{
+			Browser browser = new Browser { DataSet = Names("Anna", "Bertil", "Annika") };
+			using (Form owner = Ui.Show(browser))
+			using (SearchForm search = new SearchForm(browser, "Name"))
+			{
+				search.Show();
+				Button next = (Button)Find(search, "sökNästaButton");
+				Find(search, "textBox1").Text = "An";
+				browser.DataSet = Names("Bertil", "Sven");
+				next.PerformClick();
+				Assert.True(search.IsDisposed);
+			}
+		}
+
+		[Fact]
 		public void BrowserBaseUserControlBrowsesWithItsButtons()
 		{
 			BrowserBaseUserControl control = new BrowserBaseUserControl();

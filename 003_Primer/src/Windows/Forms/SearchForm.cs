@@ -410,11 +410,12 @@ namespace Primer.Windows.Forms
         /// <summary>
         /// Looks for a browser row whose values equal the current match and moves the browser
         /// there, so the view's table need not be the browser's. If rows are duplicated, the first
-        /// equal row wins. Returns false before the first match or when no row is equal.
+        /// equal row wins. Returns false before the first match, past the view's last row, or when
+        /// no row is equal.
         /// </summary>
         private bool GetAndSetBrowserRowIndex()
         {
-            if (rowIndex == -1)
+            if (rowIndex == -1 || rowIndex >= dataView.Count)
             {
                 return false;
             }
