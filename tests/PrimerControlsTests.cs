@@ -291,6 +291,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NumericTextBoxChecksMaxValueAndNumbersBeyondTheIntegerRange()
+		{
+			Numeric box = new Numeric { MinValue = 10 };
+			using (Ui.Show(box))
+			{
+				Assert.True(box.Validate("99999999999"));
+				box.MaxValue = 100;
+				Assert.True(box.Validate("100"));
+				Assert.False(box.Validate("101"));
+				Assert.False(box.Validate("99999999999"));
+			}
+		}
+
+		[Fact]
 		public void NumericTextBoxRaisesTextChangedAsItIsTyped()
 		{
 			NumericTextBox box = new NumericTextBox();

@@ -46,13 +46,15 @@ namespace Primer.Windows.Controls.TextBoxes
 		{
 			base.OnValidating(e);
 
-			// Empty text passes validation. Below MinValue, the focus stays in the box and the box
-			// blinks.
-			if ((minValue.HasValue) && (Text.Length > 0))
+			// Empty text passes validation. Below MinValue or above MaxValue, the focus stays in the
+			// box and the box blinks. The text holds digits only, so a number int cannot hold lies
+			// above both.
+			if ((minValue.HasValue || maxValue.HasValue) && (Text.Length > 0))
 			{
-				int iEntered = int.Parse(Text);
+				int iEntered;
+				bool bTooLarge = !int.TryParse(Text, out iEntered);
 
-				if ((iEntered < minValue) && (minValue.HasValue))
+				if ((!bTooLarge && (iEntered < minValue) && (minValue.HasValue)) || ((bTooLarge || iEntered > maxValue) && (maxValue.HasValue)))
 				{
 					e.Cancel = true;
 					Primer.Common.ControlMethods.Blink((Control)this);
