@@ -305,6 +305,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NumericTextBoxValueIsNullWithoutANumberThatFits()
+		{
+			NumericTextBox box = new NumericTextBox();
+			Assert.Null(box.Value);
+			box.Text = "99999999999";
+			Assert.Null(box.Value);
+		}
+
+		[Fact]
 		public void NumericTextBoxRaisesTextChangedAsItIsTyped()
 		{
 			NumericTextBox box = new NumericTextBox();

@@ -115,11 +115,16 @@ namespace Primer.Windows.Controls.TextBoxes
 
 		#region Properties
 		/// <summary>
-		/// Gets the text string as an integer
+		/// Gets the text string as an integer, or null when the box is empty or its number does not
+		/// fit in an integer
 		/// </summary>
-		public virtual int Value
+		public virtual Nullable<int> Value
 		{
-			get { return Convert.ToInt32(Text); }
+			get
+			{
+				int iValue;
+				return int.TryParse(Text, out iValue) ? iValue : (Nullable<int>)null;
+			}
 		}
 		#endregion
 	}
