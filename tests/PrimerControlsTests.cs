@@ -188,6 +188,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DisposedControlsNoLongerFollowTheSharedFont()
+		{
+			Font oldFont = Settings.Font;
+			Control[] controls = { new Primer.Windows.Controls.Labels.Label(), new Primer.Windows.Controls.LinkLabels.LinkLabel(),
+				new Primer.Windows.Controls.GroupBoxes.GroupBox(), new Primer.Windows.Controls.RadioButtons.RadioButton(),
+				new Primer.Windows.Controls.StatusBars.StatusBar(), new TextBox() };
+			foreach (Control control in controls)
+			{
+				control.Dispose();
+			}
+			try
+			{
+				Font font = new Font(FontFamily.GenericSerif, 14f);
+				Settings.Font = font;
+				Assert.All(controls, c => Assert.NotSame(font, c.Font));
+			}
+			finally
+			{
+				Settings.Font = oldFont;
+			}
+		}
+
+		[Fact]
 		public void TextBoxEditMenuDirtyFlagAndClearAll()
 		{
 			TextBox box = new TextBox();

@@ -59,5 +59,20 @@ namespace Primer.Windows.Controls.LinkLabels
 			set { notificationsEnabled = value; }
 		}
 		#endregion
+
+		#region Protected methods
+
+		protected override void Dispose(bool disposing)
+		{
+			// Takes the control off the settings manager's static event, which would otherwise
+			// keep it alive and keep calling it.
+			if (disposing)
+			{
+				Settings.Invalidated -= new InvalidatedEventHandler(this.OnSettings_Invalidated);
+			}
+			base.Dispose(disposing);
+		}
+
+		#endregion
 	}
 }

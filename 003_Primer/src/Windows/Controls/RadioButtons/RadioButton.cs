@@ -69,13 +69,15 @@ namespace Primer.Windows.Controls.RadioButtons
 
 		protected override void Dispose( bool disposing )
 		{
-			// The container is disposed only on an explicit Dispose, not during finalization.
+			// The container is disposed, and the control taken off the settings manager's static
+			// event, only on an explicit Dispose, not during finalization.
 			if( disposing )
 			{
 				if(components != null)
 				{
 					components.Dispose();
 				}
+				Primer.Windows.Controls.Settings.Invalidated -= new Primer.Windows.Controls.InvalidatedEventHandler(this.OnSettings_Invalidated);
 			}
 			base.Dispose( disposing );
 		}

@@ -75,7 +75,9 @@ namespace Primer.Windows.Controls.StatusBars
 
 		protected override void Dispose(bool disposing)
 		{
-			// Releases the pen and brushes before the base dispose.
+			// Releases the pen and brushes, and leaves the settings manager's static event, before
+			// the base dispose.
+			Primer.Windows.Controls.Settings.Invalidated -= new Primer.Windows.Controls.InvalidatedEventHandler(this.OnSettings_Invalidated);
 			p.Dispose();
 			brYellowFontBrush.Dispose();
 

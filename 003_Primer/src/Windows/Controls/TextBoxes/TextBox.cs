@@ -225,6 +225,17 @@ namespace Primer.Windows.Controls.TextBoxes
 
 		#region Overriden Methods
 
+		protected override void Dispose(bool disposing)
+		{
+			// Takes the box off the settings manager's static event, which would otherwise keep it
+			// alive and keep calling it.
+			if (disposing)
+			{
+				Settings.Invalidated -= new InvalidatedEventHandler(OnSettings_Invalidated);
+			}
+			base.Dispose(disposing);
+		}
+
 		#endregion
 
 	}
