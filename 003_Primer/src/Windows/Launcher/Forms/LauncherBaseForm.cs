@@ -803,7 +803,7 @@ namespace Primer.Windows.Launcher.Forms {
     internal void ReadLayout() {
       if (Application.Launcher.UserManager.User.Name != null) {
         try {
-          string tempPath = Environment.CurrentDirectory + "\\" + Application.Launcher.UserManager.User.Name.ToUpper() + "\\";
+          string tempPath = Application.Launcher.RunningPath + "\\" + Application.Launcher.UserManager.User.Name.ToUpper() + "\\";
           if (System.IO.Directory.Exists(tempPath) && System.IO.File.Exists(tempPath+"DockLayout.xml")) {
             this.dockingManager.LoadConfigFromFile(tempPath+"DockLayout.xml");
           }
