@@ -911,7 +911,7 @@ namespace Primer.Windows.Launcher.Forms {
           GlobalDeleteAtom((ushort)m.WParam); 
 
           StartUpEventArgs sArg = new StartUpEventArgs(false, args);
-          Application.Launcher.Action(null, Application.Launcher.StartupArgs);          
+          Application.Launcher.Action(null, sArg);          
 
           return;
       }
