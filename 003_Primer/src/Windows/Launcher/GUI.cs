@@ -196,10 +196,10 @@ namespace Primer.Windows.Launcher
         {
             get
             {
-                if (Enabled)
+                // Enabled can come from configuration before any form exists, so the form is
+                // checked for null, as in the setter below.
+                if (Enabled && launcherBaseForm != null)
                 {
-                    // Enabled can come from configuration before any form exists, so this can
-                    // dereference a null form; the setter below also checks for null.
                     return launcherBaseForm.Text;
                 }
                 else
