@@ -744,12 +744,13 @@ namespace Primer.Windows.Launcher
 
                 private void OnFontMenuItem_Click(object sender, EventArgs e)
                 {
-                    FontDialog fd = new FontDialog();
-                    // A dialog cancelled by the user leaves the font unchanged. The dialog is
-                    // never disposed here.
-                    if (fd.ShowDialog(launcher.GUI.Form) == DialogResult.OK)
+                    using (FontDialog fd = new FontDialog())
                     {
-                        Windows.Controls.Settings.Font = fd.Font;
+                        // A dialog cancelled by the user leaves the font unchanged.
+                        if (fd.ShowDialog(launcher.GUI.Form) == DialogResult.OK)
+                        {
+                            Windows.Controls.Settings.Font = fd.Font;
+                        }
                     }
                 }
 
