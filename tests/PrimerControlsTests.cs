@@ -188,6 +188,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void DisposedControlsNoLongerFollowTheSharedFont()
+		{
+			Font oldFont = Settings.Font;
+			Control[] controls = { new Primer.Windows.Controls.Labels.Label(), new Primer.Windows.Controls.LinkLabels.LinkLabel(),
+				new Primer.Windows.Controls.GroupBoxes.GroupBox(), new Primer.Windows.Controls.RadioButtons.RadioButton(),
+				new Primer.Windows.Controls.StatusBars.StatusBar(), new TextBox() };
+			foreach (Control control in controls)
+			{
+				control.Dispose();
+			}
+			try
+			{
+				Font font = new Font(FontFamily.GenericSerif, 14f);
+				Settings.Font = font;
+				Assert.All(controls, c => Assert.NotSame(font, c.Font));
+			}
+			finally
+			{
+				Settings.Font = oldFont;
+			}
+		}
+
+		[Fact]
 		public void TextBoxEditMenuDirtyFlagAndClearAll()
 		{
 			TextBox box = new TextBox();
@@ -291,6 +314,29 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NumericTextBoxChecksMaxValueAndNumbersBeyondTheIntegerRange()
+		{
+			Numeric box = new Numeric { MinValue = 10 };
+			using (Ui.Show(box))
+			{
+				Assert.True(box.Validate("99999999999"));
+				box.MaxValue = 100;
+				Assert.True(box.Validate("100"));
+				Assert.False(box.Validate("101"));
+				Assert.False(box.Validate("99999999999"));
+			}
+		}
+
+		[Fact]
+		public void NumericTextBoxValueIsNullWithoutANumberThatFits()
+		{
+			NumericTextBox box = new NumericTextBox();
+			Assert.Null(box.Value);
+			box.Text = "99999999999";
+			Assert.Null(box.Value);
+		}
+
+		[Fact]
 		public void NumericTextBoxRaisesTextChangedAsItIsTyped()
 		{
 			NumericTextBox box = new NumericTextBox();
@@ -314,6 +360,11 @@ namespace Tests
 				MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0);
 				// The tree shows its own failures in a message box.
 				Assert.Null(Ui.Modal(() => { OnMouseDown(e); OnMouseUp(e); }));
+			}
+
+			public void Press(Keys key)
+			{
+				Assert.Null(Ui.Modal(() => OnKeyDown(new KeyEventArgs(key))));
 			}
 		}
 
@@ -368,6 +419,21 @@ namespace Tests
 			Assert.Same(a4, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Next));
 			Assert.Same(paper, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
 			Assert.Same(a3, tree.FindTreeNode("Paper", false, MultiSelectTreeview.SearchDirection.Previous));
+		}
+
+		[Fact]
+		public void TreeviewEndSelectsTheLastVisibleNode()
+		{
+			Tree tree = new Tree { Dock = DockStyle.Fill };
+			TreeNode first = tree.Nodes.Add("First"), last = tree.Nodes.Add("Last");
+			TreeNode child = last.Nodes.Add("Child");
+			last.Expand();
+			using (Ui.Show(tree))
+			{
+				tree.ClickOn(first);
+				tree.Press(Keys.End);
+				Assert.Equal(new[] { child }, tree.SelectedNodes);
+			}
 		}
 
 		[Fact]

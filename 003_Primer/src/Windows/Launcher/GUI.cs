@@ -196,10 +196,10 @@ namespace Primer.Windows.Launcher
         {
             get
             {
-                if (Enabled)
+                // Enabled can come from configuration before any form exists, so the form is
+                // checked for null, as in the setter below.
+                if (Enabled && launcherBaseForm != null)
                 {
-                    // Enabled can come from configuration before any form exists, so this can
-                    // dereference a null form; the setter below also checks for null.
                     return launcherBaseForm.Text;
                 }
                 else
@@ -744,12 +744,13 @@ namespace Primer.Windows.Launcher
 
                 private void OnFontMenuItem_Click(object sender, EventArgs e)
                 {
-                    FontDialog fd = new FontDialog();
-                    // A dialog cancelled by the user leaves the font unchanged. The dialog is
-                    // never disposed here.
-                    if (fd.ShowDialog(launcher.GUI.Form) == DialogResult.OK)
+                    using (FontDialog fd = new FontDialog())
                     {
-                        Windows.Controls.Settings.Font = fd.Font;
+                        // A dialog cancelled by the user leaves the font unchanged.
+                        if (fd.ShowDialog(launcher.GUI.Form) == DialogResult.OK)
+                        {
+                            Windows.Controls.Settings.Font = fd.Font;
+                        }
                     }
                 }
 

@@ -803,7 +803,7 @@ namespace Primer.Windows.Launcher.Forms {
     internal void ReadLayout() {
       if (Application.Launcher.UserManager.User.Name != null) {
         try {
-          string tempPath = Environment.CurrentDirectory + "\\" + Application.Launcher.UserManager.User.Name.ToUpper() + "\\";
+          string tempPath = Application.Launcher.RunningPath + "\\" + Application.Launcher.UserManager.User.Name.ToUpper() + "\\";
           if (System.IO.Directory.Exists(tempPath) && System.IO.File.Exists(tempPath+"DockLayout.xml")) {
             this.dockingManager.LoadConfigFromFile(tempPath+"DockLayout.xml");
           }
@@ -911,7 +911,7 @@ namespace Primer.Windows.Launcher.Forms {
           GlobalDeleteAtom((ushort)m.WParam); 
 
           StartUpEventArgs sArg = new StartUpEventArgs(false, args);
-          Application.Launcher.Action(null, Application.Launcher.StartupArgs);          
+          Application.Launcher.Action(null, sArg);          
 
           return;
       }
