@@ -280,6 +280,24 @@ namespace Tests
         }
 
         [Theory]
+        [InlineData("Group", "<Update/>")]
+        [InlineData("Group", "<MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/>")]
+        [InlineData("Group", "<Create name='New Group'/>")]
+        [InlineData("User", "<Update/>")]
+        [InlineData("User", "<MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/>")]
+        [InlineData("User", "<Rename name='Nobody Else'/>")]
+        [InlineData("User", "<Delete/>")]
+        [InlineData("User", "<GetGroupMembership/>")]
+        [InlineData("User", "<SelectActive/>")]
+        public void NoMatchWithExpectedMatchCountFailsTheOperation(string entity, string operation)
+        {
+            Run run = Execute("<" + entity + "><With OU='ou=Scratch' DC='" + Base + "' searchScope='OneLevel' searchFilter='(cn=Nobody)' expectedMatchCount='*'/><Operations>" + operation + "</Operations></" + entity + ">");
+
+            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Operation.ReturnStatus);
+            Assert.Contains("expectedMatchCount", run.Operation.ExceptionMessage);
+        }
+
+        [Theory]
         [InlineData("User", "User Batch operation not performed. Invalid operation provided. Operation 'Promote' is not recognized and cannot be executed.")]
         [InlineData("Group", "Batch Operation failed. Invalid operation for Batch provided. Operation 'Promote' is not recognized and cannot be executed.")]
         [InlineData("OrganizationalUnit", "OrganizationalUnit Batch operation failed. Invalid operation provided. Operation 'Promote' is not recognized and cannot be executed.")]

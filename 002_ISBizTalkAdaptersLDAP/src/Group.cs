@@ -259,9 +259,7 @@ namespace IS.BizTalk.Adapters.LDAP
             {
             using (SearchResultCollection sr = adHelper.FindGroups(With.searchFilter, With.searchScope, false, With.sizeLimit, With.expectedMatchCount, string.Empty))
                 {
-                // Unlike Select, this checks only for null, so an empty result set reaches the
-                // loop and never calls EvaluateExpectedMatchCount.
-                if (sr != null)
+                if (sr != null && sr.Count > 0)
                     {
                     operationResponse.RecordsFoundCount = sr.Count;
                     operationResponse.SearchResult = new SearchResult();
@@ -392,8 +390,7 @@ namespace IS.BizTalk.Adapters.LDAP
             }
 
         /// <summary>
-        /// Applies the properties from the operation element to every matching group; as with
-        /// MoveTo, an empty result set is not checked against expectedMatchCount.
+        /// Applies the properties from the operation element to every matching group.
         /// </summary>
         private void UpdateOperation(ActiveDirectoryHelper adHelper, XElement operationXElement, Operation operationResponse)
             {
@@ -405,7 +402,7 @@ namespace IS.BizTalk.Adapters.LDAP
                                                                  , string.Empty 
                                                                  ))
                 {
-                if (sr != null)
+                if (sr != null && sr.Count > 0)
                     {
                     operationResponse.RecordsFoundCount = sr.Count;
                     operationResponse.SearchResult = new SearchResult();
@@ -442,8 +439,6 @@ namespace IS.BizTalk.Adapters.LDAP
         /// </summary>
         private void CreateOperation(ActiveDirectoryHelper adHelper, XElement operationXElement, Operation operationResponse)
             {
-            // An empty OU search ends silently: there is no else branch, so expectedMatchCount is
-            // not evaluated here.
             using (SearchResultCollection sr = adHelper.FindOUs(With.searchFilter, With.searchScope, false, With.sizeLimit, With.expectedMatchCount, string.Empty))
                 {
                 if (sr != null && sr.Count > 0)
@@ -487,6 +482,10 @@ namespace IS.BizTalk.Adapters.LDAP
                         }
 
                     if (operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0) operationResponse.OperationResult = null;
+                    }
+                else
+                    {
+                    EvaluateExpectedMatchCount(operationResponse);
                     }
                 }
             }

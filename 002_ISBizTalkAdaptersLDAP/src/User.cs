@@ -224,9 +224,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                // A non-null but empty collection skips the match-count check, so zero hits still
-                // succeed here.
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -337,7 +335,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -528,7 +526,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -564,7 +562,7 @@ namespace IS.BizTalk.Adapters.LDAP
             operationResponse.RecordsFoundCount = 0;
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -600,7 +598,7 @@ namespace IS.BizTalk.Adapters.LDAP
             operationResponse.RecordsFoundCount = 0;
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     // The count is the number of entries found, all of which are deleted.
                     operationResponse.RecordsFoundCount = searchResults.Count;
@@ -629,7 +627,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -656,8 +654,7 @@ namespace IS.BizTalk.Adapters.LDAP
                         // The entry is refreshed so the reported properties show the values after
                         // the update, not the cached ones.
                         entry.RefreshCache();
-                        // The result section is created lazily, so zero matches leave
-                        // OperationResult null while SearchResult is empty.
+                        // The result section is created with the first updated entry.
                         if (operationResponse.OperationResult == null)
                             operationResponse.OperationResult = new Response.OperationResult();
                         Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, i, entry, this.With.returnProperties);
