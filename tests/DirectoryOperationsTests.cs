@@ -262,6 +262,7 @@ namespace Tests
             Run run = Execute("<" + entity + "><With " + with + " DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></" + entity + ">");
 
             Succeeded(run);
+            Assert.Equal(rdn, run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
             Assert.False(Exists(rdn + ",ou=Scratch"));
             Assert.True(Exists(rdn + ",ou=Archive,ou=Scratch"));
         }

@@ -274,15 +274,21 @@ namespace IS.BizTalk.Adapters.LDAP
                                                                                             );
                             // The target path is rebuilt for each group from the same attributes,
                             // so all matching groups are moved to one location.
-                            DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operationXElement, "CN")
+                            using (DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operationXElement, "CN")
                                                                                                , XElementHelper.AttributeValueNull(operationXElement, "OU")
-                                                                                               , XElementHelper.Attribute(operationXElement, "DC", true)));
-
-                            adHelper.Move(de, newLocation);
-                            // The cache is reloaded so the recorded result reflects the group's
-                            // properties at its new location.
-                            newLocation.RefreshCache();
-                            operationResponse.OperationResult.DirectoryEntries.Add(CreateDirectoryEntryResponse(operationResponse, i, newLocation, With.returnProperties));
+                                                                                               , XElementHelper.Attribute(operationXElement, "DC", true))))
+                                {
+                                // The group's relative name is read before the move, as the entry
+                                // can no longer be bound at its old path afterwards.
+                                string groupName = de.Name;
+                                adHelper.Move(de, newLocation);
+                                // The group is read again at its new location, so the recorded
+                                // result holds the moved group's properties there.
+                                using (DirectoryEntry movedGroup = newLocation.Children.Find(groupName))
+                                    {
+                                    operationResponse.OperationResult.DirectoryEntries.Add(CreateDirectoryEntryResponse(operationResponse, i, movedGroup, With.returnProperties));
+                                    }
+                                }
                             de.Close();
                             }
                         }

@@ -79,9 +79,12 @@ namespace IS.BizTalk.Adapters.LDAP
                                 {
                                     using (DirectoryEntry newLocation = new DirectoryEntry(newLocationPath, ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType))
                                     {
+                                        // The OU's relative name is read before the move, and
+                                        // the OU is read again under it at its new location.
+                                        string unitName = de.Name;
                                         adHelper.Move(de, newLocation);
-                                        newLocation.RefreshCache();
-                                        return CreateDirectoryEntryResponse(operationResponse, i, newLocation, With.returnProperties);
+                                        using (DirectoryEntry movedUnit = newLocation.Children.Find(unitName))
+                                            return CreateDirectoryEntryResponse(operationResponse, i, movedUnit, With.returnProperties);
                                     }
                                 });
                                 break;

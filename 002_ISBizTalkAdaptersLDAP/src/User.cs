@@ -538,15 +538,19 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         // The target container is built from the CN, OU and DC attributes of the
                         // operation. DC is required, and CN and OU may be absent.
-                        DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operation, "CN"), XElementHelper.AttributeValueNull(operation, "OU"), XElementHelper.Attribute(operation, "DC",true)), ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType);
-                        adHelper.Move(entry, newLocation);
-                        newLocation.RefreshCache();
-                        // Only the first moved entry is reported, because all matches go to the
-                        // same new location.
-                        if (operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0)
+                        using (DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operation, "CN"), XElementHelper.AttributeValueNull(operation, "OU"), XElementHelper.Attribute(operation, "DC",true)), ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType))
                         {
-                            Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, i, newLocation, this.With.returnProperties);
-                            operationResponse.OperationResult.DirectoryEntries.Add(result);
+                            // The relative name is read before the move, as the entry can no
+                            // longer be bound at its old path afterwards.
+                            string userName = entry.Name;
+                            adHelper.Move(entry, newLocation);
+                            // Each moved user is read again at its new location and reported with
+                            // its properties there.
+                            using (DirectoryEntry movedEntry = newLocation.Children.Find(userName))
+                            {
+                                Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, i, movedEntry, this.With.returnProperties);
+                                operationResponse.OperationResult.DirectoryEntries.Add(result);
+                            }
                         }
                         entry.Close();
                         entry.Dispose();
