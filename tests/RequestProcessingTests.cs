@@ -68,6 +68,15 @@ namespace Tests
             Assert.Null(second.User);
         }
 
+        [Fact]
+        public void OptionalPathPartMayBeLeftOut()
+        {
+            XElement member = XElement.Parse("<Member CN='cn=ann' DC='dc=example,dc=org'/>");
+
+            Assert.Equal("", member.Attribute("OU", PathPartEnum.OU, false));
+            Assert.Equal("cn=ann", member.Attribute("CN", PathPartEnum.CN, false));
+        }
+
         /// <summary>
         /// A response as Execute leaves it after a failure with returnResponseMessageOnExceptions.
         /// </summary>

@@ -510,8 +510,8 @@ namespace IS.BizTalk.Adapters.LDAP
         }
 
         /// <summary>
-        /// Same as the overload above, but also requires the value to start, ignoring case, with
-        /// the prefix of the given path part. For example, "ou=Sales" passes for OU, while "Sales"
+        /// Same as the overload above, but a value given must also start, ignoring case, with the
+        /// prefix of the given path part. For example, "ou=Sales" passes for OU, while "Sales"
         /// throws.
         /// </summary>
         public static string Attribute(this XElement element, string attributeName, PathPartEnum part, bool valueRequired)
@@ -530,11 +530,14 @@ namespace IS.BizTalk.Adapters.LDAP
                 if ( valueRequired && ( retVal == null || retVal.Length == 0 ) )
                     throw new ArgumentException(string.Format("Value for property '{0}' is missing. A value must be provided for this attribute since it has been deemed required by current operation.", attributeName), attributeName);
 
+                // An optional path part that is missing or empty is returned as an empty string
+                // without the prefix test.
+                if ( retVal.Length == 0 )
+                    return retVal;
+
                 switch ( part )
                 {
                     case PathPartEnum.CN:
-                        // If the value is optional and missing, retVal is an empty string, which
-                        // fails the prefix test, so an optional path part cannot be left empty.
                         if ( ! retVal.ToUpper().StartsWith("CN=") )
                             throw new ArgumentException(string.Format("Provided CN part does not begin with 'CN=' and is therefor invalid. Attribute value 'CN' = '{0}'. Make sure to use pattern CN=name. Correct message and retry operation.", retVal)
                                 , "CN");
