@@ -197,10 +197,10 @@ namespace IS.BizTalk.Adapters.LDAP
                     var twoWayPropert = new BTS.IsSolicitResponse();
                     
                     info = "Reading adapter config after response";
-                    // Context.Read returns null when the property is missing. The Boolean cast on
-                    // the next line then throws, which is reported through the outer catch.
+                    // Context.Read returns null when the property is missing, which Convert.ToBoolean
+                    // takes as false: a port that does not write it is one-way.
                     string adapterConfigXml = (string)message.Context.Read("AdapterConfig", this.propertyNamespace);
-                    Boolean twoWay = (Boolean)message.Context.Read(twoWayPropert.Name.Name, twoWayPropert.Name.Namespace);
+                    Boolean twoWay = Convert.ToBoolean(message.Context.Read(twoWayPropert.Name.Name, twoWayPropert.Name.Namespace));
                     info = "Checked if two way";
 
                     // Only a solicit-response port gets a reply. The XSLT is applied to the
