@@ -392,8 +392,6 @@ namespace IS.BizTalk.Adapters.LDAP
 
                 if (!string.IsNullOrEmpty(schemaProperty.Oid))
                     de.Properties.Add(new Response.Property() { name = "Oid", value = schemaProperty.Oid.ToString() });
-                else
-                    de.Properties = null;
 
                 de.Properties.Add(new Response.Property() { name = "SchemaGuid", value = schemaProperty.SchemaGuid.ToString() });
                 // Syntax is written as the enum member name, such as "DN", not as its numeric
@@ -434,10 +432,9 @@ namespace IS.BizTalk.Adapters.LDAP
                 operationResponse.SearchResult.DirectoryEntries.Add(de);
 
                 // The class's backing DirectoryEntry is opened to read SchemaClassName, which the
-                // schema class object does not expose.
-                var directoryEntry = schemaClass.GetDirectoryEntry();
-
-                de.SchemaClassName = directoryEntry.SchemaClassName;
+                // schema class object does not expose, and disposed right after.
+                using (var directoryEntry = schemaClass.GetDirectoryEntry())
+                    de.SchemaClassName = directoryEntry.SchemaClassName;
                 de.Name = schemaClass.Name;
                 de.index = count;
 
@@ -451,8 +448,7 @@ namespace IS.BizTalk.Adapters.LDAP
                 de.Properties.Add(new Response.Property() { name = "SchemaGuid", value = schemaClass.SchemaGuid.ToString("D") });
                 count++;
 
-                // Each schema class is disposed after its values are copied; the directory entry
-                // obtained from it is not disposed here.
+                // Each schema class is disposed after its values are copied.
                 schemaClass.Dispose();
 
             }
