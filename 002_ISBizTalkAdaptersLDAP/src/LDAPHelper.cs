@@ -212,7 +212,7 @@ namespace IS.BizTalk.Adapters.LDAP {
 
                 if (type.FullName == "System.__ComObject") {
                     try {
-                        if (propertyName == "otherWellKnownObjects" || propertyName == "wellKnownObjects") {
+                        if (propertyNameToLower == "otherwellknownobjects" || propertyNameToLower == "wellknownobjects") {
                             // These two attributes hold DN-with-binary values. The enumerator is
                             // walked to the item at propertyIndex, and its bytes and DN are
                             // written as "B32:<hex>:<dn>".
@@ -230,13 +230,14 @@ namespace IS.BizTalk.Adapters.LDAP {
                             else {
                                 try {
 
-                                    // Only the Minutes component of the TimeSpan is kept, not the
-                                    // total, so a span of 1 hour 30 minutes is reported as 30.
-                                    if (propertyName == "lockoutDuration" || propertyName == "lockOutObservationWindow")
-                                        valueString = TimeSpan.FromTicks(tempLong).Minutes.ToString();
-                                    else if (propertyName == "rIDAvailablePool")
+                                    // The two durations hold negative tick counts, so the value is
+                                    // negated before whole minutes are taken; 1 hour 30 minutes is
+                                    // reported as 90.
+                                    if (propertyNameToLower == "lockoutduration" || propertyNameToLower == "lockoutobservationwindow")
+                                        valueString = ((long)TimeSpan.FromTicks(tempLong * -1).TotalMinutes).ToString();
+                                    else if (propertyNameToLower == "ridavailablepool")
                                         valueString = tempLong.ToString();
-                                    else if (propertyName == "maxPwdAge" || propertyName == "minPwdAge") {
+                                    else if (propertyNameToLower == "maxpwdage" || propertyNameToLower == "minpwdage") {
                                         // maxPwdAge and minPwdAge hold negative tick counts, so
                                         // the value is negated before whole days are taken. For
                                         // example -864000000000 ticks becomes 1 day.
@@ -429,10 +430,12 @@ namespace IS.BizTalk.Adapters.LDAP {
                 }
                 catch (DirectoryServicesCOMException dse) {
                     // For directory COM errors the server's extended error text is added to the
-                    // message.
+                    // message. The entries of the list are disposed, as no caller gets them.
+                    directoryEntryMembers.ForEach(member => member.Dispose());
                     throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials. {1}", directoryEntryMenber.Path, dse.ExtendedErrorMessage), dse);
                 }
                 catch (Exception e) {
+                    directoryEntryMembers.ForEach(member => member.Dispose());
                     throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials.", directoryEntryMenber.Path), e);
                 }
             }
