@@ -105,9 +105,12 @@ namespace IS.BizTalk.Adapters.LDAP
                 de.index = index;
                 de.Properties.Add(new Property { name = "Name", value = domain.Name });
                 de.Properties.Add(new Property { name = "DomainMode", value = System.Enum.GetName(typeof(System.DirectoryServices.ActiveDirectory.DomainMode), domain.DomainMode) });
-                de.Properties.Add(new Property { name = "InfrastructureRoleOwner", value = domain.InfrastructureRoleOwner.Name });
-                de.Properties.Add(new Property { name = "PdcRoleOwner", value = domain.PdcRoleOwner.Name });
-                de.Properties.Add(new Property { name = "RidRoleOwner", value = domain.RidRoleOwner.Name });
+                using (DomainController roleOwner = domain.InfrastructureRoleOwner)
+                    de.Properties.Add(new Property { name = "InfrastructureRoleOwner", value = roleOwner.Name });
+                using (DomainController roleOwner = domain.PdcRoleOwner)
+                    de.Properties.Add(new Property { name = "PdcRoleOwner", value = roleOwner.Name });
+                using (DomainController roleOwner = domain.RidRoleOwner)
+                    de.Properties.Add(new Property { name = "RidRoleOwner", value = roleOwner.Name });
 
                 index++;
 
@@ -127,17 +130,20 @@ namespace IS.BizTalk.Adapters.LDAP
                 if (domainsInForest != null)
                 {
                     operationResponse.SearchResult = new SearchResult();
-                    // The count set here is the number of domains, while one entry is added for
-                    // each global catalog of each domain's forest.
-                    operationResponse.RecordsFoundCount = domainsInForest.Count;
                 }
 
+                Boolean catalogsListed = false;
                 foreach (Domain domain in domainsInForest)
                 {
 
-                    // Every domain reports the same forest, so each forest-wide global catalog is
-                    // listed once per domain; with 3 domains and 2 catalogs this yields 6 entries
-                    // indexed 0 to 5.
+                    // Every domain reports the same forest, so the forest-wide global catalogs
+                    // are listed through the first domain only; the others are just disposed.
+                    if (catalogsListed)
+                    {
+                        domain.Dispose();
+                        continue;
+                    }
+                    catalogsListed = true;
                     foreach (GlobalCatalog gcs in domain.Forest.GlobalCatalogs)
                     {
                         DirectoryEntry de = new DirectoryEntry();
@@ -161,6 +167,8 @@ namespace IS.BizTalk.Adapters.LDAP
 
                     domain.Dispose();
                 }
+                // The count is the number of catalog entries listed.
+                operationResponse.RecordsFoundCount = index;
             }
             catch (Exception adonfe)
             {
