@@ -87,7 +87,7 @@ namespace Tests
             response.Batches.guid = new Guid("6f9619ff-8b86-d011-b42d-00cf4fc964ff");
             response.Batches.Summary.LicenseInformation = "Customer";
             response.Batches.Summary.ExceptionMessage = "broken";
-            response.Batches.Summary.ExceptionMessageExtended = "dump &amp; trace";
+            response.Batches.Summary.ExceptionMessageExtended = "dump & trace";
             response.Batches.Summary.ReturnStatus = IS.BizTalk.Adapters.LDAP.Response.ReturnStatusEnum.Warning;
             var batch = new IS.BizTalk.Adapters.LDAP.Response.Batch { index = 0 };
             batch.BatchSummary.ReturnStatus = IS.BizTalk.Adapters.LDAP.Response.ReturnStatusEnum.Failed;
@@ -115,7 +115,7 @@ namespace Tests
             XElement summary = batches.Element("Summary");
             Assert.Equal("Warning", (string)summary.Element("ReturnStatus"));
             Assert.Equal("broken", (string)summary.Element("ExceptionMessage"));
-            Assert.Equal("dump &amp; trace", (string)summary.Element("ExceptionMessageExtended"));
+            Assert.Equal("dump & trace", (string)summary.Element("ExceptionMessageExtended"));
             XElement batch = batches.Element("Batch");
             Assert.Equal("Failed", (string)batch.Element("BatchSummary").Element("ReturnStatus"));
             XElement operation = batch.Element("Entities").Element("Entity").Element("Operations").Element("Operation");

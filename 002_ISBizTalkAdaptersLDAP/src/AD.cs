@@ -58,10 +58,9 @@ namespace IS.BizTalk.Adapters.LDAP
                     {
                         operationResponse.ReturnStatus = Response.ReturnStatusEnum.Failed;
                         operationResponse.ExceptionMessage = e.Message;
-                        // Removing the message text leaves only the type name and stack trace, and
-                        // escaping ampersands keeps the text usable when written into XML; the +=
-                        // appends to any text already on this response.
-                        operationResponse.ExceptionMessageExtended += e.ToString().Replace(e.Message, "").Replace("&", "&amp;");
+                        // Removing the message text leaves only the type name and stack trace; the
+                        // += appends to any text already on this response.
+                        operationResponse.ExceptionMessageExtended += e.ToString().Replace(e.Message, "");
                         // The rethrow stops the loop, so operations after a failing one get no
                         // response entry; the entry for the failed one stays in the list with its
                         // status and duration.

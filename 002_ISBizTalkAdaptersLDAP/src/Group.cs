@@ -108,9 +108,8 @@ namespace IS.BizTalk.Adapters.LDAP
                         if (operationResponse.OperationResult != null && operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0) operationResponse.OperationResult = null;
                         operationResponse.ExceptionMessage = ex.Message;
                         // The message is stripped from the full exception text so the extended
-                        // field carries only the type and stack trace; ampersands are escaped so
-                        // the text can be placed in XML.
-                        operationResponse.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "").Replace("&", "&amp;");
+                        // field carries only the type and stack trace.
+                        operationResponse.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "");
                         operationResponse.ReturnStatus = ReturnStatusEnum.Failed;
                         // Rethrowing stops the whole batch: later operations in Operations are
                         // never run once one fails.

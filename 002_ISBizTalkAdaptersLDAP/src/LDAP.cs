@@ -312,8 +312,8 @@ namespace IS.BizTalk.Adapters.LDAP
             catch ( Exception ex )
             {
                 response.Batches.Summary.ExceptionMessage = ex.Message;
-                // Ampersands in the dump are escaped by hand before serialization.
-                response.Batches.Summary.ExceptionMessageExtended = ex.DumpExceptionInfo().Replace("&", "&amp;");
+                // The serializer escapes the dump's ampersands itself.
+                response.Batches.Summary.ExceptionMessageExtended = ex.DumpExceptionInfo();
                 response.Batches.Summary.ReturnStatus = Response.ReturnStatusEnum.Failed;
                 Trace.WriteLine(string.Format("LDAP - Execute: {0}",ex.ToString()));
 

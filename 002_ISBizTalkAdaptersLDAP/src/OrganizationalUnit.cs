@@ -97,7 +97,7 @@ namespace IS.BizTalk.Adapters.LDAP
                     {
                         if (operationResponse.OperationResult != null && operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0) operationResponse.OperationResult = null;
                         operationResponse.ExceptionMessage = ex.Message;
-                        operationResponse.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "").Replace("&", "&amp;");
+                        operationResponse.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "");
                         operationResponse.ReturnStatus = ReturnStatusEnum.Failed;
                         throw;
                     }

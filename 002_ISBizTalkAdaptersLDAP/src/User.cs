@@ -94,10 +94,8 @@ namespace IS.BizTalk.Adapters.LDAP
                         if (r.SearchResult != null && r.SearchResult.DirectoryEntries != null && r.SearchResult.DirectoryEntries.Entries != null && r.SearchResult.DirectoryEntries.Entries.Count() == 0)
                             r.SearchResult = null;
                         r.ReturnStatus = ReturnStatusEnum.Failed;
-                        // Each ampersand is written as "&amp;" in the extended message, so the
-                        // text does not carry a bare ampersand. The full exception text is
-                        // appended after any text already there.
-                        r.ExceptionMessageExtended += ex.ToString().Replace("&", "&amp;");
+                        // The full exception text is appended after any text already there.
+                        r.ExceptionMessageExtended += ex.ToString();
                         // Rethrowing ends the whole batch. Later operations are not run, and this
                         // record is left marked Failed with its message.
                         throw;

@@ -328,10 +328,9 @@ namespace IS.BizTalk.Adapters.LDAP
                         op.ReturnStatus = Response.ReturnStatusEnum.Failed;
                         op.ExceptionMessage = ex.Message;
                         // The message is removed from the full exception text because
-                        // ExceptionMessage already holds it, and ampersands are escaped as "&amp;"
-                        // before the text goes into the response. The text is appended, so
-                        // anything already in this field is kept.
-                        op.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "").Replace("&", "&amp;");
+                        // ExceptionMessage already holds it. The text is appended, so anything
+                        // already in this field is kept.
+                        op.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "");
                         // Rethrowing ends the batch at the first failing operation. Later elements
                         // are never executed, but this operation's status, messages and duration
                         // are already recorded.
