@@ -783,15 +783,19 @@ namespace IS.BizTalk.Adapters.LDAP
                     else
                     {
                         // The empty result section is removed before throwing, so the failed
-                        // record does not report a created entry.
+                        // record does not report a created entry. The directory entries and the
+                        // search results are disposed first.
                         operationResponse.OperationResult = null;
+                        uNode.Dispose();
+                        entry.Dispose();
+                        searchResults.Dispose();
                         throw new InvalidOperationException(String.Format("Create user operation failed. User '{0}' already exists.", XElementHelper.Attribute(operationXElement, "name", true)));
                     }
                     entry.Close();
                     entry.Dispose();
                 }
                 // This collection is not in a using block, so it is disposed explicitly. An
-                // exception in the loop skips this call.
+                // exception in the loop other than the one above skips this call.
                 searchResults.Dispose();
             }
             else
