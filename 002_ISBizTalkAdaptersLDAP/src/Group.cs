@@ -471,7 +471,8 @@ namespace IS.BizTalk.Adapters.LDAP
                                     adHelper.Update(operationGroup, props);
                                     }
                                 else
-                                    throw new InvalidOperationException(string.Format("Create operation failed. Group '{0}' already exists and update was not allowed by parameter 'allowUpdateIfExists' since it's value is false.", operationGroup.Name));
+                                    using (operationGroup)
+                                        throw new InvalidOperationException(string.Format("Create operation failed. Group '{0}' already exists and update was not allowed by parameter 'allowUpdateIfExists' since it's value is false.", operationGroup.Name));
                                 }
                             else
                                 {
@@ -481,6 +482,7 @@ namespace IS.BizTalk.Adapters.LDAP
                             // numbered 0, 1, 2 in the order the OUs were handled.
                             Response.DirectoryEntry directoryEntryResponse = CreateDirectoryEntryResponse(operationResponse, operationResponse.OperationResult.DirectoryEntries.Entries.Count, operationGroup, With.returnProperties);
                             operationResponse.OperationResult.DirectoryEntries.Add(directoryEntryResponse);
+                            operationGroup.Dispose();
                             de.Close();
 
                             }
