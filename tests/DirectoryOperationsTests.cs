@@ -262,6 +262,7 @@ namespace Tests
             Run run = Execute("<" + entity + "><With " + with + " DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></" + entity + ">");
 
             Succeeded(run);
+            Assert.Equal(rdn, run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
             Assert.False(Exists(rdn + ",ou=Scratch"));
             Assert.True(Exists(rdn + ",ou=Archive,ou=Scratch"));
         }
@@ -277,6 +278,24 @@ namespace Tests
 
             Assert.Equal(Response.ReturnStatusEnum.Failed, run.Operation.ReturnStatus);
             Assert.Equal("Batch Operation aborted. The batch parameter 'expectedMatchCount' = '2' and the number of records returned from query was = '3'.", run.Operation.ExceptionMessage);
+        }
+
+        [Theory]
+        [InlineData("Group", "<Update/>")]
+        [InlineData("Group", "<MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/>")]
+        [InlineData("Group", "<Create name='New Group'/>")]
+        [InlineData("User", "<Update/>")]
+        [InlineData("User", "<MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/>")]
+        [InlineData("User", "<Rename name='Nobody Else'/>")]
+        [InlineData("User", "<Delete/>")]
+        [InlineData("User", "<GetGroupMembership/>")]
+        [InlineData("User", "<SelectActive/>")]
+        public void NoMatchWithExpectedMatchCountFailsTheOperation(string entity, string operation)
+        {
+            Run run = Execute("<" + entity + "><With OU='ou=Scratch' DC='" + Base + "' searchScope='OneLevel' searchFilter='(cn=Nobody)' expectedMatchCount='*'/><Operations>" + operation + "</Operations></" + entity + ">");
+
+            Assert.Equal(Response.ReturnStatusEnum.Failed, run.Operation.ReturnStatus);
+            Assert.Contains("expectedMatchCount", run.Operation.ExceptionMessage);
         }
 
         [Theory]

@@ -108,9 +108,8 @@ namespace IS.BizTalk.Adapters.LDAP
                         if (operationResponse.OperationResult != null && operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0) operationResponse.OperationResult = null;
                         operationResponse.ExceptionMessage = ex.Message;
                         // The message is stripped from the full exception text so the extended
-                        // field carries only the type and stack trace; ampersands are escaped so
-                        // the text can be placed in XML.
-                        operationResponse.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "").Replace("&", "&amp;");
+                        // field carries only the type and stack trace.
+                        operationResponse.ExceptionMessageExtended += ex.ToString().Replace(ex.Message, "");
                         operationResponse.ReturnStatus = ReturnStatusEnum.Failed;
                         // Rethrowing stops the whole batch: later operations in Operations are
                         // never run once one fails.
@@ -259,9 +258,7 @@ namespace IS.BizTalk.Adapters.LDAP
             {
             using (SearchResultCollection sr = adHelper.FindGroups(With.searchFilter, With.searchScope, false, With.sizeLimit, With.expectedMatchCount, string.Empty))
                 {
-                // Unlike Select, this checks only for null, so an empty result set reaches the
-                // loop and never calls EvaluateExpectedMatchCount.
-                if (sr != null)
+                if (sr != null && sr.Count > 0)
                     {
                     operationResponse.RecordsFoundCount = sr.Count;
                     operationResponse.SearchResult = new SearchResult();
@@ -276,15 +273,21 @@ namespace IS.BizTalk.Adapters.LDAP
                                                                                             );
                             // The target path is rebuilt for each group from the same attributes,
                             // so all matching groups are moved to one location.
-                            DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operationXElement, "CN")
+                            using (DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operationXElement, "CN")
                                                                                                , XElementHelper.AttributeValueNull(operationXElement, "OU")
-                                                                                               , XElementHelper.Attribute(operationXElement, "DC", true)));
-
-                            adHelper.Move(de, newLocation);
-                            // The cache is reloaded so the recorded result reflects the group's
-                            // properties at its new location.
-                            newLocation.RefreshCache();
-                            operationResponse.OperationResult.DirectoryEntries.Add(CreateDirectoryEntryResponse(operationResponse, i, newLocation, With.returnProperties));
+                                                                                               , XElementHelper.Attribute(operationXElement, "DC", true))))
+                                {
+                                // The group's relative name is read before the move, as the entry
+                                // can no longer be bound at its old path afterwards.
+                                string groupName = de.Name;
+                                adHelper.Move(de, newLocation);
+                                // The group is read again at its new location, so the recorded
+                                // result holds the moved group's properties there.
+                                using (DirectoryEntry movedGroup = newLocation.Children.Find(groupName))
+                                    {
+                                    operationResponse.OperationResult.DirectoryEntries.Add(CreateDirectoryEntryResponse(operationResponse, i, movedGroup, With.returnProperties));
+                                    }
+                                }
                             de.Close();
                             }
                         }
@@ -392,8 +395,7 @@ namespace IS.BizTalk.Adapters.LDAP
             }
 
         /// <summary>
-        /// Applies the properties from the operation element to every matching group; as with
-        /// MoveTo, an empty result set is not checked against expectedMatchCount.
+        /// Applies the properties from the operation element to every matching group.
         /// </summary>
         private void UpdateOperation(ActiveDirectoryHelper adHelper, XElement operationXElement, Operation operationResponse)
             {
@@ -405,7 +407,7 @@ namespace IS.BizTalk.Adapters.LDAP
                                                                  , string.Empty 
                                                                  ))
                 {
-                if (sr != null)
+                if (sr != null && sr.Count > 0)
                     {
                     operationResponse.RecordsFoundCount = sr.Count;
                     operationResponse.SearchResult = new SearchResult();
@@ -442,8 +444,6 @@ namespace IS.BizTalk.Adapters.LDAP
         /// </summary>
         private void CreateOperation(ActiveDirectoryHelper adHelper, XElement operationXElement, Operation operationResponse)
             {
-            // An empty OU search ends silently: there is no else branch, so expectedMatchCount is
-            // not evaluated here.
             using (SearchResultCollection sr = adHelper.FindOUs(With.searchFilter, With.searchScope, false, With.sizeLimit, With.expectedMatchCount, string.Empty))
                 {
                 if (sr != null && sr.Count > 0)
@@ -471,7 +471,8 @@ namespace IS.BizTalk.Adapters.LDAP
                                     adHelper.Update(operationGroup, props);
                                     }
                                 else
-                                    throw new InvalidOperationException(string.Format("Create operation failed. Group '{0}' already exists and update was not allowed by parameter 'allowUpdateIfExists' since it's value is false.", operationGroup.Name));
+                                    using (operationGroup)
+                                        throw new InvalidOperationException(string.Format("Create operation failed. Group '{0}' already exists and update was not allowed by parameter 'allowUpdateIfExists' since it's value is false.", operationGroup.Name));
                                 }
                             else
                                 {
@@ -481,12 +482,17 @@ namespace IS.BizTalk.Adapters.LDAP
                             // numbered 0, 1, 2 in the order the OUs were handled.
                             Response.DirectoryEntry directoryEntryResponse = CreateDirectoryEntryResponse(operationResponse, operationResponse.OperationResult.DirectoryEntries.Entries.Count, operationGroup, With.returnProperties);
                             operationResponse.OperationResult.DirectoryEntries.Add(directoryEntryResponse);
+                            operationGroup.Dispose();
                             de.Close();
 
                             }
                         }
 
                     if (operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0) operationResponse.OperationResult = null;
+                    }
+                else
+                    {
+                    EvaluateExpectedMatchCount(operationResponse);
                     }
                 }
             }

@@ -94,10 +94,8 @@ namespace IS.BizTalk.Adapters.LDAP
                         if (r.SearchResult != null && r.SearchResult.DirectoryEntries != null && r.SearchResult.DirectoryEntries.Entries != null && r.SearchResult.DirectoryEntries.Entries.Count() == 0)
                             r.SearchResult = null;
                         r.ReturnStatus = ReturnStatusEnum.Failed;
-                        // Each ampersand is written as "&amp;" in the extended message, so the
-                        // text does not carry a bare ampersand. The full exception text is
-                        // appended after any text already there.
-                        r.ExceptionMessageExtended += ex.ToString().Replace("&", "&amp;");
+                        // The full exception text is appended after any text already there.
+                        r.ExceptionMessageExtended += ex.ToString();
                         // Rethrowing ends the whole batch. Later operations are not run, and this
                         // record is left marked Failed with its message.
                         throw;
@@ -224,9 +222,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                // A non-null but empty collection skips the match-count check, so zero hits still
-                // succeed here.
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -337,7 +333,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -528,7 +524,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -540,15 +536,19 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         // The target container is built from the CN, OU and DC attributes of the
                         // operation. DC is required, and CN and OU may be absent.
-                        DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operation, "CN"), XElementHelper.AttributeValueNull(operation, "OU"), XElementHelper.Attribute(operation, "DC",true)), ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType);
-                        adHelper.Move(entry, newLocation);
-                        newLocation.RefreshCache();
-                        // Only the first moved entry is reported, because all matches go to the
-                        // same new location.
-                        if (operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0)
+                        using (DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operation, "CN"), XElementHelper.AttributeValueNull(operation, "OU"), XElementHelper.Attribute(operation, "DC",true)), ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType))
                         {
-                            Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, i, newLocation, this.With.returnProperties);
-                            operationResponse.OperationResult.DirectoryEntries.Add(result);
+                            // The relative name is read before the move, as the entry can no
+                            // longer be bound at its old path afterwards.
+                            string userName = entry.Name;
+                            adHelper.Move(entry, newLocation);
+                            // Each moved user is read again at its new location and reported with
+                            // its properties there.
+                            using (DirectoryEntry movedEntry = newLocation.Children.Find(userName))
+                            {
+                                Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, i, movedEntry, this.With.returnProperties);
+                                operationResponse.OperationResult.DirectoryEntries.Add(result);
+                            }
                         }
                         entry.Close();
                         entry.Dispose();
@@ -564,7 +564,7 @@ namespace IS.BizTalk.Adapters.LDAP
             operationResponse.RecordsFoundCount = 0;
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -600,7 +600,7 @@ namespace IS.BizTalk.Adapters.LDAP
             operationResponse.RecordsFoundCount = 0;
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     // The count is the number of entries found, all of which are deleted.
                     operationResponse.RecordsFoundCount = searchResults.Count;
@@ -629,7 +629,7 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             using (SearchResultCollection searchResults = FindUsers(adHelper, false))
             {
-                if (searchResults != null)
+                if (searchResults != null && searchResults.Count > 0)
                 {
                     operationResponse.RecordsFoundCount = searchResults.Count;
                     operationResponse.SearchResult = new Response.SearchResult();
@@ -656,8 +656,7 @@ namespace IS.BizTalk.Adapters.LDAP
                         // The entry is refreshed so the reported properties show the values after
                         // the update, not the cached ones.
                         entry.RefreshCache();
-                        // The result section is created lazily, so zero matches leave
-                        // OperationResult null while SearchResult is empty.
+                        // The result section is created with the first updated entry.
                         if (operationResponse.OperationResult == null)
                             operationResponse.OperationResult = new Response.OperationResult();
                         Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, i, entry, this.With.returnProperties);
@@ -784,15 +783,19 @@ namespace IS.BizTalk.Adapters.LDAP
                     else
                     {
                         // The empty result section is removed before throwing, so the failed
-                        // record does not report a created entry.
+                        // record does not report a created entry. The directory entries and the
+                        // search results are disposed first.
                         operationResponse.OperationResult = null;
+                        uNode.Dispose();
+                        entry.Dispose();
+                        searchResults.Dispose();
                         throw new InvalidOperationException(String.Format("Create user operation failed. User '{0}' already exists.", XElementHelper.Attribute(operationXElement, "name", true)));
                     }
                     entry.Close();
                     entry.Dispose();
                 }
                 // This collection is not in a using block, so it is disposed explicitly. An
-                // exception in the loop skips this call.
+                // exception in the loop other than the one above skips this call.
                 searchResults.Dispose();
             }
             else
