@@ -259,12 +259,17 @@ namespace Tests
 			var statusBar = new Primer.Windows.Controls.StatusBars.StatusBar { ShowPanels = true };
 			statusBar.Panels.Add(new StatusBarPanel { Style = StatusBarPanelStyle.OwnerDraw });
 			statusBar.Panels.Add(new StatusBarPanel { Name = "Ready", Style = StatusBarPanelStyle.OwnerDraw });
+			// A fourth panel takes the colours again from the first.
+			statusBar.Panels.Add(new StatusBarPanel { Style = StatusBarPanelStyle.OwnerDraw });
+			statusBar.Panels.Add(new StatusBarPanel { Style = StatusBarPanelStyle.OwnerDraw });
 			Rectangle ready = Rectangle.Empty;
-			statusBar.DrawItem += (sender, e) => { if (e.Index == 1) ready = e.Bounds; };
+			int drawn = 0;
+			statusBar.DrawItem += (sender, e) => { if (e.Index == 1) ready = e.Bounds; if (e.Index == 3) drawn++; };
 			using (Ui.Show(statusBar))
 			using (Bitmap bitmap = new Bitmap(statusBar.Width, statusBar.Height))
 			{
 				statusBar.DrawToBitmap(bitmap, new Rectangle(Point.Empty, statusBar.Size));
+				Assert.NotEqual(0, drawn);
 				// The second panel's back colour is green; its name is written on it in yellow.
 				Assert.Contains(Enumerable.Range(ready.Left, ready.Width).SelectMany(x => Enumerable.Range(ready.Top, ready.Height).Select(y => bitmap.GetPixel(x, y))), c => c.ToArgb() != Color.Green.ToArgb());
 			}

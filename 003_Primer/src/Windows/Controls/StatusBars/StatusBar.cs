@@ -103,8 +103,8 @@ namespace Primer.Windows.Controls.StatusBars
 			RectangleF r = new RectangleF(sbdevent.Bounds.X, sbdevent.Bounds.Y, sbdevent.Bounds.Width, sbdevent.Bounds.Height);
 			//draw border
 			gr.DrawRectangle(p, sbdevent.Bounds); 
-			//paint back with special color using index
-			sbdevent.Graphics.FillRectangle(arBrushes[sbdevent.Index], sbdevent.Bounds); 
+			//paint back with special color using index; from the fourth panel on the colours repeat
+			sbdevent.Graphics.FillRectangle(arBrushes[sbdevent.Index % arBrushes.Length], sbdevent.Bounds); 
 			gr.DrawString(Panels[sbdevent.Index].Name, sb.Font, brYellowFontBrush, r);                
 		}
 		#endregion
