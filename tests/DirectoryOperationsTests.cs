@@ -254,17 +254,21 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("User", "CN='cn=Max Move' OU='ou=Scratch'", "cn=Max Move")]
-        [InlineData("Group", "CN='cn=Move Group' OU='ou=Scratch'", "cn=Move Group")]
-        [InlineData("OrganizationalUnit", "OU='ou=Move Unit,ou=Scratch'", "ou=Move Unit")]
-        public void MoveToPutsTheEntryInTheOtherOU(string entity, string with, string rdn)
+        [InlineData("User", "(cn=Max Move*)", "cn=Max Move")]
+        [InlineData("Group", "(cn=Move Group*)", "cn=Move Group")]
+        [InlineData("OrganizationalUnit", "(ou=Move Unit*)", "ou=Move Unit")]
+        public void MoveToPutsTheEntryInTheOtherOU(string entity, string searchFilter, string rdn)
         {
-            Run run = Execute("<" + entity + "><With " + with + " DC='" + Base + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></" + entity + ">");
+            Run run = Execute("<" + entity + "><With OU='ou=Scratch' DC='" + Base + "' searchScope='OneLevel' searchFilter='" + searchFilter + "'/><Operations><MoveTo OU='ou=Archive,ou=Scratch' DC='" + Base + "'/></Operations></" + entity + ">");
 
             Succeeded(run);
-            Assert.Equal(rdn, run.Operation.OperationResult.DirectoryEntries.Entries.Single().Name);
-            Assert.False(Exists(rdn + ",ou=Scratch"));
-            Assert.True(Exists(rdn + ",ou=Archive,ou=Scratch"));
+            string[] moved = { rdn, rdn + " 2" };
+            Assert.Equal(moved, run.Operation.OperationResult.DirectoryEntries.Entries.Select(e => e.Name));
+            foreach (string each in moved)
+            {
+                Assert.False(Exists(each + ",ou=Scratch"));
+                Assert.True(Exists(each + ",ou=Archive,ou=Scratch"));
+            }
         }
 
         #endregion Rename and move (users, groups, OUs)

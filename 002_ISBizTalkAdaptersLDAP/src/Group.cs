@@ -277,9 +277,9 @@ namespace IS.BizTalk.Adapters.LDAP
                                                                                                , XElementHelper.AttributeValueNull(operationXElement, "OU")
                                                                                                , XElementHelper.Attribute(operationXElement, "DC", true))))
                                 {
-                                // The group's relative name is read before the move, as the entry
-                                // can no longer be bound at its old path afterwards.
-                                string groupName = de.Name;
+                                // The group's relative name is read off its path before the move,
+                                // which needs no connection to the search result's entry.
+                                string groupName = GetRelativeName(de.Path);
                                 adHelper.Move(de, newLocation);
                                 // The group is read again at its new location, so the recorded
                                 // result holds the moved group's properties there.

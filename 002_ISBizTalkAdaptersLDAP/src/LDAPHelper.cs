@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.DirectoryServices;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using System.Security.Principal;
 using System.Xml;
@@ -69,6 +70,16 @@ namespace IS.BizTalk.Adapters.LDAP {
             // "[Missing]" is returned both for a null result and for a result without the
             // attribute; only the first value is read.
             return "[Missing]";
+        }
+
+        /// <summary>
+        /// The relative name (such as "CN=Sales") of the entry an LDAP path names: the first part of
+        /// the distinguished name after the path's server, read off the path so that the entry is
+        /// not bound for it.
+        /// </summary>
+        protected string GetRelativeName(string path) {
+            // A part ends at the first comma or slash that no backslash escapes.
+            return Regex.Match(path, @"(?<=/)(?:\\.|[^\\,/])+(?=(?:,(?:\\.|[^\\/])*)?$)").Value;
         }
 
         public string GetObjectCategory(SearchResult sr) {

@@ -79,9 +79,9 @@ namespace IS.BizTalk.Adapters.LDAP
                                 {
                                     using (DirectoryEntry newLocation = new DirectoryEntry(newLocationPath, ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType))
                                     {
-                                        // The OU's relative name is read before the move, and
-                                        // the OU is read again under it at its new location.
-                                        string unitName = de.Name;
+                                        // The OU's relative name is read off its path before the
+                                        // move, and the OU is read again under it at its new location.
+                                        string unitName = GetRelativeName(de.Path);
                                         adHelper.Move(de, newLocation);
                                         using (DirectoryEntry movedUnit = newLocation.Children.Find(unitName))
                                             return CreateDirectoryEntryResponse(operationResponse, i, movedUnit, With.returnProperties);

@@ -538,9 +538,9 @@ namespace IS.BizTalk.Adapters.LDAP
                         // operation. DC is required, and CN and OU may be absent.
                         using (DirectoryEntry newLocation = new DirectoryEntry(adHelper.GetDistinguishedName(XElementHelper.AttributeValueNull(operation, "CN"), XElementHelper.AttributeValueNull(operation, "OU"), XElementHelper.Attribute(operation, "DC",true)), ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType))
                         {
-                            // The relative name is read before the move, as the entry can no
-                            // longer be bound at its old path afterwards.
-                            string userName = entry.Name;
+                            // The relative name is read off the path before the move, which
+                            // needs no connection to the search result's entry.
+                            string userName = GetRelativeName(entry.Path);
                             adHelper.Move(entry, newLocation);
                             // Each moved user is read again at its new location and reported with
                             // its properties there.
