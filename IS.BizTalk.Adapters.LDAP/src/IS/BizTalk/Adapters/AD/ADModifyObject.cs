@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Primer.Common.ActiveDirectory;
 
-namespace IS.BizrTalk.Adapters.AD
+namespace IS.BizTalk.Adapters.AD
 {
     /// <summary>
     /// Base for directory objects that carry a list of pending modifications on top of the shared

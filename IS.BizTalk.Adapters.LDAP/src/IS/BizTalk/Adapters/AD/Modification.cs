@@ -1,4 +1,4 @@
-namespace IS.BizrTalk.Adapters.AD
+namespace IS.BizTalk.Adapters.AD
 {
     /// <summary>
     /// One pending change to a directory object, held in ADModifyObject.Modifications.
