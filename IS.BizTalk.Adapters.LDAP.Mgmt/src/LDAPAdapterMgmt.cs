@@ -144,7 +144,7 @@ namespace IS.BizTalk.Adapters
                 {
                     // Enum.Parse accepts comma-separated flag names such as "Secure, Sealing". The
                     // parsed value is discarded because only the parse success matters.
-                    AuthenticationTypes at = (AuthenticationTypes)Enum.Parse(typeof(AuthenticationTypes), authenticationType.InnerText.Trim());
+                    Enum.Parse(typeof(AuthenticationTypes), authenticationType.InnerText.Trim());
                      
                 }
                 catch (Exception ex)
