@@ -202,7 +202,7 @@ namespace Primer.Windows.Controls.DataGrid
             {
                 ds.Tables.Add(((System.Data.DataView)( MyGrid.DataSource)).Table.Clone());
                 // For a DataView source, the row count is the view's count.
-                RowCount = GetNumberOfRows(ds.Tables[0].TableName.ToString());
+                RowCount = GetNumberOfRows(ds.Tables[0].TableName);
             }
             else if (MyGrid.DataSource is System.Data.DataSet)
             {
@@ -926,8 +926,7 @@ namespace Primer.Windows.Controls.DataGrid
         {
 
 
-            // The action is matched by its enum name.
-            if (e.Action.ToString() == "Add")
+            if (e.Action == System.ComponentModel.CollectionChangeAction.Add)
             {
                 // Anchor the last column with an empty column.
                 for (int i = 0; i <= this.TableStyles[0].GridColumnStyles.Count - 2; i++)
@@ -1009,7 +1008,7 @@ namespace Primer.Windows.Controls.DataGrid
             if (Microsoft.VisualBasic.Strings.InStr(SortString, MappingName, BinaryCompare) > 0)
             {
                 string[] arraySortString;
-                arraySortString = SortString.Split(System.Convert.ToChar(","));
+                arraySortString = SortString.Split(',');
                 SortString = "";
                 
                 for (int i = 0; i <= arraySortString.Length - 1; i++)
@@ -1099,9 +1098,6 @@ namespace Primer.Windows.Controls.DataGrid
         #region Overrides
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            DataGrid MyGrid = this;
-            System.Drawing.Point pt = new System.Drawing.Point(e.X, e.Y);
-            System.Windows.Forms.DataGrid.HitTestInfo MyHT = MyGrid.HitTest(pt);
             if (e.Button == MouseButtons.Left)
             {
                 // Releasing the left button clears the drag flag, so a later move without a press
@@ -1391,7 +1387,7 @@ namespace Primer.Windows.Controls.DataGrid
             System.ComponentModel.CancelEventArgs e = new System.ComponentModel.CancelEventArgs();
             // WParam carries the key code without modifiers, so Shift+Tab also enters this branch.
             // The modifiers are only seen in keyData.
-            if ((msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Tab)))
+            if ((msg.WParam.ToInt32() == (int)Keys.Tab))
             {
                 // Subscribers see Tab, Enter, Up and Down first and can set Cancel to swallow the
                 // key before any grid handling.
@@ -1406,7 +1402,7 @@ namespace Primer.Windows.Controls.DataGrid
                 if (TabHandlingReadOnlyCells(keyData)) { return true; }
             }
             //Enter key should tab cascade thought the grid when EnterDoTab = true
-            else if ((msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Return)))
+            else if ((msg.WParam.ToInt32() == (int)Keys.Return))
             {
                 if (doProcessCmdKey != null)
                 {
@@ -1447,7 +1443,7 @@ namespace Primer.Windows.Controls.DataGrid
                     }
                 }
             }
-            else if ((msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Up) || msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Down)))
+            else if ((msg.WParam.ToInt32() == (int)Keys.Up || msg.WParam.ToInt32() == (int)Keys.Down))
             {
                 if (doProcessCmdKey != null)
                 {
@@ -1479,7 +1475,7 @@ namespace Primer.Windows.Controls.DataGrid
 
             //This allows the user to "stack" enter keys without them being counted if they
             //are not implemented in the code.
-            if (m_blnDoneBefore & msg.WParam.ToInt32() != Convert.ToInt32(Keys.Return) & msg.WParam.ToInt32() != Convert.ToInt32(Keys.ControlKey))
+            if (m_blnDoneBefore & msg.WParam.ToInt32() != (int)Keys.Return & msg.WParam.ToInt32() != (int)Keys.ControlKey)
             {
                 // The flag clears on any key other than Return or the Control key. This lets the
                 // Control key of the sent ^{ENTER} chord pass without re-arming the translation.

@@ -156,7 +156,7 @@ namespace Primer.Windows.Controls.DataGrid
 					w = 0;
 					g = Graphics.FromHwnd(dg.Handle);
 
-					sizeColumnHeading = g.MeasureString(dg.TableStyles[TableStyle_TableName].GridColumnStyles[j].HeaderText.ToString(), dg.HeaderFont, 500, StrFormat);
+					sizeColumnHeading = g.MeasureString(dg.TableStyles[TableStyle_TableName].GridColumnStyles[j].HeaderText, dg.HeaderFont, 500, StrFormat);
 					if (sizeColumnHeading.Width > w)
 					{
 						if (dg.AllowSorting)
