@@ -303,11 +303,11 @@ namespace Primer.Windows.Controls.DataGrid
             // Find uses the sort key of itemView, so searchValues must match sortString's columns
             // in number and order. The index is in itemView's order. It names the same grid row
             // only when the grid shows rows in that order.
-            int counter = itemView.Find(objArray);
+            int foundRow = itemView.Find(objArray);
 
             int NoOfColumns = MyGrid.TableStyles[tableName].GridColumnStyles.Count;
             
-            if (counter > -1)
+            if (foundRow > -1)
             {
                 UnSelectAllRows();
                 j = -1;
@@ -322,7 +322,7 @@ namespace Primer.Windows.Controls.DataGrid
                         j = 0;
                     }
                 } while (MyGrid.TableStyles[0].GridColumnStyles[j].ReadOnly == true);
-                MyGrid.CurrentCell = new DataGridCell(counter, j);
+                MyGrid.CurrentCell = new DataGridCell(foundRow, j);
             }
         }
 
@@ -1059,10 +1059,10 @@ namespace Primer.Windows.Controls.DataGrid
         public override bool PreProcessMessage(ref Message msg)
         {
             //Process "Delete" message here.
-            Keys MyMessage = (Keys)msg.WParam.ToInt32() & Keys.KeyCode;
+            Keys keyCode = (Keys)msg.WParam.ToInt32() & Keys.KeyCode;
             // Masking with Keys.KeyCode strips modifier bits, so Shift+Delete and Ctrl+Delete are
             // handled as Delete too.
-            if (msg.Msg == WM_KEYDOWN && MyMessage == Keys.Delete)
+            if (msg.Msg == WM_KEYDOWN && keyCode == Keys.Delete)
             {
                 if (m_blnAllowDelete && this.ReadOnly == false)
                 {
@@ -1086,7 +1086,7 @@ namespace Primer.Windows.Controls.DataGrid
                     }
                 }
             }
-            else if (msg.Msg == WM_KEYDOWN && MyMessage == Keys.F5 && m_blnDisplayChildRecordsOnF5 == false)
+            else if (msg.Msg == WM_KEYDOWN && keyCode == Keys.F5 && m_blnDisplayChildRecordsOnF5 == false)
             {
                 return true; //Cancel the F5 message when the active property is set to false.
             }
@@ -1167,7 +1167,7 @@ namespace Primer.Windows.Controls.DataGrid
                 int col = MyGrid.CurrentCell.ColumnNumber;
                 int row = MyGrid.CurrentCell.RowNumber;
                 DataGridCell MyCell = new DataGridCell(row, col);
-                bool blnReadOnlyCellTab = false;
+                bool blnEditableColumnFound = false;
                 int TotNoOfRows = 0;
                 int NoOfColumns = 0;
                 if (MyGrid.TableStyles.Count > 0)
@@ -1189,13 +1189,13 @@ namespace Primer.Windows.Controls.DataGrid
 
                         if (MyGrid.TableStyles[0].GridColumnStyles[i].ReadOnly == false)
                         {
-                            blnReadOnlyCellTab = true;
+                            blnEditableColumnFound = true;
                         }
                     }
                     // With no editable column, Tab moves the selection a whole row at a time and
                     // wraps. For example, with 5 rows, Tab on row 4 goes to row 0 and Shift+Tab on
                     // row 0 goes to row 4.
-                    if (blnReadOnlyCellTab == false)
+                    if (blnEditableColumnFound == false)
                     {
                         MyGrid.UnSelect(row);
                         // keyData is compared exactly, so Tab with Control or Alt held counts as a

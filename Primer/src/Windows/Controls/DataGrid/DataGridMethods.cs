@@ -165,7 +165,7 @@ namespace Primer.Windows.Controls.DataGrid
 							w = sizeColumnHeading.Width + 12;
 					}
 
-					bool EmptyColumn = false;
+					bool hasText = false;
 					if (dg.VisibleRowCount != 0 && totRows > 0)
 					{
 						do
@@ -180,16 +180,15 @@ namespace Primer.Windows.Controls.DataGrid
 
 							size = g.MeasureString(dg[i, j].ToString(), dg.Font, 500, StrFormat);
 							if (dg[i, j].ToString() != "")
-								EmptyColumn = true;
+								hasText = true;
 							if (size.Width + 10 > w)
 								w = size.Width + 10;
 							i++;
 						}
 						while (i < totRows);
 
-						// Despite its name, EmptyColumn is true when some cell has text; a column
-						// with no text shrinks to 1 unless ShowEmptyColumns is set.
-						if (!EmptyColumn && !ShowEmptyColumns)
+						// A column with no text shrinks to 1 unless ShowEmptyColumns is set.
+						if (!hasText && !ShowEmptyColumns)
 							w = 1;
 					}
 					g.Dispose();
