@@ -220,7 +220,7 @@ namespace Primer.Windows.Controls.DataGridViews
 		private void printDoc_PrintPage(object sender, PrintPageEventArgs e)
 		{
 			int RowsPerPage = 0;
-			int tmp = e.MarginBounds.Top;
+			int rowTop = e.MarginBounds.Top;
 
 			// Column layout is measured only on the first page and reused for every later page, so
 			// all pages share the same column positions.
@@ -230,21 +230,21 @@ namespace Primer.Windows.Controls.DataGridViews
 				this.colInfoDictionary = new Dictionary<string, ColumnInfo>();
 				int left = e.MarginBounds.Left;
 				ColumnInfo newColumn;
-				foreach (DataGridViewColumn j in this.GetVisibleColumns())
+				foreach (DataGridViewColumn column in this.GetVisibleColumns())
 				{
 					newColumn = new ColumnInfo();
-					newColumn.Name = j.HeaderText;
+					newColumn.Name = column.HeaderText;
 					newColumn.X = left;
 					newColumn.Y = e.MarginBounds.Top;
 					// Each column's printed width is its share of the total visible width scaled
 					// to the page: a 100px column of a 400px grid on a 600-unit margin prints 150
 					// wide. The floor can leave a few units unused at the right edge.
-					newColumn.Width = (int)Math.Floor((double)j.Width / (double)this.TotalWidth * (double)e.MarginBounds.Width);
+					newColumn.Width = (int)Math.Floor((double)column.Width / (double)this.TotalWidth * (double)e.MarginBounds.Width);
 					// The header height is the measured wrapped text plus 11 units of padding, and
 					// the tallest header sets both colHeight and the starting rowHeight.
-					newColumn.Height = (int)e.Graphics.MeasureString(j.HeaderText, j.InheritedStyle.Font, newColumn.Width).Height + 11;
-					newColumn.Type = j.GetType();
-					newColumn.CellStyle = j.InheritedStyle;
+					newColumn.Height = (int)e.Graphics.MeasureString(column.HeaderText, column.InheritedStyle.Font, newColumn.Width).Height + 11;
+					newColumn.Type = column.GetType();
+					newColumn.CellStyle = column.InheritedStyle;
 					// Columns are keyed by header text, so two visible columns with the same
 					// header text make Add throw here.
 					this.colInfoDictionary.Add(newColumn.Name, newColumn);
@@ -259,7 +259,7 @@ namespace Primer.Windows.Controls.DataGridViews
 
 				// The page break test uses the height of the previous row, because rowHeight is
 				// only updated while the current row's cells are drawn.
-				if (tmp + rowHeight >= e.MarginBounds.Height + e.MarginBounds.Top)
+				if (rowTop + rowHeight >= e.MarginBounds.Height + e.MarginBounds.Top)
 				{
 					this.DrawFooter(e, RowsPerPage);
 
@@ -278,23 +278,23 @@ namespace Primer.Windows.Controls.DataGridViews
 						// Draw Header
 						e.Graphics.DrawString(this.Name, new Font(this.Font, FontStyle.Bold), Brushes.Black, e.MarginBounds.Left, e.MarginBounds.Top - e.Graphics.MeasureString(this.Name, new Font(this.Font, FontStyle.Bold), e.MarginBounds.Width).Height - 13);
 						
-						// Rows start one header height below the top margin, because tmp is
+						// Rows start one header height below the top margin, because rowTop is
 						// advanced by rowHeight (set to colHeight here) before the first row is
 						// drawn.
-						tmp = e.MarginBounds.Top;
-						foreach (ColumnInfo j in this.colInfoDictionary.Values)
+						rowTop = e.MarginBounds.Top;
+						foreach (ColumnInfo columnInfo in this.colInfoDictionary.Values)
 						{
-							e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(j.X, j.Y, j.Width, this.colHeight));
-							e.Graphics.DrawRectangle(Pens.Black, new Rectangle(j.X, j.Y, j.Width, this.colHeight));
+							e.Graphics.FillRectangle(new SolidBrush(Color.LightGray), new Rectangle(columnInfo.X, columnInfo.Y, columnInfo.Width, this.colHeight));
+							e.Graphics.DrawRectangle(Pens.Black, new Rectangle(columnInfo.X, columnInfo.Y, columnInfo.Width, this.colHeight));
 
-							e.Graphics.DrawString(j.Name, j.CellStyle.Font, new SolidBrush(j.CellStyle.ForeColor), new RectangleF(j.X, j.Y, j.Width, this.colHeight), this.oStringFormat);
+							e.Graphics.DrawString(columnInfo.Name, columnInfo.CellStyle.Font, new SolidBrush(columnInfo.CellStyle.ForeColor), new RectangleF(columnInfo.X, columnInfo.Y, columnInfo.Width, this.colHeight), this.oStringFormat);
 						}
 
 						this.NewPage = false;
 						this.rowHeight = this.colHeight;
 					}
 
-					tmp += this.rowHeight;
+					rowTop += this.rowHeight;
 
 					// Draw Columns
 					foreach (DataGridViewCell cell in oRow.Cells)
@@ -318,7 +318,7 @@ namespace Primer.Windows.Controls.DataGridViews
 								{
 									cValue = ((DataGridViewComboBoxCell)cell).EditedFormattedValue.ToString();
 								}
-								e.Graphics.DrawString(cValue, cell.InheritedStyle.Font, new SolidBrush(cell.InheritedStyle.ForeColor), new RectangleF(columnInfo.X + 1, tmp, columnInfo.Width - 1, rowHeight - 2), this.oStringFormat);
+								e.Graphics.DrawString(cValue, cell.InheritedStyle.Font, new SolidBrush(cell.InheritedStyle.ForeColor), new RectangleF(columnInfo.X + 1, rowTop, columnInfo.Width - 1, rowHeight - 2), this.oStringFormat);
 							}
 							else if (columnInfo.Type == typeof(DataGridViewCheckBoxColumn) || columnInfo.Type.BaseType == typeof(DataGridViewCheckBoxColumn))
 							{
@@ -343,7 +343,7 @@ namespace Primer.Windows.Controls.DataGridViews
 								Graphics tempG = Graphics.FromImage(b);
 								tempG.FillRectangle(Brushes.White, new Rectangle(0, 0, b.Width, b.Height));
 								this.oCheckBox.DrawToBitmap(b, new Rectangle((b.Width - this.oCheckBox.Width) / 2, (b.Height - this.oCheckBox.Height) / 2, this.oCheckBox.Width, this.oCheckBox.Height));
-								e.Graphics.DrawImage(b, new Point(columnInfo.X, tmp));
+								e.Graphics.DrawImage(b, new Point(columnInfo.X, rowTop));
 							}
 							else
 							{
@@ -355,10 +355,10 @@ namespace Primer.Windows.Controls.DataGridViews
 								{
 									cValue = cell.Value.ToString();
 								}
-								e.Graphics.DrawString(cValue, cell.InheritedStyle.Font, new SolidBrush(cell.InheritedStyle.ForeColor), new RectangleF(columnInfo.X + 1, tmp, columnInfo.Width - 1, rowHeight - 2), this.oStringFormat);
+								e.Graphics.DrawString(cValue, cell.InheritedStyle.Font, new SolidBrush(cell.InheritedStyle.ForeColor), new RectangleF(columnInfo.X + 1, rowTop, columnInfo.Width - 1, rowHeight - 2), this.oStringFormat);
 							}
 
-							e.Graphics.DrawRectangle(Pens.Black, new Rectangle(columnInfo.X, tmp, columnInfo.Width, rowHeight));
+							e.Graphics.DrawRectangle(Pens.Black, new Rectangle(columnInfo.X, rowTop, columnInfo.Width, rowHeight));
 						}
 					}
 
@@ -1188,9 +1188,9 @@ namespace Primer.Windows.Controls.DataGridViews
 
 		private void AddToSort(int columnIndex, OrderByEnum orderBy)
 		{
-			string o = (orderBy == OrderByEnum.Ascending ? "ASC" : "DESC");
+			string direction = (orderBy == OrderByEnum.Ascending ? "ASC" : "DESC");
 
-			((BindingSource)this.DataSource).Sort = "[" + this.Columns[columnIndex].DataPropertyName + "] " + o;
+			((BindingSource)this.DataSource).Sort = "[" + this.Columns[columnIndex].DataPropertyName + "] " + direction;
 
 			this.ClearSelection();
 		}
@@ -1419,7 +1419,7 @@ namespace Primer.Windows.Controls.DataGridViews
 		}
 		#endregion
 
-		#region AnchorColumn
+		#region HandleNewDataSource
 		private void HandleNewDataSource()
 		{
 			if (!this.ShowFilterMenu)
