@@ -239,7 +239,7 @@ namespace Primer.Windows.Controls.DataGridViews
 					// Each column's printed width is its share of the total visible width scaled
 					// to the page: a 100px column of a 400px grid on a 600-unit margin prints 150
 					// wide. The floor can leave a few units unused at the right edge.
-					newColumn.Width = (int)Math.Floor((double)column.Width / (double)this.TotalWidth * (double)e.MarginBounds.Width);
+					newColumn.Width = (int)Math.Floor((double)column.Width / this.TotalWidth * e.MarginBounds.Width);
 					// The header height is the measured wrapped text plus 11 units of padding, and
 					// the tallest header sets both colHeight and the starting rowHeight.
 					newColumn.Height = (int)e.Graphics.MeasureString(column.HeaderText, column.InheritedStyle.Font, newColumn.Width).Height + 11;

@@ -57,7 +57,7 @@ namespace Primer.Windows.Controls.TextBoxes
 				if ((!bTooLarge && (iEntered < minValue) && (minValue.HasValue)) || ((bTooLarge || iEntered > maxValue) && (maxValue.HasValue)))
 				{
 					e.Cancel = true;
-					Primer.Common.ControlMethods.Blink((Control)this);
+					Primer.Common.ControlMethods.Blink(this);
 				}
 
 			}

@@ -143,7 +143,7 @@ namespace Primer.Windows.Controls.TreeView
 				{
 					p.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
 					// The dash offset is the indent's parity, 0 or 1.
-					p.DashOffset = (float)(this.Indent % 2);
+					p.DashOffset = this.Indent % 2;
 
 					// / and % bind left to right, so this adds 0 or 1. Example: ItemHeight 18 and
 					// an image height of 16 give (2 / 2) % 2 = 1.
