@@ -68,7 +68,7 @@ namespace Primer.Windows.Controls.TextBoxes
 
 			// Alt or Ctrl combinations and backspace (char 8) pass through so shortcuts and
 			// deletion still work.
-			if (((Control.ModifierKeys & Keys.Alt) != 0) || ((Control.ModifierKeys & Keys.Control) != 0) || e.KeyChar == (char)8)
+			if (((Control.ModifierKeys & Keys.Alt) != 0) || ((Control.ModifierKeys & Keys.Control) != 0) || e.KeyChar == (char)Keys.Back)
 				return;
 
 			if (!this.CharValid(e.KeyChar))
