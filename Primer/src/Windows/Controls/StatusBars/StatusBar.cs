@@ -14,7 +14,7 @@ namespace Primer.Windows.Controls.StatusBars
 	{
 		#region Members
 
-		private Pen p = new Pen(Color.Yellow);
+		private Pen borderPen = new Pen(Color.Yellow);
 		SolidBrush brYellowFontBrush = new SolidBrush(Color.Yellow);
 		/// <summary>
 		/// One brush per panel index, so only panels 0 to 2 have a background brush.
@@ -78,7 +78,7 @@ namespace Primer.Windows.Controls.StatusBars
 			// Releases the pen and brushes, and leaves the settings manager's static event, before
 			// the base dispose.
 			Primer.Windows.Controls.Settings.Invalidated -= new Primer.Windows.Controls.InvalidatedEventHandler(this.OnSettings_Invalidated);
-			p.Dispose();
+			borderPen.Dispose();
 			brYellowFontBrush.Dispose();
 
 			for (int nCounter = 0; nCounter < arBrushes.Length; nCounter++)
@@ -102,7 +102,7 @@ namespace Primer.Windows.Controls.StatusBars
 			// to the panel.
 			RectangleF r = new RectangleF(sbdevent.Bounds.X, sbdevent.Bounds.Y, sbdevent.Bounds.Width, sbdevent.Bounds.Height);
 			//draw border
-			gr.DrawRectangle(p, sbdevent.Bounds); 
+			gr.DrawRectangle(borderPen, sbdevent.Bounds); 
 			//paint back with special color using index; from the fourth panel on the colours repeat
 			sbdevent.Graphics.FillRectangle(arBrushes[sbdevent.Index % arBrushes.Length], sbdevent.Bounds); 
 			gr.DrawString(Panels[sbdevent.Index].Name, sb.Font, brYellowFontBrush, r);                

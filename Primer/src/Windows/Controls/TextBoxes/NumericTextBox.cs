@@ -84,11 +84,11 @@ namespace Primer.Windows.Controls.TextBoxes
 			// after, so its subscribers see the digits only.
 			StringBuilder sb = new StringBuilder();
 
-			string test = Text;
+			string text = Text;
 
-			for (int nCounter = 0; nCounter < test.Length; nCounter++)
+			for (int nCounter = 0; nCounter < text.Length; nCounter++)
 			{
-				char ch = test[nCounter];
+				char ch = text[nCounter];
 
 				if (this.CharValid(ch))
 				{
