@@ -17,7 +17,7 @@ namespace Primer.Windows.Controls.StatusBars
 		private Pen borderPen = new Pen(Color.Yellow);
 		SolidBrush brYellowFontBrush = new SolidBrush(Color.Yellow);
 		/// <summary>
-		/// One brush per panel index, so only panels 0 to 2 have a background brush.
+		/// The back colours of panels 0 to 2, repeated from the fourth panel on.
 		/// </summary>
 		SolidBrush[] arBrushes = new SolidBrush[3];
 		protected bool notificationsEnabled = true;
