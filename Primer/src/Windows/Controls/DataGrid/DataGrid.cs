@@ -958,11 +958,11 @@ namespace Primer.Windows.Controls.DataGrid
         public virtual DataSet GetDataSet()
         {
             System.Windows.Forms.DataGrid MyGrid = this;
-            int NoOfSelRows = 0;
+            int NoOfRows = 0;
             DataSet ds = new DataSet();
             if (MyGrid.DataSource != null)
             {
-                NoOfSelRows = MyGrid.BindingContext[MyGrid.DataSource, MyGrid.DataMember].Count;
+                NoOfRows = MyGrid.BindingContext[MyGrid.DataSource, MyGrid.DataMember].Count;
             }
 
             if (MyGrid.DataSource is System.Data.DataTable)
@@ -982,7 +982,7 @@ namespace Primer.Windows.Controls.DataGrid
                 DataRow r;
                 // Every bound row is copied by walking CurrentRowIndex, which leaves the last row
                 // current.
-                for (int i = 0; i <= NoOfSelRows - 1; i++)
+                for (int i = 0; i <= NoOfRows - 1; i++)
                 {
                     if (MyGrid.CurrentRowIndex != i)
                     {
