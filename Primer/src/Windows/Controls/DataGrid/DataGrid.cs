@@ -202,7 +202,7 @@ namespace Primer.Windows.Controls.DataGrid
             {
                 ds.Tables.Add(((System.Data.DataView)( MyGrid.DataSource)).Table.Clone());
                 // For a DataView source, the row count is the view's count.
-                RowCount = GetNumberOfRows(ds.Tables[0].TableName.ToString());
+                RowCount = GetNumberOfRows(ds.Tables[0].TableName);
             }
             else if (MyGrid.DataSource is System.Data.DataSet)
             {
@@ -303,11 +303,11 @@ namespace Primer.Windows.Controls.DataGrid
             // Find uses the sort key of itemView, so searchValues must match sortString's columns
             // in number and order. The index is in itemView's order. It names the same grid row
             // only when the grid shows rows in that order.
-            int counter = itemView.Find(objArray);
+            int foundRow = itemView.Find(objArray);
 
             int NoOfColumns = MyGrid.TableStyles[tableName].GridColumnStyles.Count;
             
-            if (counter > -1)
+            if (foundRow > -1)
             {
                 UnSelectAllRows();
                 j = -1;
@@ -322,7 +322,7 @@ namespace Primer.Windows.Controls.DataGrid
                         j = 0;
                     }
                 } while (MyGrid.TableStyles[0].GridColumnStyles[j].ReadOnly == true);
-                MyGrid.CurrentCell = new DataGridCell(counter, j);
+                MyGrid.CurrentCell = new DataGridCell(foundRow, j);
             }
         }
 
@@ -926,8 +926,7 @@ namespace Primer.Windows.Controls.DataGrid
         {
 
 
-            // The action is matched by its enum name.
-            if (e.Action.ToString() == "Add")
+            if (e.Action == System.ComponentModel.CollectionChangeAction.Add)
             {
                 // Anchor the last column with an empty column.
                 for (int i = 0; i <= this.TableStyles[0].GridColumnStyles.Count - 2; i++)
@@ -959,11 +958,11 @@ namespace Primer.Windows.Controls.DataGrid
         public virtual DataSet GetDataSet()
         {
             System.Windows.Forms.DataGrid MyGrid = this;
-            int NoOfSelRows = 0;
+            int NoOfRows = 0;
             DataSet ds = new DataSet();
             if (MyGrid.DataSource != null)
             {
-                NoOfSelRows = MyGrid.BindingContext[MyGrid.DataSource, MyGrid.DataMember].Count;
+                NoOfRows = MyGrid.BindingContext[MyGrid.DataSource, MyGrid.DataMember].Count;
             }
 
             if (MyGrid.DataSource is System.Data.DataTable)
@@ -983,7 +982,7 @@ namespace Primer.Windows.Controls.DataGrid
                 DataRow r;
                 // Every bound row is copied by walking CurrentRowIndex, which leaves the last row
                 // current.
-                for (int i = 0; i <= NoOfSelRows - 1; i++)
+                for (int i = 0; i <= NoOfRows - 1; i++)
                 {
                     if (MyGrid.CurrentRowIndex != i)
                     {
@@ -1009,7 +1008,7 @@ namespace Primer.Windows.Controls.DataGrid
             if (Microsoft.VisualBasic.Strings.InStr(SortString, MappingName, BinaryCompare) > 0)
             {
                 string[] arraySortString;
-                arraySortString = SortString.Split(System.Convert.ToChar(","));
+                arraySortString = SortString.Split(',');
                 SortString = "";
                 
                 for (int i = 0; i <= arraySortString.Length - 1; i++)
@@ -1060,10 +1059,10 @@ namespace Primer.Windows.Controls.DataGrid
         public override bool PreProcessMessage(ref Message msg)
         {
             //Process "Delete" message here.
-            Keys MyMessage = (Keys)msg.WParam.ToInt32() & Keys.KeyCode;
+            Keys keyCode = (Keys)msg.WParam.ToInt32() & Keys.KeyCode;
             // Masking with Keys.KeyCode strips modifier bits, so Shift+Delete and Ctrl+Delete are
             // handled as Delete too.
-            if (msg.Msg == WM_KEYDOWN && MyMessage == Keys.Delete)
+            if (msg.Msg == WM_KEYDOWN && keyCode == Keys.Delete)
             {
                 if (m_blnAllowDelete && this.ReadOnly == false)
                 {
@@ -1087,7 +1086,7 @@ namespace Primer.Windows.Controls.DataGrid
                     }
                 }
             }
-            else if (msg.Msg == WM_KEYDOWN && MyMessage == Keys.F5 && m_blnDisplayChildRecordsOnF5 == false)
+            else if (msg.Msg == WM_KEYDOWN && keyCode == Keys.F5 && m_blnDisplayChildRecordsOnF5 == false)
             {
                 return true; //Cancel the F5 message when the active property is set to false.
             }
@@ -1099,9 +1098,6 @@ namespace Primer.Windows.Controls.DataGrid
         #region Overrides
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            DataGrid MyGrid = this;
-            System.Drawing.Point pt = new System.Drawing.Point(e.X, e.Y);
-            System.Windows.Forms.DataGrid.HitTestInfo MyHT = MyGrid.HitTest(pt);
             if (e.Button == MouseButtons.Left)
             {
                 // Releasing the left button clears the drag flag, so a later move without a press
@@ -1171,7 +1167,7 @@ namespace Primer.Windows.Controls.DataGrid
                 int col = MyGrid.CurrentCell.ColumnNumber;
                 int row = MyGrid.CurrentCell.RowNumber;
                 DataGridCell MyCell = new DataGridCell(row, col);
-                bool blnReadOnlyCellTab = false;
+                bool blnEditableColumnFound = false;
                 int TotNoOfRows = 0;
                 int NoOfColumns = 0;
                 if (MyGrid.TableStyles.Count > 0)
@@ -1193,13 +1189,13 @@ namespace Primer.Windows.Controls.DataGrid
 
                         if (MyGrid.TableStyles[0].GridColumnStyles[i].ReadOnly == false)
                         {
-                            blnReadOnlyCellTab = true;
+                            blnEditableColumnFound = true;
                         }
                     }
                     // With no editable column, Tab moves the selection a whole row at a time and
                     // wraps. For example, with 5 rows, Tab on row 4 goes to row 0 and Shift+Tab on
                     // row 0 goes to row 4.
-                    if (blnReadOnlyCellTab == false)
+                    if (blnEditableColumnFound == false)
                     {
                         MyGrid.UnSelect(row);
                         // keyData is compared exactly, so Tab with Control or Alt held counts as a
@@ -1391,7 +1387,7 @@ namespace Primer.Windows.Controls.DataGrid
             System.ComponentModel.CancelEventArgs e = new System.ComponentModel.CancelEventArgs();
             // WParam carries the key code without modifiers, so Shift+Tab also enters this branch.
             // The modifiers are only seen in keyData.
-            if ((msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Tab)))
+            if ((msg.WParam.ToInt32() == (int)Keys.Tab))
             {
                 // Subscribers see Tab, Enter, Up and Down first and can set Cancel to swallow the
                 // key before any grid handling.
@@ -1406,7 +1402,7 @@ namespace Primer.Windows.Controls.DataGrid
                 if (TabHandlingReadOnlyCells(keyData)) { return true; }
             }
             //Enter key should tab cascade thought the grid when EnterDoTab = true
-            else if ((msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Return)))
+            else if ((msg.WParam.ToInt32() == (int)Keys.Return))
             {
                 if (doProcessCmdKey != null)
                 {
@@ -1447,7 +1443,7 @@ namespace Primer.Windows.Controls.DataGrid
                     }
                 }
             }
-            else if ((msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Up) || msg.WParam.ToInt32() == System.Convert.ToInt32(Keys.Down)))
+            else if ((msg.WParam.ToInt32() == (int)Keys.Up || msg.WParam.ToInt32() == (int)Keys.Down))
             {
                 if (doProcessCmdKey != null)
                 {
@@ -1479,7 +1475,7 @@ namespace Primer.Windows.Controls.DataGrid
 
             //This allows the user to "stack" enter keys without them being counted if they
             //are not implemented in the code.
-            if (m_blnDoneBefore & msg.WParam.ToInt32() != Convert.ToInt32(Keys.Return) & msg.WParam.ToInt32() != Convert.ToInt32(Keys.ControlKey))
+            if (m_blnDoneBefore & msg.WParam.ToInt32() != (int)Keys.Return & msg.WParam.ToInt32() != (int)Keys.ControlKey)
             {
                 // The flag clears on any key other than Return or the Control key. This lets the
                 // Control key of the sent ^{ENTER} chord pass without re-arming the translation.

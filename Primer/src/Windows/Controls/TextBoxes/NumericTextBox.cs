@@ -57,7 +57,7 @@ namespace Primer.Windows.Controls.TextBoxes
 				if ((!bTooLarge && (iEntered < minValue) && (minValue.HasValue)) || ((bTooLarge || iEntered > maxValue) && (maxValue.HasValue)))
 				{
 					e.Cancel = true;
-					Primer.Common.ControlMethods.Blink((Control)this);
+					Primer.Common.ControlMethods.Blink(this);
 				}
 
 			}
@@ -68,7 +68,7 @@ namespace Primer.Windows.Controls.TextBoxes
 
 			// Alt or Ctrl combinations and backspace (char 8) pass through so shortcuts and
 			// deletion still work.
-			if (((Control.ModifierKeys & Keys.Alt) != 0) || ((Control.ModifierKeys & Keys.Control) != 0) || e.KeyChar == (char)8)
+			if (((Control.ModifierKeys & Keys.Alt) != 0) || ((Control.ModifierKeys & Keys.Control) != 0) || e.KeyChar == (char)Keys.Back)
 				return;
 
 			if (!this.CharValid(e.KeyChar))
@@ -84,11 +84,11 @@ namespace Primer.Windows.Controls.TextBoxes
 			// after, so its subscribers see the digits only.
 			StringBuilder sb = new StringBuilder();
 
-			string test = Text;
+			string text = Text;
 
-			for (int nCounter = 0; nCounter < test.Length; nCounter++)
+			for (int nCounter = 0; nCounter < text.Length; nCounter++)
 			{
-				char ch = test[nCounter];
+				char ch = text[nCounter];
 
 				if (this.CharValid(ch))
 				{
