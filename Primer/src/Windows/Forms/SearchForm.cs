@@ -499,14 +499,14 @@ namespace Primer.Windows.Forms
         {
             if (dataView.Count > 0)
             {
-                // Enter (13), Page Up (33), Right (39) and Up (38) step forward. Page Down (34),
-                // Left (37) and Down (40) step back. These keys do nothing when there are no
-                // matches, and the text box still receives them.
+                // Enter, Page Up, Right and Up step forward. Page Down, Left and Down step back.
+                // These keys do nothing when there are no matches, and the text box still
+                // receives them.
                 if (
-                    e.KeyValue == 13 ||
-                    e.KeyValue == 33 ||
-                    e.KeyValue == 39 ||
-                    e.KeyValue == 38
+                    e.KeyValue == (int)Keys.Enter ||
+                    e.KeyValue == (int)Keys.PageUp ||
+                    e.KeyValue == (int)Keys.Right ||
+                    e.KeyValue == (int)Keys.Up
                 )
                 {
                     SökNästa(sender, new EventArgs());
@@ -514,9 +514,9 @@ namespace Primer.Windows.Forms
                 }
 
                 if (
-                    e.KeyValue == 34 ||
-                    e.KeyValue == 37 ||
-                    e.KeyValue == 40
+                    e.KeyValue == (int)Keys.PageDown ||
+                    e.KeyValue == (int)Keys.Left ||
+                    e.KeyValue == (int)Keys.Down
                 )
                 {
                     SökTidigare(sender, new EventArgs());
