@@ -209,7 +209,7 @@ namespace Primer.Windows.Launcher.Forms {
       this.dockingManager.InnerControl = tabbedGroups;
       this.dockingManager.OuterControl = statusBar;
 
-      Application.Launcher.Action(Application.Launcher, new ApplicationEventArgs("ACTION_USERCHANGED"));
+      Application.Launcher.Action(Application.Launcher, new ApplicationEventArgs(Constants.ACTION_USERCHANGED));
       this.ManageLanguage();
 
       // The saved bounds are clamped to the primary screen's working area. A left or top that is
@@ -792,7 +792,7 @@ namespace Primer.Windows.Launcher.Forms {
         string tempPath = Application.Launcher.RunningPath + "\\" + Application.Launcher.UserManager.User.Name.ToUpper()+"\\";
         if (!System.IO.Directory.Exists(tempPath))
           System.IO.Directory.CreateDirectory(tempPath);
-        this.dockingManager.SaveConfigToFile(tempPath+"DockLayout.xml");
+        this.dockingManager.SaveConfigToFile(tempPath+Constants.PILOT_DOCK_LAYOUT_FILE_NAME);
       }
     }
 
@@ -804,8 +804,8 @@ namespace Primer.Windows.Launcher.Forms {
       if (Application.Launcher.UserManager.User.Name != null) {
         try {
           string tempPath = Application.Launcher.RunningPath + "\\" + Application.Launcher.UserManager.User.Name.ToUpper() + "\\";
-          if (System.IO.Directory.Exists(tempPath) && System.IO.File.Exists(tempPath+"DockLayout.xml")) {
-            this.dockingManager.LoadConfigFromFile(tempPath+"DockLayout.xml");
+          if (System.IO.Directory.Exists(tempPath) && System.IO.File.Exists(tempPath+Constants.PILOT_DOCK_LAYOUT_FILE_NAME)) {
+            this.dockingManager.LoadConfigFromFile(tempPath+Constants.PILOT_DOCK_LAYOUT_FILE_NAME);
           }
         }
         catch (Exception exc) {
