@@ -687,8 +687,7 @@ namespace Primer.Windows.Launcher
                     imageList.Images.Add(Drawing.Icons.Icon16x16.Windows);
                     imageList.Images.Add(Drawing.Icons.Icon32x32.Network);
 
-                    // "-" is the separator text; this is the same value as MENUSEPARATOR.
-                    IMenuItem separator = new MenuItem("-");
+                    IMenuItem separator = new MenuItem(MENUSEPARATOR);
                     archiveMenuItem = new MenuItem(Phrases.Labels.MNU_ARCHIVE.Text());
                     printMenuItem = new MenuItem(Phrases.Labels.MNU_PRINT.Text());
                     logOnAsMenuItem = new MenuItem(Phrases.Labels.MNU_LOGIN_AS.Text());
