@@ -146,7 +146,7 @@ namespace Primer.Windows.Launcher.Forms {
     internal void RemoveMenu(IMenuItem FWMenuItem) {
       MenuCommand MyMenuCommand = mainMenuCollection.MenuCommand(FWMenuItem);
       // A command not found under the menu bar is only dropped from mainMenuCollection.
-      MenuCommandCollection myParentMenuCommands = GetParentMenuCommandsForMenuCommand2(MyMenuCommand, this.menuControl.MenuCommands);
+      MenuCommandCollection myParentMenuCommands = GetParentMenuCommandsForMenuCommand(MyMenuCommand, this.menuControl.MenuCommands);
       if (myParentMenuCommands != null) myParentMenuCommands.Remove(MyMenuCommand);
       FWMenuItem.PropertyChanged -= OnMenuItem_PropertyChanged;
       mainMenuCollection.Remove(mainMenuCollection.Item(FWMenuItem));
@@ -156,13 +156,13 @@ namespace Primer.Windows.Launcher.Forms {
     /// Searches depth first. Each level is checked before its children, and the result is the
     /// collection that directly holds the command, or null.
     /// </summary>
-    private MenuCommandCollection GetParentMenuCommandsForMenuCommand2(MenuCommand menuCommand, MenuCommandCollection mnuCommands) {
+    private MenuCommandCollection GetParentMenuCommandsForMenuCommand(MenuCommand menuCommand, MenuCommandCollection mnuCommands) {
       MenuCommandCollection myParent = mnuCommands;
-      foreach (object obj in mnuCommands) {
-        if ((MenuCommand) obj == menuCommand) return mnuCommands;
+      foreach (MenuCommand command in mnuCommands) {
+        if (command == menuCommand) return mnuCommands;
       }
-      foreach (MenuCommand menCommand in mnuCommands) {
-        myParent = GetParentMenuCommandsForMenuCommand2(menuCommand, menCommand.MenuCommands);
+      foreach (MenuCommand childCommand in mnuCommands) {
+        myParent = GetParentMenuCommandsForMenuCommand(menuCommand, childCommand.MenuCommands);
         if (myParent != null) return (myParent);
       }
       return (null);
