@@ -232,11 +232,11 @@ namespace Primer.Windows.Launcher.Forms {
         if (GUIPositionTop > Screen.PrimaryScreen.WorkingArea.Height)
           GUIPositionTop = 0;
         if (GUIWidth < 0)
-          GUIWidth = Convert.ToInt32(Screen.PrimaryScreen.WorkingArea.Width / 2);
+          GUIWidth = Screen.PrimaryScreen.WorkingArea.Width / 2;
         if (GUIWidth > Screen.PrimaryScreen.WorkingArea.Width)
           GUIWidth = Screen.PrimaryScreen.WorkingArea.Width;
         if (GUIHeight < 0)
-          GUIHeight = Convert.ToInt32(Screen.PrimaryScreen.WorkingArea.Height / 2);
+          GUIHeight = Screen.PrimaryScreen.WorkingArea.Height / 2;
         if (GUIHeight > Screen.PrimaryScreen.WorkingArea.Height)
           GUIHeight = Screen.PrimaryScreen.WorkingArea.Height;
 
