@@ -337,11 +337,10 @@ namespace Primer.Windows.Launcher.Forms {
     /// </summary>
     private void mnuWindows_Click(object sender, EventArgs e) {
       if (sender == null) return;
-      var ui = sender as MenuCommand;
-      IMenuItem mi = mainMenuCollection.FWMenuItem(ui);
+      IMenuItem menuItem = mainMenuCollection.FWMenuItem(sender as MenuCommand);
                         
       foreach (UserControl userControl in this.UserControls) {
-        if (userControl == mi.UserControl) {
+        if (userControl == menuItem.UserControl) {
           this.BringUserControlToFront(userControl);
           return;
         }
@@ -468,13 +467,13 @@ namespace Primer.Windows.Launcher.Forms {
     /// Counts tab pages only; docked panes are counted by CountUserControlsDocked.
     /// </summary>
     internal int CountUserControls() {
-      int UserControls = 0;
+      int count = 0;
       TabGroupLeaf tabGroupLeaf = null;
       for (int j = this.tabbedGroups.RootSequence.Count - 1; j >= 0; j--) {
         tabGroupLeaf = (TabGroupLeaf) this.tabbedGroups.RootSequence[j];
-        UserControls += tabGroupLeaf.TabPages.Count;
+        count += tabGroupLeaf.TabPages.Count;
       }
-      return UserControls;
+      return count;
     }
 
     /// <summary>
@@ -486,8 +485,7 @@ namespace Primer.Windows.Launcher.Forms {
         System.Collections.Generic.ICollection<UserControl> userControls = new System.Collections.Generic.List<UserControl>();
         for (int i = this.tabbedGroups.RootSequence.Count - 1; i >= 0; i--) {
           foreach (Crownwood.Magic.Controls.TabPage tabPage in ((TabGroupLeaf) this.tabbedGroups.RootSequence[i]).TabPages) {
-            UserControl uc = GetUserControlFromTabPage(tabPage);
-            userControls.Add(uc);
+            userControls.Add(GetUserControlFromTabPage(tabPage));
           }
         }
         return userControls;
@@ -516,9 +514,7 @@ namespace Primer.Windows.Launcher.Forms {
 
     private UserControl GetUserControlFromTabPage(Crownwood.Magic.Controls.TabPage tabpage) {
       if (tabpage == null) return null;
-      UserControl uc = tabpage.Control as UserControl;
-      if (uc != null) return uc;
-      return null;
+      return tabpage.Control as UserControl;
     }
 
     /// <summary>
@@ -900,18 +896,16 @@ namespace Primer.Windows.Launcher.Forms {
         //         This parameter can be retrieved using the GlobalGetAtomName function. 
         case WM_COPYID:
           //Get the message, which was copied to a global atom, back from the atom
-          System.Text.StringBuilder sTemp = new System.Text.StringBuilder(1024);
+          System.Text.StringBuilder atomName = new System.Text.StringBuilder(1024);
           // Atoms are 16-bit values, hence the cast. An atom name is at most 255 characters, so
           // 1024 is enough.
-          GlobalGetAtomName((ushort)m.WParam, sTemp, 1024);
-          string text = sTemp.ToString();
+          GlobalGetAtomName((ushort)m.WParam, atomName, 1024);
           // Arguments are separated by '|', so a single argument cannot contain that character.
-          string[] args = text.Split('|');
+          string[] args = atomName.ToString().Split('|');
           //Free the global atom to clean up memory:
           GlobalDeleteAtom((ushort)m.WParam); 
 
-          StartUpEventArgs sArg = new StartUpEventArgs(false, args);
-          Application.Launcher.Action(null, sArg);          
+          Application.Launcher.Action(null, new StartUpEventArgs(false, args));          
 
           return;
       }
