@@ -91,8 +91,8 @@ namespace Primer.Windows.Launcher
                 // quote it does not contain. An id holding both kinds of quote still makes the
                 // query fail.
                 string quotedId = systemId.IndexOf('\'') < 0 ? "'" + systemId + "'" : "\"" + systemId + "\"";
-                XmlNodeList l = xmlDocHelper.XmlDoc.SelectNodes("/Launcher/Systems/System[ID=" + quotedId + "]/DisplayName");
-                if (l.Count > 0) return l[0].InnerText;
+                XmlNodeList nodes = xmlDocHelper.XmlDoc.SelectNodes("/Launcher/Systems/System[ID=" + quotedId + "]/DisplayName");
+                if (nodes.Count > 0) return nodes[0].InnerText;
                 else return systemId;
             }
             catch (NullReferenceException nre)
@@ -108,10 +108,10 @@ namespace Primer.Windows.Launcher
 			{
                 // An empty or missing DefaultSystemID falls back to the ID of the first System in
                 // the list.
-                string _DefaultSystemId = GetSettingFromXMLFile("/Launcher/Systems/DefaultSystemID");
-                if (_DefaultSystemId != null && _DefaultSystemId.Length > 0)
+                string defaultSystemId = GetSettingFromXMLFile("/Launcher/Systems/DefaultSystemID");
+                if (defaultSystemId != null && defaultSystemId.Length > 0)
                 {
-                    return _DefaultSystemId;
+                    return defaultSystemId;
                 }
                 else
                 {
@@ -156,24 +156,23 @@ namespace Primer.Windows.Launcher
 		{
 			get
 			{
-                AuthenticationModeEnum m = AuthenticationModeEnum.Application;
-				string aMode=string.Empty;
-				aMode=AuthenticationModeString;
+                AuthenticationModeEnum mode = AuthenticationModeEnum.Application;
+				string aMode=AuthenticationModeString;
 				if (aMode == Constants.PILOT_AUTHENTICATION_MODE_APPLICATION)
 				{
-					m=AuthenticationModeEnum.Application;
+					mode=AuthenticationModeEnum.Application;
 				}
 				else if (aMode == Constants.PILOT_AUTHENTICATION_MODE_WINDOWS)
 				{
-					m=AuthenticationModeEnum.Windows;
+					mode=AuthenticationModeEnum.Windows;
 				}
 				else if (aMode == Constants.PILOT_AUTHENTICATION_MODE_PROTOTYPE)
 				{
-                    m = AuthenticationModeEnum.Prototype;
+                    mode = AuthenticationModeEnum.Prototype;
 				}
                 else if (aMode == Constants.PILOT_AUTHENTICATION_MODE_SERVICE)
                 {
-                    m = AuthenticationModeEnum.Service;
+                    mode = AuthenticationModeEnum.Service;
                 }
                 else 
                 {
@@ -181,7 +180,7 @@ namespace Primer.Windows.Launcher
                     // falling back to Application.
                     throw new Exception("Invalid authentication mode setting found in configuration file for the application, <AuthenticationMode> = " + aMode);
                 }
-				return m;
+				return mode;
 			}
 		}
         public static string DeliveryVersion
@@ -326,10 +325,10 @@ namespace Primer.Windows.Launcher
 			{
 				try
 				{
-                    string MTAThread = GetSettingFromXMLFile("/Launcher/Service/MTAThread");
+                    string mtaThread = GetSettingFromXMLFile("/Launcher/Service/MTAThread");
 					// Only an explicit false selects STA. Missing, empty or invalid values give
 					// MTA.
-					if (MTAThread != null && MTAThread.Length>0 && Convert.ToBoolean(MTAThread)==false)
+					if (mtaThread != null && mtaThread.Length>0 && Convert.ToBoolean(mtaThread)==false)
 					{
 						return ApartmentState.STA;
 					}
@@ -380,21 +379,20 @@ namespace Primer.Windows.Launcher
 		{
 			get
 			{
-                bool s = false;
+                bool enabled = false;
 				try
 				{
-                    string sLL = null;
-                    sLL = GetSettingFromXMLFile("/Launcher/LogConfiguration/Log2LocalEventLog");
-                    if (sLL != null && sLL.Length > 0)
+                    string sEnabled = GetSettingFromXMLFile("/Launcher/LogConfiguration/Log2LocalEventLog");
+                    if (sEnabled != null && sEnabled.Length > 0)
                     {
-                        s = Convert.ToBoolean(sLL.ToLower());
+                        enabled = Convert.ToBoolean(sEnabled.ToLower());
                     }
 				}
 				catch
 				{
-					s=false;
+					enabled=false;
 				}
-				return s;
+				return enabled;
 			}
 		}
 		public static LogLevelEnum LogLevel
@@ -403,7 +401,7 @@ namespace Primer.Windows.Launcher
 			{
                 // Unknown or missing levels fall back to Error. The empty catch also swallows any
                 // failure of the Debug log call.
-                LogLevelEnum l = LogLevelEnum.Error;
+                LogLevelEnum level = LogLevelEnum.Error;
 				try
 				{
 					string sLevel=GetSettingFromXMLFile("/Launcher/LogConfiguration/Level");
@@ -412,28 +410,28 @@ namespace Primer.Windows.Launcher
 						switch(sLevel.ToLower()) 
 						{
 							case "warning":
-								l=LogLevelEnum.Warning;							
+								level=LogLevelEnum.Warning;							
 								break;
 							case "info":
-								l=LogLevelEnum.Info;							
+								level=LogLevelEnum.Info;							
 								break;
 							case "error":
-								l=LogLevelEnum.Error;							
+								level=LogLevelEnum.Error;							
 								break;
 							case "debug":
-                                l = LogLevelEnum.Debug;
+                                level = LogLevelEnum.Debug;
 								break;
 							default :
-								l=LogLevelEnum.Error;							
+								level=LogLevelEnum.Error;							
 								break;
 						}
 					}
-                    Log.Debug("Log Level set to: " + l.ToString());
+                    Log.Debug("Log Level set to: " + level.ToString());
 				}
 				catch
 				{
 				}
-				return l;;
+				return level;
 			}
 		}
 		public static bool FrameworkLogging
@@ -442,19 +440,19 @@ namespace Primer.Windows.Launcher
 			{
 				// Framework logging defaults to on when the entry is missing or invalid, whereas
 				// Log2File logging defaults to off.
-				bool sL=true;
+				bool enabled=true;
 				try
 				{
-					string sLevel=GetSettingFromXMLFile("/Launcher/LogConfiguration/Framework/Enabled");
-					if (sLevel!=null && sLevel.Length>0)
+					string sEnabled=GetSettingFromXMLFile("/Launcher/LogConfiguration/Framework/Enabled");
+					if (sEnabled!=null && sEnabled.Length>0)
 					{
-						sL=Convert.ToBoolean(sLevel.ToLower());
+						enabled=Convert.ToBoolean(sEnabled.ToLower());
 					}
 				}
 				catch
 				{
 				}
-				return sL;
+				return enabled;
 			}
 		}
         public static string FrameworkLoggingFileName
@@ -480,19 +478,19 @@ namespace Primer.Windows.Launcher
 		{
 			get
 			{
-				bool sL=false;
+				bool enabled=false;
 				try
 				{
-					string sLevel=GetSettingFromXMLFile("/Launcher/LogConfiguration/Log2File/Enabled");
-					if (sLevel!=null && sLevel.Length>0)
+					string sEnabled=GetSettingFromXMLFile("/Launcher/LogConfiguration/Log2File/Enabled");
+					if (sEnabled!=null && sEnabled.Length>0)
 					{
-						sL=Convert.ToBoolean(sLevel.ToLower());
+						enabled=Convert.ToBoolean(sEnabled.ToLower());
 					}
 				}
 				catch
 				{
 				}
-				return sL;
+				return enabled;
 			}
 		}
 		public static string LoggingFileName
@@ -501,23 +499,23 @@ namespace Primer.Windows.Launcher
 			{
 				// The default is relative to the working directory, not to the entry path. A null
 				// setting throws inside the try and leaves this default in place.
-				string f="Launcher.log";
+				string fileName="Launcher.log";
 				try
 				{
-					string sLevel=GetSettingFromXMLFile("/Launcher/LogConfiguration/Log2File/FileName");
-                    if (sLevel != null && sLevel.Length > 0 && -1 == sLevel.IndexOf('\\'))
+					string sFileName=GetSettingFromXMLFile("/Launcher/LogConfiguration/Log2File/FileName");
+                    if (sFileName != null && sFileName.Length > 0 && -1 == sFileName.IndexOf('\\'))
                     {
-                        sLevel = Common.Process.EntryPath + sLevel;
+                        sFileName = Common.Process.EntryPath + sFileName;
                     }
-					if (sLevel.Length>0) 
+					if (sFileName.Length>0) 
 					{
-						f=sLevel;
+						fileName=sFileName;
 					}
 				}
 				catch
 				{
 				}
-				return f;
+				return fileName;
 			}
 		}
 		public static bool ProgressBarVisible
@@ -534,8 +532,8 @@ namespace Primer.Windows.Launcher
 		{
 			get
 			{
-                string g = GetSettingFromXMLFile("/Launcher/GUI/Enabled");
-                return (g != null && g != "" && Convert.ToBoolean(g));
+                string enabled = GetSettingFromXMLFile("/Launcher/GUI/Enabled");
+                return (enabled != null && enabled != "" && Convert.ToBoolean(enabled));
 			}
 		}
 		public static string SplashFileName
@@ -549,8 +547,8 @@ namespace Primer.Windows.Launcher
 		{
 			get
 			{
-                string SplashImageToDisplay = GetSettingFromXMLFile("/Launcher/GUI/Splash/MinDisplayTime");
-                if (SplashImageToDisplay != null && SplashImageToDisplay != "") return Convert.ToInt32(SplashImageToDisplay);
+                string minDisplayTime = GetSettingFromXMLFile("/Launcher/GUI/Splash/MinDisplayTime");
+                if (minDisplayTime != null && minDisplayTime != "") return Convert.ToInt32(minDisplayTime);
                 // Minimum splash time in milliseconds when none is configured. A non-numeric value
                 // throws FormatException.
                 return 2000;
@@ -569,8 +567,8 @@ namespace Primer.Windows.Launcher
 		{
 			get
 			{
-                string tp = GetSettingFromXMLFile("/Launcher/GUI/Top");
-                if (tp != null && tp != "") return Convert.ToInt32(tp);
+                string top = GetSettingFromXMLFile("/Launcher/GUI/Top");
+                if (top != null && top != "") return Convert.ToInt32(top);
 				return 0;
 			}
 		}
