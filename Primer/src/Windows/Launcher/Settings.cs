@@ -16,8 +16,8 @@ namespace Primer.Windows.Launcher
 	/// </summary>
 	internal sealed class Settings
 	{
-		private static string LAUNCHER_XML_FILE_NAME;
-		private static string LAUNCHER_XSD_FILE_NAME;
+		private static string configurationFileName;
+		private static string configurationSchemaFileName;
 		private static XmlDocHelper xmlDocHelper;
 
 		private Settings()
@@ -42,11 +42,11 @@ namespace Primer.Windows.Launcher
         {
             get
             {
-                return Settings.LAUNCHER_XML_FILE_NAME;
+                return Settings.configurationFileName;
             }
             set
             {
-                Settings.LAUNCHER_XML_FILE_NAME = value;
+                Settings.configurationFileName = value;
                 // Setting the file name reloads the helper, so any SetValue changes made before
                 // and not yet saved are dropped.
                 Settings.xmlDocHelper = new XmlDocHelper(value);
@@ -58,11 +58,11 @@ namespace Primer.Windows.Launcher
         {
             get
             {
-                return Settings.LAUNCHER_XSD_FILE_NAME;
+                return Settings.configurationSchemaFileName;
             }
             set
             {
-                Settings.LAUNCHER_XSD_FILE_NAME = value;
+                Settings.configurationSchemaFileName = value;
             }
         }
 
