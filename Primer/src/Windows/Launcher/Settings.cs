@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Threading;
 
-using UA=Primer.Common;
 using Primer.Common;
 using Primer.Common.XML;
 
@@ -348,7 +347,7 @@ namespace Primer.Windows.Launcher
 		{
 			get
 			{
-				return UA.FormMethods.WindowState(GetSettingFromXMLFile("/Launcher/GUI/WindowState"));
+				return FormMethods.WindowState(GetSettingFromXMLFile("/Launcher/GUI/WindowState"));
 			}
 		}
         public static bool LoadDatabaseInfo
