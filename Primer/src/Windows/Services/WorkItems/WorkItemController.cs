@@ -78,8 +78,8 @@ namespace Primer.Windows.Services.WorkItems
         /// </summary>
         public void PauseAllExcept(WorkItem workItem)
         {
-            foreach (WorkItem s in workItems.Where(w => w != workItem))
-                s.Pause();
+            foreach (WorkItem other in workItems.Where(w => w != workItem))
+                other.Pause();
 
             // The excluded item signals for itself, since it does not pause. The count check
             // avoids an exception when the count is already zero.
@@ -101,8 +101,8 @@ namespace Primer.Windows.Services.WorkItems
         /// </summary>
         public void ResumeAllExcept(WorkItem workItem)
         {
-            foreach (WorkItem s in workItems.Where(w => w != workItem))
-                s.Resume();
+            foreach (WorkItem other in workItems.Where(w => w != workItem))
+                other.Resume();
         }
 
         /// <summary>
@@ -147,8 +147,8 @@ namespace Primer.Windows.Services.WorkItems
             while (startupWorkItems.Count > 0)
                 startupWorkItems.Dequeue().Run();
 
-            foreach (WorkItem e in workItems)
-                e.Start();
+            foreach (WorkItem workItem in workItems)
+                workItem.Start();
         }
 
         private void SetUpCounterEvents()
