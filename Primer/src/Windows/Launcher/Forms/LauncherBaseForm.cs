@@ -447,14 +447,14 @@ namespace Primer.Windows.Launcher.Forms {
 
     internal string GetUserControlDockedTitle(UserControl uc) {
       if (uc == null) return string.Empty;
-      Content c = GetparentContentForUserControlInDockingManager(uc);
+      Content c = GetParentContentForUserControlInDockingManager(uc);
       if (c != null) return c.Title;
       throw new Primer.Exceptions.PException("Usercontrol does not exist in the usercontrol collection.");
     }
 
     internal void SetUserControlDockedTitle(UserControl uc, string value) {
       if (uc == null) return;
-      Content c = GetparentContentForUserControlInDockingManager(uc);
+      Content c = GetParentContentForUserControlInDockingManager(uc);
       if (c != null) {
         c.Title = value;
         c.FullTitle = value;
@@ -556,7 +556,7 @@ namespace Primer.Windows.Launcher.Forms {
       // group with. Grouping uses the target pane's title, or else the first content ever added
       // when dockWithRootParent is set.
       if (dockingManager.Contents.Count > 1) {
-        Content parentContentFromUserControl = GetparentContentForUserControlInDockingManager(dockWithExistingUserControl);
+        Content parentContentFromUserControl = GetParentContentForUserControlInDockingManager(dockWithExistingUserControl);
         if (parentContentFromUserControl != null)
           dockingManager.AddContentToWindowContent(c, dockingManager.Contents[parentContentFromUserControl.Title].ParentWindowContent);
         else if (dockWithRootParent)
@@ -607,7 +607,7 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
     internal void BringToFrontDockedUserControl(UserControl uc) {
-      Content parentContentFromUserControl = this.GetparentContentForUserControlInDockingManager(uc);
+      Content parentContentFromUserControl = this.GetParentContentForUserControlInDockingManager(uc);
       if (parentContentFromUserControl != null) {
         parentContentFromUserControl.BringToFront();
         parentContentFromUserControl.UpdateVisibility();
@@ -615,7 +615,7 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
     internal void PositionTop(UserControl uc, bool positionTop) {
-      Content parentContentFromUserControl = GetparentContentForUserControlInDockingManager(uc);
+      Content parentContentFromUserControl = GetParentContentForUserControlInDockingManager(uc);
       if (parentContentFromUserControl != null) {
         if (parentContentFromUserControl.ParentWindowContent != null) {
           WindowContentTabbed wctab = (WindowContentTabbed) parentContentFromUserControl.ParentWindowContent;
@@ -627,7 +627,7 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
 
-    private Content GetparentContentForUserControlInDockingManager(UserControl uc) {
+    private Content GetParentContentForUserControlInDockingManager(UserControl uc) {
       foreach (Content c in this.dockingManager.Contents) {
         if (c.Control == uc) return c;
       }
@@ -653,18 +653,18 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
     internal bool ExistsUserControlInDockingManager(UserControl uc) {
-      if (this.GetparentContentForUserControlInDockingManager(uc) != null) return true;
+      if (this.GetParentContentForUserControlInDockingManager(uc) != null) return true;
       return false;
     }
 
     internal void RemoveUserControlFromDockingManager(UserControl uc) {
-      Content c = this.GetparentContentForUserControlInDockingManager(uc);
+      Content c = this.GetParentContentForUserControlInDockingManager(uc);
       if (c != null)
         this.dockingManager.Contents.Remove(c);
     }
 
     internal void ToggleContentAutoHide(UserControl uc) {
-      Content c = this.GetparentContentForUserControlInDockingManager(uc);
+      Content c = this.GetParentContentForUserControlInDockingManager(uc);
       if (c != null)
         this.dockingManager.ToggleContentAutoHide(c);
     }
