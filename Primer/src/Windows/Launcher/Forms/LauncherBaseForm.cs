@@ -146,7 +146,7 @@ namespace Primer.Windows.Launcher.Forms {
     internal void RemoveMenu(IMenuItem FWMenuItem) {
       MenuCommand MyMenuCommand = mainMenuCollection.MenuCommand(FWMenuItem);
       // A command not found under the menu bar is only dropped from mainMenuCollection.
-      MenuCommandCollection myParentMenuCommands = GetParentMenuCommandsForMenuCommand2(MyMenuCommand, this.menuControl.MenuCommands);
+      MenuCommandCollection myParentMenuCommands = GetParentMenuCommandsForMenuCommand(MyMenuCommand, this.menuControl.MenuCommands);
       if (myParentMenuCommands != null) myParentMenuCommands.Remove(MyMenuCommand);
       FWMenuItem.PropertyChanged -= OnMenuItem_PropertyChanged;
       mainMenuCollection.Remove(mainMenuCollection.Item(FWMenuItem));
@@ -156,13 +156,13 @@ namespace Primer.Windows.Launcher.Forms {
     /// Searches depth first. Each level is checked before its children, and the result is the
     /// collection that directly holds the command, or null.
     /// </summary>
-    private MenuCommandCollection GetParentMenuCommandsForMenuCommand2(MenuCommand menuCommand, MenuCommandCollection mnuCommands) {
+    private MenuCommandCollection GetParentMenuCommandsForMenuCommand(MenuCommand menuCommand, MenuCommandCollection mnuCommands) {
       MenuCommandCollection myParent = mnuCommands;
-      foreach (object obj in mnuCommands) {
-        if ((MenuCommand) obj == menuCommand) return mnuCommands;
+      foreach (MenuCommand command in mnuCommands) {
+        if (command == menuCommand) return mnuCommands;
       }
-      foreach (MenuCommand menCommand in mnuCommands) {
-        myParent = GetParentMenuCommandsForMenuCommand2(menuCommand, menCommand.MenuCommands);
+      foreach (MenuCommand childCommand in mnuCommands) {
+        myParent = GetParentMenuCommandsForMenuCommand(menuCommand, childCommand.MenuCommands);
         if (myParent != null) return (myParent);
       }
       return (null);
@@ -209,7 +209,7 @@ namespace Primer.Windows.Launcher.Forms {
       this.dockingManager.InnerControl = tabbedGroups;
       this.dockingManager.OuterControl = statusBar;
 
-      Application.Launcher.Action(Application.Launcher, new ApplicationEventArgs("ACTION_USERCHANGED"));
+      Application.Launcher.Action(Application.Launcher, new ApplicationEventArgs(Constants.ACTION_USERCHANGED));
       this.ManageLanguage();
 
       // The saved bounds are clamped to the primary screen's working area. A left or top that is
@@ -232,11 +232,11 @@ namespace Primer.Windows.Launcher.Forms {
         if (GUIPositionTop > Screen.PrimaryScreen.WorkingArea.Height)
           GUIPositionTop = 0;
         if (GUIWidth < 0)
-          GUIWidth = Convert.ToInt32(Screen.PrimaryScreen.WorkingArea.Width / 2);
+          GUIWidth = Screen.PrimaryScreen.WorkingArea.Width / 2;
         if (GUIWidth > Screen.PrimaryScreen.WorkingArea.Width)
           GUIWidth = Screen.PrimaryScreen.WorkingArea.Width;
         if (GUIHeight < 0)
-          GUIHeight = Convert.ToInt32(Screen.PrimaryScreen.WorkingArea.Height / 2);
+          GUIHeight = Screen.PrimaryScreen.WorkingArea.Height / 2;
         if (GUIHeight > Screen.PrimaryScreen.WorkingArea.Height)
           GUIHeight = Screen.PrimaryScreen.WorkingArea.Height;
 
@@ -337,11 +337,10 @@ namespace Primer.Windows.Launcher.Forms {
     /// </summary>
     private void mnuWindows_Click(object sender, EventArgs e) {
       if (sender == null) return;
-      var ui = sender as MenuCommand;
-      IMenuItem mi = mainMenuCollection.FWMenuItem(ui);
+      IMenuItem menuItem = mainMenuCollection.FWMenuItem(sender as MenuCommand);
                         
       foreach (UserControl userControl in this.UserControls) {
-        if (userControl == mi.UserControl) {
+        if (userControl == menuItem.UserControl) {
           this.BringUserControlToFront(userControl);
           return;
         }
@@ -448,14 +447,14 @@ namespace Primer.Windows.Launcher.Forms {
 
     internal string GetUserControlDockedTitle(UserControl uc) {
       if (uc == null) return string.Empty;
-      Content c = GetparentContentForUserControlInDockingManager(uc);
+      Content c = GetParentContentForUserControlInDockingManager(uc);
       if (c != null) return c.Title;
       throw new Primer.Exceptions.PException("Usercontrol does not exist in the usercontrol collection.");
     }
 
     internal void SetUserControlDockedTitle(UserControl uc, string value) {
       if (uc == null) return;
-      Content c = GetparentContentForUserControlInDockingManager(uc);
+      Content c = GetParentContentForUserControlInDockingManager(uc);
       if (c != null) {
         c.Title = value;
         c.FullTitle = value;
@@ -468,13 +467,13 @@ namespace Primer.Windows.Launcher.Forms {
     /// Counts tab pages only; docked panes are counted by CountUserControlsDocked.
     /// </summary>
     internal int CountUserControls() {
-      int UserControls = 0;
+      int count = 0;
       TabGroupLeaf tabGroupLeaf = null;
       for (int j = this.tabbedGroups.RootSequence.Count - 1; j >= 0; j--) {
         tabGroupLeaf = (TabGroupLeaf) this.tabbedGroups.RootSequence[j];
-        UserControls += tabGroupLeaf.TabPages.Count;
+        count += tabGroupLeaf.TabPages.Count;
       }
-      return UserControls;
+      return count;
     }
 
     /// <summary>
@@ -486,8 +485,7 @@ namespace Primer.Windows.Launcher.Forms {
         System.Collections.Generic.ICollection<UserControl> userControls = new System.Collections.Generic.List<UserControl>();
         for (int i = this.tabbedGroups.RootSequence.Count - 1; i >= 0; i--) {
           foreach (Crownwood.Magic.Controls.TabPage tabPage in ((TabGroupLeaf) this.tabbedGroups.RootSequence[i]).TabPages) {
-            UserControl uc = GetUserControlFromTabPage(tabPage);
-            userControls.Add(uc);
+            userControls.Add(GetUserControlFromTabPage(tabPage));
           }
         }
         return userControls;
@@ -516,9 +514,7 @@ namespace Primer.Windows.Launcher.Forms {
 
     private UserControl GetUserControlFromTabPage(Crownwood.Magic.Controls.TabPage tabpage) {
       if (tabpage == null) return null;
-      UserControl uc = tabpage.Control as UserControl;
-      if (uc != null) return uc;
-      return null;
+      return tabpage.Control as UserControl;
     }
 
     /// <summary>
@@ -560,7 +556,7 @@ namespace Primer.Windows.Launcher.Forms {
       // group with. Grouping uses the target pane's title, or else the first content ever added
       // when dockWithRootParent is set.
       if (dockingManager.Contents.Count > 1) {
-        Content parentContentFromUserControl = GetparentContentForUserControlInDockingManager(dockWithExistingUserControl);
+        Content parentContentFromUserControl = GetParentContentForUserControlInDockingManager(dockWithExistingUserControl);
         if (parentContentFromUserControl != null)
           dockingManager.AddContentToWindowContent(c, dockingManager.Contents[parentContentFromUserControl.Title].ParentWindowContent);
         else if (dockWithRootParent)
@@ -611,7 +607,7 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
     internal void BringToFrontDockedUserControl(UserControl uc) {
-      Content parentContentFromUserControl = this.GetparentContentForUserControlInDockingManager(uc);
+      Content parentContentFromUserControl = this.GetParentContentForUserControlInDockingManager(uc);
       if (parentContentFromUserControl != null) {
         parentContentFromUserControl.BringToFront();
         parentContentFromUserControl.UpdateVisibility();
@@ -619,7 +615,7 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
     internal void PositionTop(UserControl uc, bool positionTop) {
-      Content parentContentFromUserControl = GetparentContentForUserControlInDockingManager(uc);
+      Content parentContentFromUserControl = GetParentContentForUserControlInDockingManager(uc);
       if (parentContentFromUserControl != null) {
         if (parentContentFromUserControl.ParentWindowContent != null) {
           WindowContentTabbed wctab = (WindowContentTabbed) parentContentFromUserControl.ParentWindowContent;
@@ -631,7 +627,7 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
 
-    private Content GetparentContentForUserControlInDockingManager(UserControl uc) {
+    private Content GetParentContentForUserControlInDockingManager(UserControl uc) {
       foreach (Content c in this.dockingManager.Contents) {
         if (c.Control == uc) return c;
       }
@@ -657,18 +653,18 @@ namespace Primer.Windows.Launcher.Forms {
     }
 
     internal bool ExistsUserControlInDockingManager(UserControl uc) {
-      if (this.GetparentContentForUserControlInDockingManager(uc) != null) return true;
+      if (this.GetParentContentForUserControlInDockingManager(uc) != null) return true;
       return false;
     }
 
     internal void RemoveUserControlFromDockingManager(UserControl uc) {
-      Content c = this.GetparentContentForUserControlInDockingManager(uc);
+      Content c = this.GetParentContentForUserControlInDockingManager(uc);
       if (c != null)
         this.dockingManager.Contents.Remove(c);
     }
 
     internal void ToggleContentAutoHide(UserControl uc) {
-      Content c = this.GetparentContentForUserControlInDockingManager(uc);
+      Content c = this.GetParentContentForUserControlInDockingManager(uc);
       if (c != null)
         this.dockingManager.ToggleContentAutoHide(c);
     }
@@ -792,7 +788,7 @@ namespace Primer.Windows.Launcher.Forms {
         string tempPath = Application.Launcher.RunningPath + "\\" + Application.Launcher.UserManager.User.Name.ToUpper()+"\\";
         if (!System.IO.Directory.Exists(tempPath))
           System.IO.Directory.CreateDirectory(tempPath);
-        this.dockingManager.SaveConfigToFile(tempPath+"DockLayout.xml");
+        this.dockingManager.SaveConfigToFile(tempPath+Constants.PILOT_DOCK_LAYOUT_FILE_NAME);
       }
     }
 
@@ -804,8 +800,8 @@ namespace Primer.Windows.Launcher.Forms {
       if (Application.Launcher.UserManager.User.Name != null) {
         try {
           string tempPath = Application.Launcher.RunningPath + "\\" + Application.Launcher.UserManager.User.Name.ToUpper() + "\\";
-          if (System.IO.Directory.Exists(tempPath) && System.IO.File.Exists(tempPath+"DockLayout.xml")) {
-            this.dockingManager.LoadConfigFromFile(tempPath+"DockLayout.xml");
+          if (System.IO.Directory.Exists(tempPath) && System.IO.File.Exists(tempPath+Constants.PILOT_DOCK_LAYOUT_FILE_NAME)) {
+            this.dockingManager.LoadConfigFromFile(tempPath+Constants.PILOT_DOCK_LAYOUT_FILE_NAME);
           }
         }
         catch (Exception exc) {
@@ -900,18 +896,16 @@ namespace Primer.Windows.Launcher.Forms {
         //         This parameter can be retrieved using the GlobalGetAtomName function. 
         case WM_COPYID:
           //Get the message, which was copied to a global atom, back from the atom
-          System.Text.StringBuilder sTemp = new System.Text.StringBuilder(1024);
+          System.Text.StringBuilder atomName = new System.Text.StringBuilder(1024);
           // Atoms are 16-bit values, hence the cast. An atom name is at most 255 characters, so
           // 1024 is enough.
-          GlobalGetAtomName((ushort)m.WParam, sTemp, 1024);
-          string text = sTemp.ToString();
+          GlobalGetAtomName((ushort)m.WParam, atomName, 1024);
           // Arguments are separated by '|', so a single argument cannot contain that character.
-          string[] args = text.Split('|');
+          string[] args = atomName.ToString().Split('|');
           //Free the global atom to clean up memory:
           GlobalDeleteAtom((ushort)m.WParam); 
 
-          StartUpEventArgs sArg = new StartUpEventArgs(false, args);
-          Application.Launcher.Action(null, sArg);          
+          Application.Launcher.Action(null, new StartUpEventArgs(false, args));          
 
           return;
       }
