@@ -43,17 +43,17 @@ namespace IS.BizTalk.Adapters.LDAP {
             AddPropertiesForObjectToRecord(de.Properties, returnProperties, directoryEntryResponse, de.Name, de.Path);
 
             if (!string.IsNullOrEmpty(returnProperties)) {
-                var returnProertyList = returnProperties.Replace(" ", "").Trim().Split(',');
+                var returnPropertyList = returnProperties.Replace(" ", "").Trim().Split(',');
                 // Counts distinct returned names, so several values of one attribute count once.
                 // This lets the figure be compared with the number of requested names.
                 var numOfReturnedPropertiesDistinct = directoryEntryResponse.Properties.Select(p => p.name).Distinct().ToList().Distinct().Count();
                 // The requested list is not de-duplicated and may hold an empty item from a
                 // trailing comma, so either of these can alone cause the mismatch warning.
-                if (returnProertyList.Length != numOfReturnedPropertiesDistinct) {
+                if (returnPropertyList.Length != numOfReturnedPropertiesDistinct) {
                     // Only the first entry of an operation records the warning, so a multi-result
                     // search reports it once instead of once per entry.
                     if (directoryEntryResponse.index == 0) {
-                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnProertyList.Length, numOfReturnedPropertiesDistinct);
+                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnPropertyList.Length, numOfReturnedPropertiesDistinct);
                         operationResponse.ReturnStatus = ReturnStatusEnum.Warning;
                     }
                 }
@@ -100,11 +100,11 @@ namespace IS.BizTalk.Adapters.LDAP {
 
             AddPropertiesForObjectToRecord(sr.Properties, returnProperties, directoryEntryResponse, objectName, path);
             if (!string.IsNullOrEmpty(returnProperties)) {
-                var returnProertyList = returnProperties.Replace(" ", "").Trim().Split(',');
+                var returnPropertyList = returnProperties.Replace(" ", "").Trim().Split(',');
                 var numOfReturnedPropertiesDistinct = directoryEntryResponse.Properties.Select(p => p.name).Distinct().ToList().Distinct().Count();
-                if (returnProertyList.Length != numOfReturnedPropertiesDistinct) {
+                if (returnPropertyList.Length != numOfReturnedPropertiesDistinct) {
                     if (directoryEntryResponse.index == 0) {
-                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnProertyList.Length, numOfReturnedPropertiesDistinct);
+                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnPropertyList.Length, numOfReturnedPropertiesDistinct);
                         operationResponse.ReturnStatus = ReturnStatusEnum.Warning;
                     }
                 }
@@ -432,22 +432,22 @@ namespace IS.BizTalk.Adapters.LDAP {
                         true)))
                     ).ToList<System.DirectoryServices.DirectoryEntry>();
             string strTemp = string.Empty;
-            foreach (System.DirectoryServices.DirectoryEntry directoryEntryMenber in directoryEntryMembers) {
+            foreach (System.DirectoryServices.DirectoryEntry directoryEntryMember in directoryEntryMembers) {
                 // DirectoryEntry binds lazily, so reading Name forces the lookup. A bad or
                 // inaccessible path then fails here with the member's path in the message, and not
                 // later when it is used.
                 try { // testing if it works. If it does not, return with exception grabbing the message and apply to the missing member exception!
-                    strTemp = directoryEntryMenber.Name;
+                    strTemp = directoryEntryMember.Name;
                 }
                 catch (DirectoryServicesCOMException dse) {
                     // For directory COM errors the server's extended error text is added to the
                     // message. The entries of the list are disposed, as no caller gets them.
                     directoryEntryMembers.ForEach(member => member.Dispose());
-                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials. {1}", directoryEntryMenber.Path, dse.ExtendedErrorMessage), dse);
+                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials. {1}", directoryEntryMember.Path, dse.ExtendedErrorMessage), dse);
                 }
                 catch (Exception e) {
                     directoryEntryMembers.ForEach(member => member.Dispose());
-                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials.", directoryEntryMenber.Path), e);
+                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials.", directoryEntryMember.Path), e);
                 }
             }
             return directoryEntryMembers;
