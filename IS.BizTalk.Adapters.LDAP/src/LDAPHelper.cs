@@ -202,10 +202,10 @@ namespace IS.BizTalk.Adapters.LDAP {
             // the result is an empty string.
             while (rpc.MoveNext()) {
                 if (i == propertyIndex) {
-                    object objTemp = rpc.Current;
-                    Type temptype = objTemp.GetType();
-                    object objDN = temptype.InvokeMember("DNString", System.Reflection.BindingFlags.GetProperty, null, objTemp, null);
-                    object objBinary = temptype.InvokeMember("BinaryValue", System.Reflection.BindingFlags.GetProperty, null, objTemp, null);
+                    object dnWithBinary = rpc.Current;
+                    Type dnWithBinaryType = dnWithBinary.GetType();
+                    object objDN = dnWithBinaryType.InvokeMember("DNString", System.Reflection.BindingFlags.GetProperty, null, dnWithBinary, null);
+                    object objBinary = dnWithBinaryType.InvokeMember("BinaryValue", System.Reflection.BindingFlags.GetProperty, null, dnWithBinary, null);
                     // BitConverter puts dashes between hex pairs; removing them gives continuous
                     // uppercase hex, for example {0x0A,0xFF} -> "0AFF".
                     string strBinary = BitConverter.ToString(((byte[])objBinary)).Replace("-", "");
@@ -230,12 +230,12 @@ namespace IS.BizTalk.Adapters.LDAP {
                             valueString = GetDNBinaryValue(rpcMulti, propertyName, propertyIndex);
                         }
                         else {
-                            long tempLong = LongFromLargeInteger(rpcValue, propertyName);
+                            long longValue = LongFromLargeInteger(rpcValue, propertyName);
 
                             // Zero and the two Int64 extremes are reported as DateTime.MaxValue,
                             // not converted. nTSecurityDescriptor also lands here, because
                             // LongFromLargeInteger returns 0 for it.
-                            if (tempLong == 0 || tempLong == Int64.MaxValue || tempLong == Int64.MinValue) {
+                            if (longValue == 0 || longValue == Int64.MaxValue || longValue == Int64.MinValue) {
                                 valueString = DateTime.MaxValue.ToString();
                             }
                             else {
@@ -245,22 +245,22 @@ namespace IS.BizTalk.Adapters.LDAP {
                                     // negated before whole minutes are taken; 1 hour 30 minutes is
                                     // reported as 90.
                                     if (propertyNameToLower == "lockoutduration" || propertyNameToLower == "lockoutobservationwindow")
-                                        valueString = ((long)TimeSpan.FromTicks(tempLong * -1).TotalMinutes).ToString();
+                                        valueString = ((long)TimeSpan.FromTicks(longValue * -1).TotalMinutes).ToString();
                                     else if (propertyNameToLower == "ridavailablepool")
-                                        valueString = tempLong.ToString();
+                                        valueString = longValue.ToString();
                                     else if (propertyNameToLower == "maxpwdage" || propertyNameToLower == "minpwdage") {
                                         // maxPwdAge and minPwdAge hold negative tick counts, so
                                         // the value is negated before whole days are taken. For
                                         // example -864000000000 ticks becomes 1 day.
-                                        valueString = TimeSpan.FromTicks(tempLong * -1).Days.ToString();
+                                        valueString = TimeSpan.FromTicks(longValue * -1).Days.ToString();
                                     }
                                     else
-                                        valueString = DateTime.FromFileTime(tempLong).ToString();
+                                        valueString = DateTime.FromFileTime(longValue).ToString();
 
 
                                 }
                                 catch {
-                                    valueString = string.Format("{0}", tempLong);
+                                    valueString = string.Format("{0}", longValue);
                                 }
                             }
                         }
