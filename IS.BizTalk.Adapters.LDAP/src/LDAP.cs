@@ -346,9 +346,7 @@ namespace IS.BizTalk.Adapters.LDAP
                     response.Batches.Summary.ReturnStatus = Response.ReturnStatusEnum.Warning;
             }
 
-            Stream returnMessage = ObjectToXmlString(response);
-
-            return returnMessage;
+            return ObjectToXmlString(response);
         }
 
         /// <summary>

@@ -50,8 +50,7 @@ namespace IS.BizTalk.Adapters.LDAP
         /// </summary>
         public ConfigProperties CreateProperties(String uri)
         {
-            ConfigProperties configProperties = new LDAPAdapterProperties(uri);
-            return configProperties;
+            return new LDAPAdapterProperties(uri);
         }
 
         /// <summary>

@@ -386,7 +386,7 @@ namespace IS.BizTalk.Adapters.LDAP {
         }
 
         protected With CreateWithObject(XElement with) {
-            var w = new With() {
+            return new With() {
                 CN = XElementHelper.AttributeValueNull(with, "CN"),
                 OU = XElementHelper.AttributeValueNull(with, "OU"),
                 DC = with.Attribute("DC").Value,
@@ -396,7 +396,6 @@ namespace IS.BizTalk.Adapters.LDAP {
                 searchFilter = XElementHelper.AttributeValueNull(with, "searchFilter"),
                 returnProperties = string.Format("{0}", XElementHelper.AttributeValueNull(with, "returnProperties")).Replace(" ", "")
             };
-            return w;
         }
 
 
