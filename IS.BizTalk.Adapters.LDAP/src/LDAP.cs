@@ -29,18 +29,18 @@ namespace IS.BizTalk.Adapters.LDAP
         /// </summary>
         public Stream Transform(Stream xmlDataStream, string templatePath)
         {
-            string mgmtMessage;
+            string errorMessage;
 
             // The stylesheet path is checked before the data stream, so a missing stylesheet
             // throws even when there is no data to transform.
             if ( !File.Exists(templatePath) )
             {
-                mgmtMessage = string.Format("Stylesheet generation failed, provided stylesheet '{0}' does not exist and/or is not available."
+                errorMessage = string.Format("Stylesheet generation failed, provided stylesheet '{0}' does not exist and/or is not available."
                     , templatePath);
 
-                Trace.WriteLine(mgmtMessage);
+                Trace.WriteLine(errorMessage);
 
-                throw new Exception(mgmtMessage);
+                throw new Exception(errorMessage);
             }
 
             // The data stream is rewound because a caller may hand over a stream that was just
@@ -267,11 +267,11 @@ namespace IS.BizTalk.Adapters.LDAP
 
                             if ( batch.AD != null )
                             {
-                                Response.Entity aDEntity = new Response.Entity();
-                                aDEntity.Name = Enum.GetName(typeof(Response.EntitiesEnum), Response.EntitiesEnum.AD);
-                                aDEntity.With = null;
-                                rBatch.Entities.Add(aDEntity);
-                                batch.AD.Execute(aDEntity, ad);
+                                Response.Entity adEntity = new Response.Entity();
+                                adEntity.Name = Enum.GetName(typeof(Response.EntitiesEnum), Response.EntitiesEnum.AD);
+                                adEntity.With = null;
+                                rBatch.Entities.Add(adEntity);
+                                batch.AD.Execute(adEntity, ad);
                             }
                             Trace.WriteLine(string.Format("Next batchloop stopwatch {0} ms",stopWatch.ElapsedMilliseconds));
 
@@ -383,20 +383,20 @@ namespace IS.BizTalk.Adapters.LDAP
         /// Parses the request. Elements are matched by local name with no namespace, and the
         /// declared ns variable is never applied, so only unqualified elements are found.
         /// </summary>
-        protected List<Batch> GetBatches(Stream message, out Guid batchesGuid, out bool returnResponseMessageOnExceptions, out XElement passsThruContent)
+        protected List<Batch> GetBatches(Stream message, out Guid batchesGuid, out bool returnResponseMessageOnExceptions, out XElement passThruContent)
         {
             Trace.WriteLine(string.Format("LDAP - GetBatches - Stream Size: {0}", message.Length));
             message.Seek(0, SeekOrigin.Begin);
             message.Position = 0;
             XDocument xDocument = XDocument.Load(message, LoadOptions.None);
             XNamespace ns = "http://northwind.example/BizTalk/Adapters/LDAP/Request/1.0";
-            passsThruContent = null;
+            passThruContent = null;
 
             // Only the first descendant element under PassThruContent is kept; any sibling
             // elements are dropped.
             if ( xDocument.Descendants("PassThruContent").Count() > 0 )
             {
-                passsThruContent = xDocument.Descendants("PassThruContent").Descendants().FirstOrDefault();
+                passThruContent = xDocument.Descendants("PassThruContent").Descendants().FirstOrDefault();
             }
 
             // A Batches element without a guid attribute throws here. If there is no Batches
