@@ -16,7 +16,7 @@ namespace Tests
     /// The directory operations run against the directory stand-in (stubs/ldap, started by
     /// tests/run on LDAP_STUB_PORT) the way LDAP.Execute runs them behind the licence check: the
     /// request is parsed by GetBatches, the entity executed with an ActiveDirectoryHelper on the
-    /// connection settings, and the response serialized by ObjectToXmlString. Tests that change
+    /// connection settings, and the response serialized by ObjectToXmlStream. Tests that change
     /// the directory work on their own entries under ou=Scratch.
     /// </summary>
     public class DirectoryOperationsTests : IClassFixture<DirectoryOperationsTests.Directory>
@@ -104,7 +104,7 @@ namespace Tests
                 // A failed operation throws once it has recorded its status and message, which
                 // the tests read.
             }
-            run.Xml = new StreamReader(adapter.ObjectToXmlString(response)).ReadToEnd();
+            run.Xml = new StreamReader(adapter.ObjectToXmlStream(response)).ReadToEnd();
             return run;
         }
 

@@ -105,7 +105,7 @@ namespace Tests
         [Fact]
         public void ResponseIsSerializedWithStatusAndExceptionFields()
         {
-            Stream stream = new LDAP().ObjectToXmlString(FailedResponse());
+            Stream stream = new LDAP().ObjectToXmlStream(FailedResponse());
 
             Assert.Equal(0, stream.Position);
             string xml = new StreamReader(stream).ReadToEnd();
@@ -135,7 +135,7 @@ namespace Tests
                 File.WriteAllText(stylesheet, "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:output omit-xml-declaration='yes'/>"
                     + "<xsl:template match='/'><Status><xsl:value-of select='/LDAPResponse/Batches/Summary/ReturnStatus'/></Status></xsl:template></xsl:stylesheet>");
                 LDAP ldap = new LDAP();
-                Stream response = ldap.ObjectToXmlString(FailedResponse());
+                Stream response = ldap.ObjectToXmlStream(FailedResponse());
                 response.Position = response.Length;
 
                 Assert.Equal("<Status>Warning</Status>", new StreamReader(ldap.Transform(response, stylesheet)).ReadToEnd());

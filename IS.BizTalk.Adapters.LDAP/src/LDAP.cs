@@ -346,14 +346,14 @@ namespace IS.BizTalk.Adapters.LDAP
                     response.Batches.Summary.ReturnStatus = Response.ReturnStatusEnum.Warning;
             }
 
-            return ObjectToXmlString(response);
+            return ObjectToXmlStream(response);
         }
 
         /// <summary>
         /// Serializes the response with no XML declaration, no indentation, no namespace prefixes
         /// and no character checking, and returns a stream rewound to 0.
         /// </summary>
-        public Stream ObjectToXmlString(Response.LDAPResponse _object )
+        public Stream ObjectToXmlStream(Response.LDAPResponse response)
         {
             Stream stream = new MemoryStream();
             XmlWriterSettings settings = new XmlWriterSettings();
@@ -369,8 +369,8 @@ namespace IS.BizTalk.Adapters.LDAP
                 xmlSerializerNamespaces.Add("", "");
                 // Response.Property is passed as an extra known type so the serializer can handle
                 // property objects held in polymorphic or object-typed members.
-                XmlSerializer xmlSerializer = new XmlSerializer(_object.GetType(), new Type[] { typeof(Response.Property) });
-                xmlSerializer.Serialize(xmlWriter, _object, xmlSerializerNamespaces);
+                XmlSerializer xmlSerializer = new XmlSerializer(response.GetType(), new Type[] { typeof(Response.Property) });
+                xmlSerializer.Serialize(xmlWriter, response, xmlSerializerNamespaces);
                 xmlWriter.Close();
             }
 
