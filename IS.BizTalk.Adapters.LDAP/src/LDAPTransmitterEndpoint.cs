@@ -86,10 +86,10 @@ namespace IS.BizTalk.Adapters.LDAP
                 String serverPort = null;
 
 
-                String XSLTFilePath = (String)this.GetAdapterConfigValue(solicitMsg.Context, "XSLTFilePath", "LDAPProperties");
+                String XSLTFilePath = this.GetAdapterConfigValue(solicitMsg.Context, "XSLTFilePath", "LDAPProperties");
                 info = "Loaded XSLTFilePath";
 
-                var ssoApp = (string)this.GetAdapterConfigValue(solicitMsg.Context, "SSOAffiliateApplicationName", "LDAPProperties");
+                var ssoApp = this.GetAdapterConfigValue(solicitMsg.Context, "SSOAffiliateApplicationName", "LDAPProperties");
                 info = "Loaded SSOAffiliateApplicationName";
 
                 // A name that is only whitespace counts as absent, so the port-settings branch is
@@ -113,17 +113,17 @@ namespace IS.BizTalk.Adapters.LDAP
                     System.Diagnostics.Trace.WriteLine("Fetching connection info from port settings...");
 
                     info = "Fetching connection info from port...";
-                    serverName = (string)this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
+                    serverName = this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
                     // Port settings are used only when DSAServerName is non-blank. Otherwise all
                     // connection fields stay null here, and only the context properties below can
                     // fill them in.
                     if (!string.IsNullOrEmpty(serverName == null ? null : serverName.Trim()))
                     {
-                        authenticationType = (string)this.GetAdapterConfigValue(solicitMsg.Context, "AuthenticationType", "LDAPProperties");
-                        userName = (string)this.GetAdapterConfigValue(solicitMsg.Context, "UserName", "LDAPProperties");
-                        password = (string)this.GetAdapterConfigValue(solicitMsg.Context, "Password", "LDAPProperties");
-                        serverName = (string)this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
-                        serverPort = (string)this.GetAdapterConfigValue(solicitMsg.Context, "Port", "LDAPProperties");
+                        authenticationType = this.GetAdapterConfigValue(solicitMsg.Context, "AuthenticationType", "LDAPProperties");
+                        userName = this.GetAdapterConfigValue(solicitMsg.Context, "UserName", "LDAPProperties");
+                        password = this.GetAdapterConfigValue(solicitMsg.Context, "Password", "LDAPProperties");
+                        serverName = this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
+                        serverPort = this.GetAdapterConfigValue(solicitMsg.Context, "Port", "LDAPProperties");
                     }
                 }
 
