@@ -194,13 +194,13 @@ namespace IS.BizTalk.Adapters.LDAP
 
                     //Check if One-Way or Solicit-Response
                     System.Diagnostics.Trace.WriteLine("Querying adapter for one way or two way usage..");
-                    var twoWayPropert = new BTS.IsSolicitResponse();
+                    var twoWayProperty = new BTS.IsSolicitResponse();
                     
                     info = "Reading adapter config after response";
                     // Context.Read returns null when the property is missing, which Convert.ToBoolean
                     // takes as false: a port that does not write it is one-way.
                     string adapterConfigXml = (string)message.Context.Read("AdapterConfig", this.propertyNamespace);
-                    Boolean twoWay = Convert.ToBoolean(message.Context.Read(twoWayPropert.Name.Name, twoWayPropert.Name.Namespace));
+                    Boolean twoWay = Convert.ToBoolean(message.Context.Read(twoWayProperty.Name.Name, twoWayProperty.Name.Namespace));
                     info = "Checked if two way";
 
                     // Only a solicit-response port gets a reply. The XSLT is applied to the
