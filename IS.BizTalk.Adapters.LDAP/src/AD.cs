@@ -279,8 +279,6 @@ namespace IS.BizTalk.Adapters.LDAP
 
 
         private void GetReplicationConnectionInfo(System.DirectoryServices.ActiveDirectory.ReplicationConnectionCollection replicationConnectionCollection, string recordName, DirectoryEntry record) {
-            string result = string.Empty;
-
             foreach (System.DirectoryServices.ActiveDirectory.ReplicationConnection conn in replicationConnectionCollection)
             {
                 DirectoryEntry connRecord = new DirectoryEntry();

@@ -199,7 +199,6 @@ namespace IS.BizTalk.Adapters.LDAP
                     info = "Reading adapter config after response";
                     // Context.Read returns null when the property is missing, which Convert.ToBoolean
                     // takes as false: a port that does not write it is one-way.
-                    string adapterConfigXml = (string)message.Context.Read("AdapterConfig", this.propertyNamespace);
                     Boolean twoWay = Convert.ToBoolean(message.Context.Read(twoWayProperty.Name.Name, twoWayProperty.Name.Namespace));
                     info = "Checked if two way";
 

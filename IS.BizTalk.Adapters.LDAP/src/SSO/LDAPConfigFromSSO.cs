@@ -40,7 +40,7 @@ namespace IS.BizTalk.Adapters.LDAP.SSO
                     // Enum.Parse accepts comma-separated names, so "Secure, Sealing" combines two
                     // flags. Numeric text also parses. Null, empty or unknown names throw. Only
                     // the check matters; the parsed value is discarded.
-                    System.DirectoryServices.AuthenticationTypes authTypesFlag = (AuthenticationTypes)Enum.Parse(typeof(AuthenticationTypes), AuthenticationType);
+                    Enum.Parse(typeof(AuthenticationTypes), AuthenticationType);
                 }
                 catch (Exception ex)
                 {
