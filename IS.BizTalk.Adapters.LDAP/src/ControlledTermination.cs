@@ -63,7 +63,7 @@ namespace IS.BizTalk.Adapters.LDAP
 
         public void Dispose()
         {
-            ((IDisposable)this.e).Dispose();
+            this.e.Dispose();
         }
     }
 }

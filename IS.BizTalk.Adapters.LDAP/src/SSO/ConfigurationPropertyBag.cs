@@ -33,7 +33,7 @@ namespace IS.BizTalk.Adapters.LDAP.SSO
         public void Read(string propName, out object ptrVar, int errLog)
         {
             // A name that is not present yields null rather than an error; errLog is ignored.
-            ptrVar = (object)properties[propName];
+            ptrVar = properties[propName];
         }
        
         /// <summary>
