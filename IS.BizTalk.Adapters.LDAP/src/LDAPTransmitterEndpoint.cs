@@ -208,19 +208,19 @@ namespace IS.BizTalk.Adapters.LDAP
                     {
                         if (string.IsNullOrEmpty(XSLTFilePath) == false)
                         {
-                             System.Diagnostics.Trace.WriteLine(string.Format("XSLT File provided, applying transformation."));
+                             System.Diagnostics.Trace.WriteLine("XSLT File provided, applying transformation.");
                              info = "XSLT File provided, applying transformation.";
                              response = ldap.Transform(response, XSLTFilePath);
                         }
 
-                        System.Diagnostics.Trace.WriteLine(string.Format("Creating the response..."));
+                        System.Diagnostics.Trace.WriteLine("Creating the response...");
                         info = "Creating the response...";
                         responseMessage = BuildResponseMessage(response);
 
                     }
                     else
                     {
-                        System.Diagnostics.Trace.WriteLine(String.Format("One-Way operation... Nothing to return, setting responsemessage=null."));
+                        System.Diagnostics.Trace.WriteLine("One-Way operation... Nothing to return, setting responsemessage=null.");
                         info = "One-Way operation... Nothing to return, setting responsemessage=null.";
                         responseMessage = null;
                     }
