@@ -257,8 +257,8 @@ namespace IS.BizTalk.Adapters.LDAP
                 // Bit 2 of userAccountControl is the account-disabled flag. For example, 512 gives
                 // active and 514 (512 | 2) gives disabled. An entry without the attribute counts
                 // as not active.
-                int flagOutput = (int)sr.Properties["userAccountControl"][0];
-                return !Convert.ToBoolean(flagOutput & 2);
+                int userAccountControl = (int)sr.Properties["userAccountControl"][0];
+                return !Convert.ToBoolean(userAccountControl & (int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE);
             }
         }
 
