@@ -446,24 +446,22 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         if (groupMembers != null && groupMembers.Count > 0)
                         {
-                            foreach (DirectoryEntry gm in groupMembers)
+                            foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                             {
-                                var userDirectoryEntry = gm;
                                 // A fresh entry for the found user is opened for each group and
                                 // disposed right after. In both group operations, the user's entry
                                 // is passed first and the group's second.
-                                using (DirectoryEntry groupDirectoryEntry = searchResults[i].GetDirectoryEntry())
-                                    adHelper.AddOrRemoveUserFromGroup(groupDirectoryEntry, userDirectoryEntry, false);
+                                using (DirectoryEntry userDirectoryEntry = searchResults[i].GetDirectoryEntry())
+                                    adHelper.AddOrRemoveUserFromGroup(userDirectoryEntry, groupDirectoryEntry, false);
                             }
                         }
                     }
                     Int32 grCount = 0;
                     // The result section lists the groups, not the users. An empty group list
                     // leaves an empty section.
-                    foreach (DirectoryEntry gm in groupMembers)
+                    foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                     {
-                        var updatedUserDirectoryEntry = gm;
-                        Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, grCount, updatedUserDirectoryEntry, this.With.returnProperties);
+                        Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, grCount, groupDirectoryEntry, this.With.returnProperties);
                         operationResponse.OperationResult.DirectoryEntries.Add(result);
                         grCount++;
                     }
@@ -490,9 +488,8 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         if (groupMembers != null && groupMembers.Count > 0)
                         {
-                            foreach (DirectoryEntry gm in groupMembers)
+                            foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                             {
-                                var groupDirectoryEntry = gm;
                                 adHelper.AddOrRemoveUserFromGroup(entry, groupDirectoryEntry, true);
                             }
                         }
@@ -503,9 +500,8 @@ namespace IS.BizTalk.Adapters.LDAP
                     if (groupMembers != null && groupMembers.Count > 0)
                     {
                         Int32 grCount = 0;
-                        foreach (DirectoryEntry gm in groupMembers)
+                        foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                         {
-                            var groupDirectoryEntry = gm;
                             Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, grCount, groupDirectoryEntry, this.With.returnProperties);
                             operationResponse.OperationResult.DirectoryEntries.Add(result);
                             grCount++;
