@@ -43,11 +43,11 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             if (this.Operations != null)
             {
-                Int32 oc = 0;
+                Int32 operationRecordId = 0;
                 foreach (XElement operation in this.Operations.Elements())
                 {
-                    // r is used for reporting the result of the operations;
-                    Response.Operation r = CreateOperationRecord(entity, oc, operation);
+                    // operationResponse is used for reporting the result of the operations;
+                    Response.Operation operationResponse = CreateOperationRecord(entity, operationRecordId, operation);
                     Stopwatch sw = Stopwatch.StartNew();
                     try
                     {
@@ -55,47 +55,47 @@ namespace IS.BizTalk.Adapters.LDAP
                         // including any namespace.
                         switch (operation.Name.ToString())
                         {
-                            case "Create": { CreateOperation(adHelper, operation, r); break; }
-                            case "Update": { UpdateOperation(adHelper, operation, r); break; }
-                            case "Delete": { DeleteOperation(adHelper, r); break; }
-                            case "Rename": { RenameOperation(adHelper, operation, r); break; }
-                            case "MoveTo": { MoveToOperation(adHelper, operation, r); break; }
-                            case "AddToGroups": { AddToGroupsOperation(adHelper, operation, r); break; }
-                            case "RemoveFromGroups": { RemoveFromGroupsOperation(adHelper, operation, r); break; }
-                            case "Enable": { EnableOperation(adHelper, r); break; }
-                            case "GetGroupMembership": { GetGroupMembershipOperation(adHelper, r); break; }
-                            case "Disable": { DisableOperation(adHelper, r); break; }
-                            case "SelectDisabled": { SelectDisabledOperation(adHelper, r); break; }
-                            case "SelectActive": { SelectActiveOperation(adHelper, r); break; }
-                            case "SelectByDate": { SelectByDateOperation(adHelper, r, operation); break; }
-                            case "Select": { SelectOperation(adHelper, r); break; }
+                            case "Create": { CreateOperation(adHelper, operation, operationResponse); break; }
+                            case "Update": { UpdateOperation(adHelper, operation, operationResponse); break; }
+                            case "Delete": { DeleteOperation(adHelper, operationResponse); break; }
+                            case "Rename": { RenameOperation(adHelper, operation, operationResponse); break; }
+                            case "MoveTo": { MoveToOperation(adHelper, operation, operationResponse); break; }
+                            case "AddToGroups": { AddToGroupsOperation(adHelper, operation, operationResponse); break; }
+                            case "RemoveFromGroups": { RemoveFromGroupsOperation(adHelper, operation, operationResponse); break; }
+                            case "Enable": { EnableOperation(adHelper, operationResponse); break; }
+                            case "GetGroupMembership": { GetGroupMembershipOperation(adHelper, operationResponse); break; }
+                            case "Disable": { DisableOperation(adHelper, operationResponse); break; }
+                            case "SelectDisabled": { SelectDisabledOperation(adHelper, operationResponse); break; }
+                            case "SelectActive": { SelectActiveOperation(adHelper, operationResponse); break; }
+                            case "SelectByDate": { SelectByDateOperation(adHelper, operationResponse, operation); break; }
+                            case "Select": { SelectOperation(adHelper, operationResponse); break; }
                             default:
                                 {
                                     // The catch below overwrites this status with Failed, because
                                     // the exception thrown here reaches it.
-                                    r.ReturnStatus = ReturnStatusEnum.NotExecuted;
+                                    operationResponse.ReturnStatus = ReturnStatusEnum.NotExecuted;
                                     throw new NotImplementedException(String.Format("User Batch operation not performed. Invalid operation provided. Operation '{0}' is not recognized and cannot be executed.", operation.Name));
                                 }
                         }
                     }
                     catch (Exception ex)
                     {
-                        DirectoryServicesCOMException dSe = ex as DirectoryServicesCOMException;
-                        if (dSe != null)
-                            r.ExceptionMessage = String.Format("{0} {1}", ex.Message, dSe.ExtendedErrorMessage);
+                        DirectoryServicesCOMException directoryException = ex as DirectoryServicesCOMException;
+                        if (directoryException != null)
+                            operationResponse.ExceptionMessage = String.Format("{0} {1}", ex.Message, directoryException.ExtendedErrorMessage);
                         else
-                            r.ExceptionMessage = ex.Message;
+                            operationResponse.ExceptionMessage = ex.Message;
                         // On failure, result containers that were created but never filled are
                         // dropped, so the response carries no empty sections.
-                        if (r.OperationResult != null && r.OperationResult.DirectoryEntries.Entries.Count == 0)
-                            r.OperationResult = null;
+                        if (operationResponse.OperationResult != null && operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0)
+                            operationResponse.OperationResult = null;
                         // Each level is null-checked because the failure may have happened before
                         // any search result was filled in.
-                        if (r.SearchResult != null && r.SearchResult.DirectoryEntries != null && r.SearchResult.DirectoryEntries.Entries != null && r.SearchResult.DirectoryEntries.Entries.Count() == 0)
-                            r.SearchResult = null;
-                        r.ReturnStatus = ReturnStatusEnum.Failed;
+                        if (operationResponse.SearchResult != null && operationResponse.SearchResult.DirectoryEntries != null && operationResponse.SearchResult.DirectoryEntries.Entries != null && operationResponse.SearchResult.DirectoryEntries.Entries.Count() == 0)
+                            operationResponse.SearchResult = null;
+                        operationResponse.ReturnStatus = ReturnStatusEnum.Failed;
                         // The full exception text is appended after any text already there.
-                        r.ExceptionMessageExtended += ex.ToString();
+                        operationResponse.ExceptionMessageExtended += ex.ToString();
                         // Rethrowing ends the whole batch. Later operations are not run, and this
                         // record is left marked Failed with its message.
                         throw;
@@ -105,8 +105,8 @@ namespace IS.BizTalk.Adapters.LDAP
                         // This sits in finally, so a duration is recorded even for a failed
                         // operation, right before the rethrow.
                         sw.Stop();
-                        r.ExecutionDuration = sw.ElapsedMilliseconds;
-                        System.Diagnostics.Trace.WriteLine(String.Format("Operation took '{0}' milliseconds.", r.ExecutionDuration));
+                        operationResponse.ExecutionDuration = sw.ElapsedMilliseconds;
+                        System.Diagnostics.Trace.WriteLine(String.Format("Operation took '{0}' milliseconds.", operationResponse.ExecutionDuration));
                         // This forces a collection after every operation, whether it succeeded or
                         // failed. The second pass can reclaim objects whose finalizers ran during
                         // the first pass.
@@ -116,7 +116,7 @@ namespace IS.BizTalk.Adapters.LDAP
                     // The counter only advances after a successful operation, because a failure
                     // rethrows and leaves the loop. It numbers the operation records in document
                     // order.
-                    oc++;
+                    operationRecordId++;
                 }
             }
         }
