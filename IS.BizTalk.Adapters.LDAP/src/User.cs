@@ -636,8 +636,8 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         // The properties are reparsed from the operation for every matched entry.
                         // The same values and password are applied to each one.
-                        List<ActiveDirectoryProperty> p = GetProperties(operationXElement);
-                        adHelper.Update(entry, p);
+                        List<ActiveDirectoryProperty> props = GetProperties(operationXElement);
+                        adHelper.Update(entry, props);
                         string userFlags = XElementHelper.AttributeValueNull(operationXElement, "flags");
                         string removeFlags = XElementHelper.AttributeValueNull(operationXElement, "removeflags");
                         string password = XElementHelper.ElementValueNull(operationXElement, "password");
@@ -647,7 +647,7 @@ namespace IS.BizTalk.Adapters.LDAP
                         // current flags.
                         if (adHelper.IsActiveDirectory && (!String.IsNullOrEmpty(userFlags) || !String.IsNullOrEmpty(removeFlags)))
                         {
-                            adHelper.SetUserAccountControl(userFlags, removeFlags, entry, p);
+                            adHelper.SetUserAccountControl(userFlags, removeFlags, entry, props);
                         }
                         // The entry is refreshed so the reported properties show the values after
                         // the update, not the cached ones.
@@ -710,16 +710,16 @@ namespace IS.BizTalk.Adapters.LDAP
             // or "1".
             if (!string.IsNullOrEmpty(this.With.expectedMatchCount) && this.With.expectedMatchCount != "1")
                 throw new Exception(String.Format("Invalid value for Argument provided (expectedMatchCount='{0}'). A user can only exist in exactly 1 OU and the only valid value for a create operation is therefor '1'.",this.With.expectedMatchCount));
-            string uobjectClass = "";
+            string containerFilter = "";
             // On Active Directory the search is narrowed to organizational units. On other
             // directories it is narrowed only when the caller gave no filter.
             if (adHelper.IsActiveDirectory)
-                uobjectClass = "(objectCategory=OrganizationalUnit)(objectClass=OrganizationalUnit)";
+                containerFilter = "(objectCategory=OrganizationalUnit)(objectClass=OrganizationalUnit)";
             else if (string.IsNullOrWhiteSpace(this.With.searchFilter))
-                uobjectClass = "(objectClass=organizationalUnit)";
+                containerFilter = "(objectClass=organizationalUnit)";
             // The size limit is 1 and the expected count is "1", so at most one container is used
             // as the parent of the new user.
-            SearchResultCollection searchResults = adHelper.Find(this.With.searchFilter, this.With.searchScope, false, 1, "1", uobjectClass);
+            SearchResultCollection searchResults = adHelper.Find(this.With.searchFilter, this.With.searchScope, false, 1, "1", containerFilter);
             if (searchResults != null)
             {
                 operationResponse.RecordsFoundCount = searchResults.Count;
@@ -739,7 +739,7 @@ namespace IS.BizTalk.Adapters.LDAP
                         savedWarnings = operationResponse.Warnings;
                         operationResponse.Warnings = string.Empty;
                     }
-                    List<ActiveDirectoryProperty> p = GetProperties(operationXElement);
+                    List<ActiveDirectoryProperty> props = GetProperties(operationXElement);
                     // If a child with the same name already exists under the container, the create
                     // fails instead of overwriting it. The naming attribute is "CN" on Active
                     // Directory and "cn" elsewhere.
@@ -749,7 +749,7 @@ namespace IS.BizTalk.Adapters.LDAP
                     string password = XElementHelper.ElementValueNull(operationXElement, "password");
                     if (uNode == null)
                     {
-                        using (DirectoryEntry uNodeNew = adHelper.Create(adHelper.IsActiveDirectory ? "CN" : "cn", XElementHelper.Attribute(operationXElement, "name", true), adHelper.IsActiveDirectory ? "user" : "person", p, entry))
+                        using (DirectoryEntry uNodeNew = adHelper.Create(adHelper.IsActiveDirectory ? "CN" : "cn", XElementHelper.Attribute(operationXElement, "name", true), adHelper.IsActiveDirectory ? "user" : "person", props, entry))
                         {
                             // With the property cache off, the password and account-control writes
                             // below go straight to the directory instead of waiting for a commit.
@@ -759,7 +759,7 @@ namespace IS.BizTalk.Adapters.LDAP
                             // only applied there. Other directories get just the password.
                             if (adHelper.IsActiveDirectory)
                             {
-                                adHelper.SetUserAccountControl(userFlags, removeFlags, uNodeNew, p);
+                                adHelper.SetUserAccountControl(userFlags, removeFlags, uNodeNew, props);
                             }
                             Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse,i, uNodeNew, this.With.returnProperties);
                             string CreateUserOperationWarnings = string.Empty;
