@@ -169,11 +169,11 @@ namespace IS.BizTalk.Adapters.LDAP
                 // The count is the number of catalog entries listed.
                 operationResponse.RecordsFoundCount = index;
             }
-            catch (Exception adonfe)
+            catch (Exception ex)
             {
                 // Wrapping the exception hides the original message from Execute, which records
                 // only the outer message and puts the inner detail in the extended text.
-                throw new Exception("GetGlobalCatalogServers batch operation failed.", adonfe);
+                throw new Exception("GetGlobalCatalogServers batch operation failed.", ex);
             }
         }
 
