@@ -43,17 +43,17 @@ namespace IS.BizTalk.Adapters.LDAP {
             AddPropertiesForObjectToRecord(de.Properties, returnProperties, directoryEntryResponse, de.Name, de.Path);
 
             if (!string.IsNullOrEmpty(returnProperties)) {
-                var returnProertyList = returnProperties.Replace(" ", "").Trim().Split(',');
+                var returnPropertyList = returnProperties.Replace(" ", "").Trim().Split(',');
                 // Counts distinct returned names, so several values of one attribute count once.
                 // This lets the figure be compared with the number of requested names.
                 var numOfReturnedPropertiesDistinct = directoryEntryResponse.Properties.Select(p => p.name).Distinct().ToList().Distinct().Count();
                 // The requested list is not de-duplicated and may hold an empty item from a
                 // trailing comma, so either of these can alone cause the mismatch warning.
-                if (returnProertyList.Length != numOfReturnedPropertiesDistinct) {
+                if (returnPropertyList.Length != numOfReturnedPropertiesDistinct) {
                     // Only the first entry of an operation records the warning, so a multi-result
                     // search reports it once instead of once per entry.
                     if (directoryEntryResponse.index == 0) {
-                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnProertyList.Length, numOfReturnedPropertiesDistinct);
+                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnPropertyList.Length, numOfReturnedPropertiesDistinct);
                         operationResponse.ReturnStatus = ReturnStatusEnum.Warning;
                     }
                 }
@@ -100,11 +100,11 @@ namespace IS.BizTalk.Adapters.LDAP {
 
             AddPropertiesForObjectToRecord(sr.Properties, returnProperties, directoryEntryResponse, objectName, path);
             if (!string.IsNullOrEmpty(returnProperties)) {
-                var returnProertyList = returnProperties.Replace(" ", "").Trim().Split(',');
+                var returnPropertyList = returnProperties.Replace(" ", "").Trim().Split(',');
                 var numOfReturnedPropertiesDistinct = directoryEntryResponse.Properties.Select(p => p.name).Distinct().ToList().Distinct().Count();
-                if (returnProertyList.Length != numOfReturnedPropertiesDistinct) {
+                if (returnPropertyList.Length != numOfReturnedPropertiesDistinct) {
                     if (directoryEntryResponse.index == 0) {
-                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnProertyList.Length, numOfReturnedPropertiesDistinct);
+                        operationResponse.Warnings += string.Format("Number of properties to be returned from provided parameter attribute 'returnProperties' was '{0}'. Number of unique matching properties: {1}.\r\n", returnPropertyList.Length, numOfReturnedPropertiesDistinct);
                         operationResponse.ReturnStatus = ReturnStatusEnum.Warning;
                     }
                 }
@@ -202,10 +202,10 @@ namespace IS.BizTalk.Adapters.LDAP {
             // the result is an empty string.
             while (rpc.MoveNext()) {
                 if (i == propertyIndex) {
-                    object objTemp = rpc.Current;
-                    Type temptype = objTemp.GetType();
-                    object objDN = temptype.InvokeMember("DNString", System.Reflection.BindingFlags.GetProperty, null, objTemp, null);
-                    object objBinary = temptype.InvokeMember("BinaryValue", System.Reflection.BindingFlags.GetProperty, null, objTemp, null);
+                    object dnWithBinary = rpc.Current;
+                    Type dnWithBinaryType = dnWithBinary.GetType();
+                    object objDN = dnWithBinaryType.InvokeMember("DNString", System.Reflection.BindingFlags.GetProperty, null, dnWithBinary, null);
+                    object objBinary = dnWithBinaryType.InvokeMember("BinaryValue", System.Reflection.BindingFlags.GetProperty, null, dnWithBinary, null);
                     // BitConverter puts dashes between hex pairs; removing them gives continuous
                     // uppercase hex, for example {0x0A,0xFF} -> "0AFF".
                     string strBinary = BitConverter.ToString(((byte[])objBinary)).Replace("-", "");
@@ -230,12 +230,12 @@ namespace IS.BizTalk.Adapters.LDAP {
                             valueString = GetDNBinaryValue(rpcMulti, propertyName, propertyIndex);
                         }
                         else {
-                            long tempLong = LongFromLargeInteger(rpcValue, propertyName);
+                            long longValue = LongFromLargeInteger(rpcValue, propertyName);
 
                             // Zero and the two Int64 extremes are reported as DateTime.MaxValue,
                             // not converted. nTSecurityDescriptor also lands here, because
                             // LongFromLargeInteger returns 0 for it.
-                            if (tempLong == 0 || tempLong == Int64.MaxValue || tempLong == Int64.MinValue) {
+                            if (longValue == 0 || longValue == Int64.MaxValue || longValue == Int64.MinValue) {
                                 valueString = DateTime.MaxValue.ToString();
                             }
                             else {
@@ -245,22 +245,22 @@ namespace IS.BizTalk.Adapters.LDAP {
                                     // negated before whole minutes are taken; 1 hour 30 minutes is
                                     // reported as 90.
                                     if (propertyNameToLower == "lockoutduration" || propertyNameToLower == "lockoutobservationwindow")
-                                        valueString = ((long)TimeSpan.FromTicks(tempLong * -1).TotalMinutes).ToString();
+                                        valueString = ((long)TimeSpan.FromTicks(longValue * -1).TotalMinutes).ToString();
                                     else if (propertyNameToLower == "ridavailablepool")
-                                        valueString = tempLong.ToString();
+                                        valueString = longValue.ToString();
                                     else if (propertyNameToLower == "maxpwdage" || propertyNameToLower == "minpwdage") {
                                         // maxPwdAge and minPwdAge hold negative tick counts, so
                                         // the value is negated before whole days are taken. For
                                         // example -864000000000 ticks becomes 1 day.
-                                        valueString = TimeSpan.FromTicks(tempLong * -1).Days.ToString();
+                                        valueString = TimeSpan.FromTicks(longValue * -1).Days.ToString();
                                     }
                                     else
-                                        valueString = DateTime.FromFileTime(tempLong).ToString();
+                                        valueString = DateTime.FromFileTime(longValue).ToString();
 
 
                                 }
                                 catch {
-                                    valueString = string.Format("{0}", tempLong);
+                                    valueString = string.Format("{0}", longValue);
                                 }
                             }
                         }
@@ -386,7 +386,7 @@ namespace IS.BizTalk.Adapters.LDAP {
         }
 
         protected With CreateWithObject(XElement with) {
-            var w = new With() {
+            return new With() {
                 CN = XElementHelper.AttributeValueNull(with, "CN"),
                 OU = XElementHelper.AttributeValueNull(with, "OU"),
                 DC = with.Attribute("DC").Value,
@@ -396,7 +396,6 @@ namespace IS.BizTalk.Adapters.LDAP {
                 searchFilter = XElementHelper.AttributeValueNull(with, "searchFilter"),
                 returnProperties = string.Format("{0}", XElementHelper.AttributeValueNull(with, "returnProperties")).Replace(" ", "")
             };
-            return w;
         }
 
 
@@ -432,22 +431,22 @@ namespace IS.BizTalk.Adapters.LDAP {
                         true)))
                     ).ToList<System.DirectoryServices.DirectoryEntry>();
             string strTemp = string.Empty;
-            foreach (System.DirectoryServices.DirectoryEntry directoryEntryMenber in directoryEntryMembers) {
+            foreach (System.DirectoryServices.DirectoryEntry directoryEntryMember in directoryEntryMembers) {
                 // DirectoryEntry binds lazily, so reading Name forces the lookup. A bad or
                 // inaccessible path then fails here with the member's path in the message, and not
                 // later when it is used.
                 try { // testing if it works. If it does not, return with exception grabbing the message and apply to the missing member exception!
-                    strTemp = directoryEntryMenber.Name;
+                    strTemp = directoryEntryMember.Name;
                 }
                 catch (DirectoryServicesCOMException dse) {
                     // For directory COM errors the server's extended error text is added to the
                     // message. The entries of the list are disposed, as no caller gets them.
                     directoryEntryMembers.ForEach(member => member.Dispose());
-                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials. {1}", directoryEntryMenber.Path, dse.ExtendedErrorMessage), dse);
+                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials. {1}", directoryEntryMember.Path, dse.ExtendedErrorMessage), dse);
                 }
                 catch (Exception e) {
                     directoryEntryMembers.ForEach(member => member.Dispose());
-                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials.", directoryEntryMenber.Path), e);
+                    throw new MissingMemberException(string.Format("A problem occured while querying for Member with proposed path='{0}'. Make sure this member exists and/or is accessible with current credentials.", directoryEntryMember.Path), e);
                 }
             }
             return directoryEntryMembers;

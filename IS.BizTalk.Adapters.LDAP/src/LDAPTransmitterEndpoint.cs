@@ -86,10 +86,10 @@ namespace IS.BizTalk.Adapters.LDAP
                 String serverPort = null;
 
 
-                String XSLTFilePath = (String)this.GetAdapterConfigValue(solicitMsg.Context, "XSLTFilePath", "LDAPProperties");
+                String XSLTFilePath = this.GetAdapterConfigValue(solicitMsg.Context, "XSLTFilePath", "LDAPProperties");
                 info = "Loaded XSLTFilePath";
 
-                var ssoApp = (string)this.GetAdapterConfigValue(solicitMsg.Context, "SSOAffiliateApplicationName", "LDAPProperties");
+                var ssoApp = this.GetAdapterConfigValue(solicitMsg.Context, "SSOAffiliateApplicationName", "LDAPProperties");
                 info = "Loaded SSOAffiliateApplicationName";
 
                 // A name that is only whitespace counts as absent, so the port-settings branch is
@@ -113,17 +113,17 @@ namespace IS.BizTalk.Adapters.LDAP
                     System.Diagnostics.Trace.WriteLine("Fetching connection info from port settings...");
 
                     info = "Fetching connection info from port...";
-                    serverName = (string)this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
+                    serverName = this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
                     // Port settings are used only when DSAServerName is non-blank. Otherwise all
                     // connection fields stay null here, and only the context properties below can
                     // fill them in.
                     if (!string.IsNullOrEmpty(serverName == null ? null : serverName.Trim()))
                     {
-                        authenticationType = (string)this.GetAdapterConfigValue(solicitMsg.Context, "AuthenticationType", "LDAPProperties");
-                        userName = (string)this.GetAdapterConfigValue(solicitMsg.Context, "UserName", "LDAPProperties");
-                        password = (string)this.GetAdapterConfigValue(solicitMsg.Context, "Password", "LDAPProperties");
-                        serverName = (string)this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
-                        serverPort = (string)this.GetAdapterConfigValue(solicitMsg.Context, "Port", "LDAPProperties");
+                        authenticationType = this.GetAdapterConfigValue(solicitMsg.Context, "AuthenticationType", "LDAPProperties");
+                        userName = this.GetAdapterConfigValue(solicitMsg.Context, "UserName", "LDAPProperties");
+                        password = this.GetAdapterConfigValue(solicitMsg.Context, "Password", "LDAPProperties");
+                        serverName = this.GetAdapterConfigValue(solicitMsg.Context, "DSAServerName", "LDAPProperties");
+                        serverPort = this.GetAdapterConfigValue(solicitMsg.Context, "Port", "LDAPProperties");
                     }
                 }
 
@@ -194,13 +194,12 @@ namespace IS.BizTalk.Adapters.LDAP
 
                     //Check if One-Way or Solicit-Response
                     System.Diagnostics.Trace.WriteLine("Querying adapter for one way or two way usage..");
-                    var twoWayPropert = new BTS.IsSolicitResponse();
+                    var twoWayProperty = new BTS.IsSolicitResponse();
                     
                     info = "Reading adapter config after response";
                     // Context.Read returns null when the property is missing, which Convert.ToBoolean
                     // takes as false: a port that does not write it is one-way.
-                    string adapterConfigXml = (string)message.Context.Read("AdapterConfig", this.propertyNamespace);
-                    Boolean twoWay = Convert.ToBoolean(message.Context.Read(twoWayPropert.Name.Name, twoWayPropert.Name.Namespace));
+                    Boolean twoWay = Convert.ToBoolean(message.Context.Read(twoWayProperty.Name.Name, twoWayProperty.Name.Namespace));
                     info = "Checked if two way";
 
                     // Only a solicit-response port gets a reply. The XSLT is applied to the
@@ -209,19 +208,19 @@ namespace IS.BizTalk.Adapters.LDAP
                     {
                         if (string.IsNullOrEmpty(XSLTFilePath) == false)
                         {
-                             System.Diagnostics.Trace.WriteLine(string.Format("XSLT File provided, applying transformation."));
+                             System.Diagnostics.Trace.WriteLine("XSLT File provided, applying transformation.");
                              info = "XSLT File provided, applying transformation.";
                              response = ldap.Transform(response, XSLTFilePath);
                         }
 
-                        System.Diagnostics.Trace.WriteLine(string.Format("Creating the response..."));
+                        System.Diagnostics.Trace.WriteLine("Creating the response...");
                         info = "Creating the response...";
                         responseMessage = BuildResponseMessage(response);
 
                     }
                     else
                     {
-                        System.Diagnostics.Trace.WriteLine(String.Format("One-Way operation... Nothing to return, setting responsemessage=null."));
+                        System.Diagnostics.Trace.WriteLine("One-Way operation... Nothing to return, setting responsemessage=null.");
                         info = "One-Way operation... Nothing to return, setting responsemessage=null.";
                         responseMessage = null;
                     }

@@ -43,11 +43,11 @@ namespace IS.BizTalk.Adapters.LDAP
         {
             if (this.Operations != null)
             {
-                Int32 oc = 0;
+                Int32 operationRecordId = 0;
                 foreach (XElement operation in this.Operations.Elements())
                 {
-                    // r is used for reporting the result of the operations;
-                    Response.Operation r = CreateOperationRecord(entity, oc, operation);
+                    // operationResponse is used for reporting the result of the operations;
+                    Response.Operation operationResponse = CreateOperationRecord(entity, operationRecordId, operation);
                     Stopwatch sw = Stopwatch.StartNew();
                     try
                     {
@@ -55,47 +55,47 @@ namespace IS.BizTalk.Adapters.LDAP
                         // including any namespace.
                         switch (operation.Name.ToString())
                         {
-                            case "Create": { CreateOperation(adHelper, operation, r); break; }
-                            case "Update": { UpdateOperation(adHelper, operation, r); break; }
-                            case "Delete": { DeleteOperation(adHelper, r); break; }
-                            case "Rename": { RenameOperation(adHelper, operation, r); break; }
-                            case "MoveTo": { MoveToOperation(adHelper, operation, r); break; }
-                            case "AddToGroups": { AddToGroupsOperation(adHelper, operation, r); break; }
-                            case "RemoveFromGroups": { RemoveFromGroupsOperation(adHelper, operation, r); break; }
-                            case "Enable": { EnableOperation(adHelper, r); break; }
-                            case "GetGroupMembership": { GetGroupMembershipOperation(adHelper, r); break; }
-                            case "Disable": { DisableOperation(adHelper, r); break; }
-                            case "SelectDisabled": { SelectDisabledOperation(adHelper, r); break; }
-                            case "SelectActive": { SelectActiveOperation(adHelper, r); break; }
-                            case "SelectByDate": { SelectByDateOperation(adHelper, r, operation); break; }
-                            case "Select": { SelectOperation(adHelper, r); break; }
+                            case "Create": { CreateOperation(adHelper, operation, operationResponse); break; }
+                            case "Update": { UpdateOperation(adHelper, operation, operationResponse); break; }
+                            case "Delete": { DeleteOperation(adHelper, operationResponse); break; }
+                            case "Rename": { RenameOperation(adHelper, operation, operationResponse); break; }
+                            case "MoveTo": { MoveToOperation(adHelper, operation, operationResponse); break; }
+                            case "AddToGroups": { AddToGroupsOperation(adHelper, operation, operationResponse); break; }
+                            case "RemoveFromGroups": { RemoveFromGroupsOperation(adHelper, operation, operationResponse); break; }
+                            case "Enable": { EnableOperation(adHelper, operationResponse); break; }
+                            case "GetGroupMembership": { GetGroupMembershipOperation(adHelper, operationResponse); break; }
+                            case "Disable": { DisableOperation(adHelper, operationResponse); break; }
+                            case "SelectDisabled": { SelectDisabledOperation(adHelper, operationResponse); break; }
+                            case "SelectActive": { SelectActiveOperation(adHelper, operationResponse); break; }
+                            case "SelectByDate": { SelectByDateOperation(adHelper, operationResponse, operation); break; }
+                            case "Select": { SelectOperation(adHelper, operationResponse); break; }
                             default:
                                 {
                                     // The catch below overwrites this status with Failed, because
                                     // the exception thrown here reaches it.
-                                    r.ReturnStatus = ReturnStatusEnum.NotExecuted;
+                                    operationResponse.ReturnStatus = ReturnStatusEnum.NotExecuted;
                                     throw new NotImplementedException(String.Format("User Batch operation not performed. Invalid operation provided. Operation '{0}' is not recognized and cannot be executed.", operation.Name));
                                 }
                         }
                     }
                     catch (Exception ex)
                     {
-                        DirectoryServicesCOMException dSe = ex as DirectoryServicesCOMException;
-                        if (dSe != null)
-                            r.ExceptionMessage = String.Format("{0} {1}", ex.Message, dSe.ExtendedErrorMessage);
+                        DirectoryServicesCOMException directoryException = ex as DirectoryServicesCOMException;
+                        if (directoryException != null)
+                            operationResponse.ExceptionMessage = String.Format("{0} {1}", ex.Message, directoryException.ExtendedErrorMessage);
                         else
-                            r.ExceptionMessage = ex.Message;
+                            operationResponse.ExceptionMessage = ex.Message;
                         // On failure, result containers that were created but never filled are
                         // dropped, so the response carries no empty sections.
-                        if (r.OperationResult != null && r.OperationResult.DirectoryEntries.Entries.Count == 0)
-                            r.OperationResult = null;
+                        if (operationResponse.OperationResult != null && operationResponse.OperationResult.DirectoryEntries.Entries.Count == 0)
+                            operationResponse.OperationResult = null;
                         // Each level is null-checked because the failure may have happened before
                         // any search result was filled in.
-                        if (r.SearchResult != null && r.SearchResult.DirectoryEntries != null && r.SearchResult.DirectoryEntries.Entries != null && r.SearchResult.DirectoryEntries.Entries.Count() == 0)
-                            r.SearchResult = null;
-                        r.ReturnStatus = ReturnStatusEnum.Failed;
+                        if (operationResponse.SearchResult != null && operationResponse.SearchResult.DirectoryEntries != null && operationResponse.SearchResult.DirectoryEntries.Entries != null && operationResponse.SearchResult.DirectoryEntries.Entries.Count() == 0)
+                            operationResponse.SearchResult = null;
+                        operationResponse.ReturnStatus = ReturnStatusEnum.Failed;
                         // The full exception text is appended after any text already there.
-                        r.ExceptionMessageExtended += ex.ToString();
+                        operationResponse.ExceptionMessageExtended += ex.ToString();
                         // Rethrowing ends the whole batch. Later operations are not run, and this
                         // record is left marked Failed with its message.
                         throw;
@@ -105,8 +105,8 @@ namespace IS.BizTalk.Adapters.LDAP
                         // This sits in finally, so a duration is recorded even for a failed
                         // operation, right before the rethrow.
                         sw.Stop();
-                        r.ExecutionDuration = sw.ElapsedMilliseconds;
-                        System.Diagnostics.Trace.WriteLine(String.Format("Operation took '{0}' milliseconds.", r.ExecutionDuration));
+                        operationResponse.ExecutionDuration = sw.ElapsedMilliseconds;
+                        System.Diagnostics.Trace.WriteLine(String.Format("Operation took '{0}' milliseconds.", operationResponse.ExecutionDuration));
                         // This forces a collection after every operation, whether it succeeded or
                         // failed. The second pass can reclaim objects whose finalizers ran during
                         // the first pass.
@@ -116,7 +116,7 @@ namespace IS.BizTalk.Adapters.LDAP
                     // The counter only advances after a successful operation, because a failure
                     // rethrows and leaves the loop. It numbers the operation records in document
                     // order.
-                    oc++;
+                    operationRecordId++;
                 }
             }
         }
@@ -257,8 +257,8 @@ namespace IS.BizTalk.Adapters.LDAP
                 // Bit 2 of userAccountControl is the account-disabled flag. For example, 512 gives
                 // active and 514 (512 | 2) gives disabled. An entry without the attribute counts
                 // as not active.
-                int flagOutput = (int)sr.Properties["userAccountControl"][0];
-                return !Convert.ToBoolean(flagOutput & 2);
+                int userAccountControl = (int)sr.Properties["userAccountControl"][0];
+                return !Convert.ToBoolean(userAccountControl & (int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE);
             }
         }
 
@@ -446,24 +446,22 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         if (groupMembers != null && groupMembers.Count > 0)
                         {
-                            foreach (DirectoryEntry gm in groupMembers)
+                            foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                             {
-                                var userDirectoryEntry = gm;
                                 // A fresh entry for the found user is opened for each group and
                                 // disposed right after. In both group operations, the user's entry
                                 // is passed first and the group's second.
-                                using (DirectoryEntry groupDirectoryEntry = searchResults[i].GetDirectoryEntry())
-                                    adHelper.AddOrRemoveUserFromGroup(groupDirectoryEntry, userDirectoryEntry, false);
+                                using (DirectoryEntry userDirectoryEntry = searchResults[i].GetDirectoryEntry())
+                                    adHelper.AddOrRemoveUserFromGroup(userDirectoryEntry, groupDirectoryEntry, false);
                             }
                         }
                     }
                     Int32 grCount = 0;
                     // The result section lists the groups, not the users. An empty group list
                     // leaves an empty section.
-                    foreach (DirectoryEntry gm in groupMembers)
+                    foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                     {
-                        var updatedUserDirectoryEntry = gm;
-                        Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, grCount, updatedUserDirectoryEntry, this.With.returnProperties);
+                        Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, grCount, groupDirectoryEntry, this.With.returnProperties);
                         operationResponse.OperationResult.DirectoryEntries.Add(result);
                         grCount++;
                     }
@@ -490,9 +488,8 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         if (groupMembers != null && groupMembers.Count > 0)
                         {
-                            foreach (DirectoryEntry gm in groupMembers)
+                            foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                             {
-                                var groupDirectoryEntry = gm;
                                 adHelper.AddOrRemoveUserFromGroup(entry, groupDirectoryEntry, true);
                             }
                         }
@@ -503,9 +500,8 @@ namespace IS.BizTalk.Adapters.LDAP
                     if (groupMembers != null && groupMembers.Count > 0)
                     {
                         Int32 grCount = 0;
-                        foreach (DirectoryEntry gm in groupMembers)
+                        foreach (DirectoryEntry groupDirectoryEntry in groupMembers)
                         {
-                            var groupDirectoryEntry = gm;
                             Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse, grCount, groupDirectoryEntry, this.With.returnProperties);
                             operationResponse.OperationResult.DirectoryEntries.Add(result);
                             grCount++;
@@ -640,8 +636,8 @@ namespace IS.BizTalk.Adapters.LDAP
                              CreateDirectoryEntryResponse(operationResponse, i, searchResults[i], this.With.returnProperties, GetName(searchResults[i]), searchResults[i].Path, GetObjectCategory(searchResults[i])));
                         // The properties are reparsed from the operation for every matched entry.
                         // The same values and password are applied to each one.
-                        List<ActiveDirectoryProperty> p = GetProperties(operationXElement);
-                        adHelper.Update(entry, p);
+                        List<ActiveDirectoryProperty> props = GetProperties(operationXElement);
+                        adHelper.Update(entry, props);
                         string userFlags = XElementHelper.AttributeValueNull(operationXElement, "flags");
                         string removeFlags = XElementHelper.AttributeValueNull(operationXElement, "removeflags");
                         string password = XElementHelper.ElementValueNull(operationXElement, "password");
@@ -651,7 +647,7 @@ namespace IS.BizTalk.Adapters.LDAP
                         // current flags.
                         if (adHelper.IsActiveDirectory && (!String.IsNullOrEmpty(userFlags) || !String.IsNullOrEmpty(removeFlags)))
                         {
-                            adHelper.SetUserAccountControl(userFlags, removeFlags, entry, p);
+                            adHelper.SetUserAccountControl(userFlags, removeFlags, entry, props);
                         }
                         // The entry is refreshed so the reported properties show the values after
                         // the update, not the cached ones.
@@ -714,16 +710,16 @@ namespace IS.BizTalk.Adapters.LDAP
             // or "1".
             if (!string.IsNullOrEmpty(this.With.expectedMatchCount) && this.With.expectedMatchCount != "1")
                 throw new Exception(String.Format("Invalid value for Argument provided (expectedMatchCount='{0}'). A user can only exist in exactly 1 OU and the only valid value for a create operation is therefor '1'.",this.With.expectedMatchCount));
-            string uobjectClass = "";
+            string containerFilter = "";
             // On Active Directory the search is narrowed to organizational units. On other
             // directories it is narrowed only when the caller gave no filter.
             if (adHelper.IsActiveDirectory)
-                uobjectClass = "(objectCategory=OrganizationalUnit)(objectClass=OrganizationalUnit)";
+                containerFilter = "(objectCategory=OrganizationalUnit)(objectClass=OrganizationalUnit)";
             else if (string.IsNullOrWhiteSpace(this.With.searchFilter))
-                uobjectClass = "(objectClass=organizationalUnit)";
+                containerFilter = "(objectClass=organizationalUnit)";
             // The size limit is 1 and the expected count is "1", so at most one container is used
             // as the parent of the new user.
-            SearchResultCollection searchResults = adHelper.Find(this.With.searchFilter, this.With.searchScope, false, 1, "1", uobjectClass);
+            SearchResultCollection searchResults = adHelper.Find(this.With.searchFilter, this.With.searchScope, false, 1, "1", containerFilter);
             if (searchResults != null)
             {
                 operationResponse.RecordsFoundCount = searchResults.Count;
@@ -743,7 +739,7 @@ namespace IS.BizTalk.Adapters.LDAP
                         savedWarnings = operationResponse.Warnings;
                         operationResponse.Warnings = string.Empty;
                     }
-                    List<ActiveDirectoryProperty> p = GetProperties(operationXElement);
+                    List<ActiveDirectoryProperty> props = GetProperties(operationXElement);
                     // If a child with the same name already exists under the container, the create
                     // fails instead of overwriting it. The naming attribute is "CN" on Active
                     // Directory and "cn" elsewhere.
@@ -753,7 +749,7 @@ namespace IS.BizTalk.Adapters.LDAP
                     string password = XElementHelper.ElementValueNull(operationXElement, "password");
                     if (uNode == null)
                     {
-                        using (DirectoryEntry uNodeNew = adHelper.Create(adHelper.IsActiveDirectory ? "CN" : "cn", XElementHelper.Attribute(operationXElement, "name", true), adHelper.IsActiveDirectory ? "user" : "person", p, entry))
+                        using (DirectoryEntry uNodeNew = adHelper.Create(adHelper.IsActiveDirectory ? "CN" : "cn", XElementHelper.Attribute(operationXElement, "name", true), adHelper.IsActiveDirectory ? "user" : "person", props, entry))
                         {
                             // With the property cache off, the password and account-control writes
                             // below go straight to the directory instead of waiting for a commit.
@@ -763,7 +759,7 @@ namespace IS.BizTalk.Adapters.LDAP
                             // only applied there. Other directories get just the password.
                             if (adHelper.IsActiveDirectory)
                             {
-                                adHelper.SetUserAccountControl(userFlags, removeFlags, uNodeNew, p);
+                                adHelper.SetUserAccountControl(userFlags, removeFlags, uNodeNew, props);
                             }
                             Response.DirectoryEntry result = CreateDirectoryEntryResponse(operationResponse,i, uNodeNew, this.With.returnProperties);
                             string CreateUserOperationWarnings = string.Empty;
