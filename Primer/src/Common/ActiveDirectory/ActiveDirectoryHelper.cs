@@ -501,29 +501,29 @@ namespace Primer.Common.ActiveDirectory
             // returns.
             this.cnPart = string.Format("{0}={1}", dn, name);
 
-            using (DirectoryEntry childtEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry childEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (childtEntry != null)
+                if (childEntry != null)
                 {
-                    SetProperties(properties, childtEntry);
-                    childtEntry.Close();
+                    SetProperties(properties, childEntry);
+                    childEntry.Close();
                 }
             }
         }
 
         public DirectoryEntry Update2(string dn, string name, List<ActiveDirectoryProperty> properties, string parentPath)
         {
-            var childtEntry = new DirectoryEntry(GetDistinguishedName(dn, name, parentPath), this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType);
+            var childEntry = new DirectoryEntry(GetDistinguishedName(dn, name, parentPath), this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType);
 
-            if (childtEntry != null)
+            if (childEntry != null)
             {
-                SetProperties(properties, childtEntry);
+                SetProperties(properties, childEntry);
 
-                return childtEntry;
+                return childEntry;
             }
             else
             {
-                throw new Exception(string.Format("Update failed, object not found. Path={0}", childtEntry.Path));
+                throw new Exception(string.Format("Update failed, object not found. Path={0}", childEntry.Path));
             }
         }
 
@@ -830,10 +830,10 @@ namespace Primer.Common.ActiveDirectory
                 newParent.UsePropertyCache = false;
                 // The object is committed empty first, then properties are written on the existing
                 // object, each with its own commit.
-                DirectoryEntry childtEntry = newParent.Children.Add(string.Format("{0}={1}", dn, name), schemaClassName);
-                childtEntry.CommitChanges();
+                DirectoryEntry childEntry = newParent.Children.Add(string.Format("{0}={1}", dn, name), schemaClassName);
+                childEntry.CommitChanges();
 
-                SetProperties(properties, childtEntry);
+                SetProperties(properties, childEntry);
 
                 newParent.Close();
             }
@@ -1027,20 +1027,20 @@ namespace Primer.Common.ActiveDirectory
         {
             // Delete leaves cnPart set to the deleted object's RDN.
             this.cnPart = string.Format("{0}={1}", dn, name);
-            using (DirectoryEntry childtEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry childEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (childtEntry != null)
+                if (childEntry != null)
                 {
                     // Removing an entry has to go through its parent's Children collection.
-                    using (DirectoryEntry parentEntry = childtEntry.Parent)
+                    using (DirectoryEntry parentEntry = childEntry.Parent)
                     {
-                        parentEntry.Children.Remove(childtEntry);
+                        parentEntry.Children.Remove(childEntry);
                         parentEntry.CommitChanges();
                         parentEntry.RefreshCache();
                         parentEntry.Close();
                     }
 
-                    childtEntry.Close();
+                    childEntry.Close();
                 }
             }
         }
@@ -1063,18 +1063,18 @@ namespace Primer.Common.ActiveDirectory
 
         public void Move(DirectoryEntry source, DirectoryEntry destination)
         {
-            using (DirectoryEntry childtEntry = new DirectoryEntry(source.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry childEntry = new DirectoryEntry(source.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (childtEntry != null)
+                if (childEntry != null)
                 {
                     using (DirectoryEntry parentEntry = new DirectoryEntry(destination.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
                     {
-                        childtEntry.MoveTo(parentEntry);
-                        childtEntry.CommitChanges();
+                        childEntry.MoveTo(parentEntry);
+                        childEntry.CommitChanges();
                         parentEntry.CommitChanges();
                     }
                 }
-                childtEntry.Close();
+                childEntry.Close();
             }
         }
 
