@@ -98,17 +98,17 @@ namespace Primer.Common.ActiveDirectory
                 string serverName = string.Empty;
                 try
                 {
-                    using (DirectoryEntry s_rootDSE = new DirectoryEntry(rootDSE, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+                    using (DirectoryEntry rootDSEEntry = new DirectoryEntry(rootDSE, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
                     {
-                        var dsePropertyNames = s_rootDSE.Properties.PropertyNames;
-                        foreach (string propName in s_rootDSE.Properties.PropertyNames)
+                        var dsePropertyNames = rootDSEEntry.Properties.PropertyNames;
+                        foreach (string propName in rootDSEEntry.Properties.PropertyNames)
                         {
                             // A rootDSE that publishes dnsHostName is taken to be Active
                             // Directory, and that host name is returned. Otherwise the configured
                             // server name is returned.
                             if (propName.ToLower() == "dnshostname")
                             {
-                                serverName = (string)s_rootDSE.Properties["dnsHostName"].Value;
+                                serverName = (string)rootDSEEntry.Properties["dnsHostName"].Value;
                                 this.IsActiveDirectory = true;
                                 break;
                             }
@@ -119,10 +119,10 @@ namespace Primer.Common.ActiveDirectory
                             }
                             // Each property value seen before dnsHostName is written to the trace
                             // as a diagnostic.
-                            for (int k = 0; k < s_rootDSE.Properties[propName].Count; k++)
+                            for (int k = 0; k < rootDSEEntry.Properties[propName].Count; k++)
                             {
-                                string var = s_rootDSE.Properties[propName][k].ToString();
-                                Trace.WriteLine(propName + ":" + var);
+                                string value = rootDSEEntry.Properties[propName][k].ToString();
+                                Trace.WriteLine(propName + ":" + value);
                             }
                         }
                     }
@@ -281,23 +281,23 @@ namespace Primer.Common.ActiveDirectory
 
         public void EnableOrDisableUser(System.DirectoryServices.DirectoryEntry user, bool enable)
         {
-            using (DirectoryEntry enODE = new DirectoryEntry(user.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry userEntry = new DirectoryEntry(user.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (enODE != null)
+                if (userEntry != null)
                 {
                     // The other userAccountControl bits are preserved; only the disable bit is
                     // toggled.
-                    int val = (int)enODE.Properties["userAccountControl"].Value;
+                    int val = (int)userEntry.Properties["userAccountControl"].Value;
                     if (enable)
                     {
-                        enODE.Properties["userAccountControl"].Value = val & ~(int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
+                        userEntry.Properties["userAccountControl"].Value = val & ~(int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
                     }
                     else
                     {
-                        enODE.Properties["userAccountControl"].Value = val | (int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
+                        userEntry.Properties["userAccountControl"].Value = val | (int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
                     }
-                    enODE.CommitChanges();
-                    enODE.Close();
+                    userEntry.CommitChanges();
+                    userEntry.Close();
                 }
             }
         }
@@ -545,10 +545,10 @@ namespace Primer.Common.ActiveDirectory
             // restored.
             var tmp = this.cnPart;
             this.cnPart = string.Format("{0}={1}", dn, name);
-            var distinguishedName = DirectoryEntry.Exists(DistinguishedName);
+            var exists = DirectoryEntry.Exists(DistinguishedName);
             this.cnPart = tmp;
 
-            return distinguishedName;
+            return exists;
         }
 
         protected void SetProperties(List<ActiveDirectoryProperty> properties, DirectoryEntry childEntry)
@@ -1181,8 +1181,8 @@ namespace Primer.Common.ActiveDirectory
             String filter = string.Format("({0}=*)", attr);
             String[] attrs = new String[] { attr };
 
-            DirectorySearcher src = new DirectorySearcher(entry, filter, attrs, SearchScope.Base);
-            SearchResult result = src.FindOne();
+            DirectorySearcher searcher = new DirectorySearcher(entry, filter, attrs, SearchScope.Base);
+            SearchResult result = searcher.FindOne();
 
             if (result != null && result.Properties.Contains(attr))
             {
