@@ -100,7 +100,6 @@ namespace Primer.Common.ActiveDirectory
                 {
                     using (DirectoryEntry rootDSEEntry = new DirectoryEntry(rootDSE, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
                     {
-                        var dsePropertyNames = rootDSEEntry.Properties.PropertyNames;
                         foreach (string propName in rootDSEEntry.Properties.PropertyNames)
                         {
                             // A rootDSE that publishes dnsHostName is taken to be Active
@@ -560,11 +559,11 @@ namespace Primer.Common.ActiveDirectory
 
             // Grouping by name lets a multi-valued attribute be cleared once and then refilled
             // with all of its values.
-            var groupedProperties = properties.GroupBy(oneGroup => oneGroup.Name).Select(g => g);
+            var groupedProperties = properties.GroupBy(property => property.Name);
 
             foreach (var propertyByNameGroup in groupedProperties)
             {
-                var propertyName = propertyByNameGroup.Select(t => t).FirstOrDefault().Name; //Each group contain one name i.e. it is grouped by the name, select first
+                var propertyName = propertyByNameGroup.FirstOrDefault().Name; //Each group contain one name i.e. it is grouped by the name, select first
                 try
                 {
                     // Every other attribute named in the list is wiped before being written, so
@@ -808,7 +807,6 @@ namespace Primer.Common.ActiveDirectory
             {
                 return string.Empty;
             }
-            string result;
             StringBuilder val = new StringBuilder();
             foreach (string prop in directoryEntry.Properties.PropertyNames)
             {
@@ -819,8 +817,7 @@ namespace Primer.Common.ActiveDirectory
 
                 val.Append(prop).Append("=").Append(string.Format("{0}", directoryEntry.Properties[prop].Value));
             }
-            result = val.ToString();
-            return result;
+            return val.ToString();
         }
 
         internal virtual void CreateInternal(string dn, string name, string schemaClassName, List<ActiveDirectoryProperty> properties)
@@ -1082,10 +1079,7 @@ namespace Primer.Common.ActiveDirectory
 
         public ActiveDirectorySchema GetActiveDirectorySchema()
         {
-            var context = this.GetDirectoryContext();
-            var schema = ActiveDirectorySchema.GetSchema(context);
-
-            return schema;
+            return ActiveDirectorySchema.GetSchema(this.GetDirectoryContext());
         }
 
         private DirectoryContext GetDirectoryContext()
