@@ -608,27 +608,27 @@ namespace Primer.Common
 		/// <returns></returns>
 		private static ClassInfoCollection GetAssemblyHierarchyCollection(object anyObject)
 		{
-			ClassInfoCollection alist = new ClassInfoCollection();
+			ClassInfoCollection classInfos = new ClassInfoCollection();
 
 			if (anyObject != null)
 			{
-				ClassInfo assembly; 
+				ClassInfo classInfo; 
 				Type currentAssemblyType = anyObject.GetType();
 				// Keep looping while there are objects being inherited
 				do
 				{
-					assembly					= new ClassInfo();
-					assembly.AssemblyLocation	= currentAssemblyType.Assembly.Location.ToString();
-					assembly.AssemblyVersion	= currentAssemblyType.Assembly.GetName().Version.ToString();
-					assembly.AssemblyHost		= Environment.MachineName;
-					assembly.AssemblyName		= currentAssemblyType.AssemblyQualifiedName;
-					alist.Add(assembly);
-					assembly					= null;
+					classInfo					= new ClassInfo();
+					classInfo.AssemblyLocation	= currentAssemblyType.Assembly.Location.ToString();
+					classInfo.AssemblyVersion	= currentAssemblyType.Assembly.GetName().Version.ToString();
+					classInfo.AssemblyHost		= Environment.MachineName;
+					classInfo.AssemblyName		= currentAssemblyType.AssemblyQualifiedName;
+					classInfos.Add(classInfo);
+					classInfo					= null;
 					currentAssemblyType			= currentAssemblyType.BaseType;
 				}
 				while ( currentAssemblyType != null );
 			}
-			return alist;
+			return classInfos;
 		}
 
 		/// <summary>
