@@ -144,7 +144,7 @@ namespace Primer.Common
 		/// <returns></returns>
 		private static string GetServiceConfigHead()
 		{
-			string ret = string.Empty + "<?xml version=\"1.0\" encoding=\"utf-8\" ?>" + Environment.NewLine +
+			return "<?xml version=\"1.0\" encoding=\"utf-8\" ?>" + Environment.NewLine +
 				"<configuration>" + Environment.NewLine +
 				"\t<system.runtime.remoting>" + Environment.NewLine +
 				"\t<customErrors mode=\"off\"/>" +
@@ -154,7 +154,6 @@ namespace Primer.Common
 				"\t\t\t\t<!-- <wellknown type=\"NameSpace.NameSpace.ClassName,AssemblyName\" url=\"tcp://ServerHostName:PortNumber/ClassName\" /> -->" + Environment.NewLine +
 				"\t\t\t</client> " + Environment.NewLine +
 				"\t\t\t<service>" + Environment.NewLine;
-			return ret;
 		}
 		/// <summary>
 		/// Gets tail elements of Server config file
@@ -268,8 +267,7 @@ namespace Primer.Common
 		/// <returns></returns>
 		private static string GetFrameworkConfig(string server, string protocol, string port, bool dBLogin, bool lang, bool priv, bool custom)
 		{
-			string ret = string.Empty + GetXMLCommentRowForFileName("Framework") + Environment.NewLine;
-			return ret;
+			return GetXMLCommentRowForFileName("Framework") + Environment.NewLine;
 		}
 		#endregion private static string GetFrameworkConfig(string server, string protocol, string port, bool dBLogin, bool lang, bool priv, bool custom)
 
@@ -293,12 +291,11 @@ namespace Primer.Common
 		/// <returns></returns>
 		private static string GetClientConfigHead()
 		{
-			string ret = string.Empty + "<?xml version=\"1.0\" encoding=\"utf-8\" ?>" + Environment.NewLine +
+			return "<?xml version=\"1.0\" encoding=\"utf-8\" ?>" + Environment.NewLine +
 				"<configuration>" + Environment.NewLine +
 				"\t<system.runtime.remoting>" + Environment.NewLine +
 				"\t\t<application>" + Environment.NewLine +
 				"\t\t\t<client>" + Environment.NewLine;
-			return ret;
 		}
 		/// <summary>
 		/// Gets tail elements of Client config file
@@ -306,11 +303,10 @@ namespace Primer.Common
 		/// <returns></returns>
 		private static string GetClientConfigTail()
 		{
-			string ret = string.Empty + "\t\t\t</client>" + Environment.NewLine +
+			return "\t\t\t</client>" + Environment.NewLine +
 				"\t\t</application>" + Environment.NewLine +
 				"\t</system.runtime.remoting>" + Environment.NewLine +
 				"</configuration>" + Environment.NewLine;
-			return ret;
 		}
 		/// <summary>
 		/// Shorten uri to half its length
@@ -419,8 +415,7 @@ namespace Primer.Common
 				Type type = typeof(T);
 				foreach(Type gType in System.Reflection.Assembly.LoadFile(assembly).GetTypes().Where(p => type.IsAssignableFrom(p) && ! p.IsAbstract))
 				{
-					T o = (T)Activator.CreateInstance(gType);
-					objectList.Add(o);
+					objectList.Add((T)Activator.CreateInstance(gType));
 				}
 			}
 			return objectList;
@@ -436,8 +431,7 @@ namespace Primer.Common
 			{
 				if( ! gType.IsAbstract)
 				{
-					T o = (T)Activator.CreateInstance(gType);
-					objectList.Add(o);
+					objectList.Add((T)Activator.CreateInstance(gType));
 				}
 			}
 			return objectList;
@@ -538,42 +532,36 @@ namespace Primer.Common
 				else if(dotNetFrameworkVersion == DotNetFrameworkVersionEnum.Version11)
 				{
 					object value = Primer.Common.Registry.GetValue(Microsoft.Win32.RegistryHive.LocalMachine, @"Software\Microsoft\NET Framework Setup\NDP\v1.1.4322", "SP");
-					string servicePackVersion = value == null ? string.Empty : Convert.ToString(value);
-					return servicePackVersion;
+					return value == null ? string.Empty : Convert.ToString(value);
 				}
 				else if(dotNetFrameworkVersion == DotNetFrameworkVersionEnum.Version20)
 				{
 					//For 2.0 it is possible to unistall service packs thus the value might not be there even though
 					//the Framework itself is still installed
 					object value = Primer.Common.Registry.GetValue(Microsoft.Win32.RegistryHive.LocalMachine, @"Software\Microsoft\NET Framework Setup\NDP\v2.0.50727", "SP");
-					string servicePackVersion = value == null ? string.Empty : Convert.ToString(value);
-					return servicePackVersion;
+					return value == null ? string.Empty : Convert.ToString(value);
 				}
 				else if(dotNetFrameworkVersion == DotNetFrameworkVersionEnum.Version30)
 				{
 					object value = Primer.Common.Registry.GetValue(Microsoft.Win32.RegistryHive.LocalMachine, @"Software\Microsoft\NET Framework Setup\NDP\v3.0", "SP");
-					string servicePackVersion = value == null ? string.Empty : Convert.ToString(value);
-					return servicePackVersion;
+					return value == null ? string.Empty : Convert.ToString(value);
 				}
 				else if(dotNetFrameworkVersion == DotNetFrameworkVersionEnum.Version35)
 				{
 					object value = Primer.Common.Registry.GetValue(Microsoft.Win32.RegistryHive.LocalMachine, @"Software\Microsoft\NET Framework Setup\NDP\v3.5", "SP");
-					string servicePackVersion = value == null ? string.Empty : Convert.ToString(value);
-					return servicePackVersion;
+					return value == null ? string.Empty : Convert.ToString(value);
 				}
 				else if(dotNetFrameworkVersion == DotNetFrameworkVersionEnum.Version40)
 				{
 					//For 4.0 check for the 'Servicing' value.
 					object value = Primer.Common.Registry.GetValue(Microsoft.Win32.RegistryHive.LocalMachine, @"Software\Microsoft\NET Framework Setup\NDP\v4\Client\1033", "Servicing");
-					string servicePackVersion = value == null ? string.Empty : Convert.ToString(value);
-					return servicePackVersion;
+					return value == null ? string.Empty : Convert.ToString(value);
 				}
 				else if(dotNetFrameworkVersion == DotNetFrameworkVersionEnum.Version45)
 				{
 					//For 4.5 check for the 'Servicing' value.
 					object value = Primer.Common.Registry.GetValue(Microsoft.Win32.RegistryHive.LocalMachine, @"Software\Microsoft\NET Framework Setup\NDP\v4.5\Client\1033", "Servicing");
-					string servicePackVersion = value == null ? string.Empty : Convert.ToString(value);
-					return servicePackVersion;
+					return value == null ? string.Empty : Convert.ToString(value);
 				}
 				return UNKNOWN;
 			}
@@ -618,7 +606,7 @@ namespace Primer.Common
 				do
 				{
 					classInfo					= new ClassInfo();
-					classInfo.AssemblyLocation	= currentAssemblyType.Assembly.Location.ToString();
+					classInfo.AssemblyLocation	= currentAssemblyType.Assembly.Location;
 					classInfo.AssemblyVersion	= currentAssemblyType.Assembly.GetName().Version.ToString();
 					classInfo.AssemblyHost		= Environment.MachineName;
 					classInfo.AssemblyName		= currentAssemblyType.AssemblyQualifiedName;
