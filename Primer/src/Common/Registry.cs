@@ -85,14 +85,14 @@ namespace Primer.Common
         {
             // Opened read-only; a missing subkey gives null and the method returns null, the same
             // result as a missing value name.
-            RegistryKey CurrentControlSet = Parent(registryHive).OpenSubKey(subKey, false);
+            RegistryKey key = Parent(registryHive).OpenSubKey(subKey, false);
 
-            if (CurrentControlSet != null)
+            if (key != null)
             {
                 // Returns null when the key exists but has no value of this name.
-                using (CurrentControlSet)
+                using (key)
                 {
-                    return CurrentControlSet.GetValue(Name);
+                    return key.GetValue(Name);
                 }
             }
             else
@@ -113,18 +113,18 @@ namespace Primer.Common
         {
             // Opened writable so SetValue can succeed; a missing subkey is created rather than
             // treated as an error.
-            RegistryKey CurrentControlSet = Parent(registryHive).OpenSubKey(subKey, true);
+            RegistryKey key = Parent(registryHive).OpenSubKey(subKey, true);
 
-            if (CurrentControlSet == null)
+            if (key == null)
             {
                 // CreateSubKey creates every missing level of the path and returns it writable.
-                CurrentControlSet = Registry.CreateSubKey(registryHive, subKey);
+                key = Registry.CreateSubKey(registryHive, subKey);
             }
 
             // The registry value kind is inferred from the runtime type of value.
-            using (CurrentControlSet)
+            using (key)
             {
-                CurrentControlSet.SetValue(valueName, value);
+                key.SetValue(valueName, value);
             }
         }
 
