@@ -94,14 +94,14 @@ namespace Primer.Common
         public static NetworkAvailabilityEnum GetNetworkAvailability()
         {
             // WMI query over every network adapter on the machine.
-            using (var nam = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapter"))
-            using (var adapters = nam.Get())
+            using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_NetworkAdapter"))
+            using (var adapters = searcher.Get())
             {
-                foreach (var network in adapters)
+                foreach (var adapter in adapters)
                 {
                     // The first adapter that reports an Availability is reported; adapters with
                     // none, such as virtual miniports, are passed over.
-                    var availability = ((ManagementObject)network)["Availability"];
+                    var availability = ((ManagementObject)adapter)["Availability"];
                     if (availability != null)
                     {
                         return (NetworkAvailabilityEnum)int.Parse(availability.ToString());
@@ -118,9 +118,9 @@ namespace Primer.Common
             IPAddress[] addressList = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
             string[] ipAddressArray = new string[addressList.Length];
             int i = 0;
-            foreach (IPAddress ipHostInfo in addressList)
+            foreach (IPAddress address in addressList)
             {
-                ipAddressArray[i] = ipHostInfo.ToString();
+                ipAddressArray[i] = address.ToString();
                 i++;
             }
             return ipAddressArray;
