@@ -80,12 +80,12 @@ namespace Primer.Common
         {
             // An IP string is resolved by reverse lookup; a host name is resolved and its
             // canonical name returned.
-            return Dns.GetHostEntry(IP).HostName.ToString();
+            return Dns.GetHostEntry(IP).HostName;
         }
 
         public static string LocalHostName()
         {
-            return System.Environment.MachineName.ToString();
+            return System.Environment.MachineName;
         }
         /// <summary>
         /// Method to check the network availability of the Host Computer

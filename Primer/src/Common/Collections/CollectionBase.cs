@@ -29,7 +29,7 @@ namespace Primer.Common.Collections
         /// <returns>An IEnumerator for the wrapping object an its wrappings.</returns>
         public System.Collections.IEnumerator GetEnumerator()
         {
-            return (System.Collections.IEnumerator)new EnumeratorClass(this.sortedList);
+            return new EnumeratorClass(this.sortedList);
         }
 
         protected class EnumeratorClass : System.Collections.IEnumerator

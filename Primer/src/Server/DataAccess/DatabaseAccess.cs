@@ -270,7 +270,7 @@ namespace Primer.Server.DataAccess {
 				// exception is kept as the inner exception.
 				throw new Exception(
 					String.Concat("Database operation failed For datatable in return with name=",
-					Convert.ToString(resultsetTableName)), e);
+					resultsetTableName), e);
 			}
 			finally {
 				if (cmd != null) {

@@ -205,7 +205,7 @@ namespace Primer.Server.DataAccess {
                                 if (parameterDataRow.RowState == DataRowState.Deleted) {
                                     try
                                     {
-                                        oracleCommand.Parameters[i].Value = parameterDataRow[oracleCommand.Parameters[i].ParameterName.ToString().Remove(0, 1), DataRowVersion.Original];
+                                        oracleCommand.Parameters[i].Value = parameterDataRow[oracleCommand.Parameters[i].ParameterName.Remove(0, 1), DataRowVersion.Original];
                                     }
                                     catch (Exception ex)
                                     {
@@ -216,7 +216,7 @@ namespace Primer.Server.DataAccess {
                                 {
                                     try
                                     {
-                                        oracleCommand.Parameters[i].Value = parameterDataRow[oracleCommand.Parameters[i].ParameterName.ToString().Remove(0, 1)];
+                                        oracleCommand.Parameters[i].Value = parameterDataRow[oracleCommand.Parameters[i].ParameterName.Remove(0, 1)];
                                     }
                                     catch (Exception ex)
                                     {
