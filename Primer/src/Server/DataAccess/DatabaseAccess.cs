@@ -188,9 +188,9 @@ namespace Primer.Server.DataAccess {
 					// "total". An empty name throws here. Two parameters that differ only in that
 					// first character, or a parameter named "?Param", throw on Columns.Add as
 					// duplicate column names.
-					String s = p.ParameterName.Remove(0, 1);
-					dt.Columns.Add(new DataColumn(s, ConvertDbSpecificTypeToNativeType(p.DbType)));
-					dt.Rows[0][s] = p.Value;
+					String columnName = p.ParameterName.Remove(0, 1);
+					dt.Columns.Add(new DataColumn(columnName, ConvertDbSpecificTypeToNativeType(p.DbType)));
+					dt.Rows[0][columnName] = p.Value;
 				}
 			}//Iterate to create columns
 			// Marks the row as Unchanged, so GetChanges on the returned set does not pick up this

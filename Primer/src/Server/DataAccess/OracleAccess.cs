@@ -195,8 +195,8 @@ namespace Primer.Server.DataAccess {
             // command's own text is not changed.
             if(cmdText.IndexOf(".") != -1) {
                 cmdText = cmdText.ToUpper();
-                string[] tempDB_obj_name = cmdText.Split('.');
-                if (tempDB_obj_name.Length == 2) {
+                string[] objectNameParts = cmdText.Split('.');
+                if (objectNameParts.Length == 2) {
                     for (int i=0; i < oracleCommand.Parameters.Count; i++) {
                         if (oracleCommand.Parameters[i].Direction== ParameterDirection.Input ||
                             oracleCommand.Parameters[i].Direction==ParameterDirection.InputOutput) {
