@@ -72,14 +72,14 @@ namespace Primer.Common.FlatFileParser
             doc.XmlResolver = null;
             doc.Load(mappingFile);
 
-            foreach (XmlNode fieldList in doc.SelectNodes("/Record/Field"))
+            foreach (XmlNode fieldNode in doc.SelectNodes("/Record/Field"))
             {
                 Field field = new Field();
                 // Name, Length and Start are all required; a missing attribute throws
                 // NullReferenceException and a non-numeric value throws FormatException.
-                field.Name = fieldList.Attributes["Name"].Value;
-                field.Length = Convert.ToInt32(fieldList.Attributes["Length"].Value);
-                field.Start = Convert.ToInt32(fieldList.Attributes["Start"].Value);
+                field.Name = fieldNode.Attributes["Name"].Value;
+                field.Length = Convert.ToInt32(fieldNode.Attributes["Length"].Value);
+                field.Start = Convert.ToInt32(fieldNode.Attributes["Start"].Value);
 
                 fieldDefinitions.Add(field);
             }

@@ -20,8 +20,8 @@ namespace Primer.Drawing.Icons {
 		private static Icon GetEmbeddedIcon(string fileName) {
 			// An unknown file name makes the stream null, and the Icon constructor then fails
 			// instead of returning null.
-			using (Stream ICONSTREAM = Assembly.GetExecutingAssembly().GetManifestResourceStream(ICONPATH + fileName)) {
-				return new Icon(ICONSTREAM);
+			using (Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(ICONPATH + fileName)) {
+				return new Icon(iconStream);
 			}
 		}
 

@@ -51,15 +51,15 @@ namespace Primer.Common.Globalization.Language
                 }
                 catch (Exception exception)
                 {
-                    string Message = "An error occured while creating the following phrase: Phrase='" + phrase + "', PhraseID=" + phraseId.ToString() +
+                    string message = "An error occured while creating the following phrase: Phrase='" + phrase + "', PhraseID=" + phraseId.ToString() +
                         ", CategoryID=" + categoryId.ToString() + Environment.NewLine;
 
                     if (exception.GetType() == typeof(System.Data.ConstraintException) && _dv != null && _dv.Count > 0)
                     {
-                        Message += "A phrase defined as Phrase='" + _dv[0]["Phrase"].ToString() + "' already exists." + Environment.NewLine;
+                        message += "A phrase defined as Phrase='" + _dv[0]["Phrase"].ToString() + "' already exists." + Environment.NewLine;
                     }
 
-                    Trace.WriteLine(Message);
+                    Trace.WriteLine(message);
                 }
             }
         }
