@@ -80,10 +80,10 @@ namespace Primer.Common
 		{
 			if(e.KeyChar == '-')
 			{
-				if(tb.Text.Split(Convert.ToChar("-")).Length > 1)
+				if(tb.Text.Split('-').Length > 1)
 					e.Handled = true;
 			}
-			else if (e.KeyChar >= 48 && e.KeyChar <= 57 || e.KeyChar == '-' || e.KeyChar == 8)
+			else if (e.KeyChar >= '0' && e.KeyChar <= '9' || e.KeyChar == '-' || e.KeyChar == (char)Keys.Back)
 				e.Handled = false;
 			else
 				e.Handled = true;
