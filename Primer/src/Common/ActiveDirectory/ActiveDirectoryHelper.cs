@@ -189,12 +189,12 @@ namespace Primer.Common.ActiveDirectory
             {
                 // The given entry's tombstone is the search result with its path; the entry's Name
                 // also serves the fallback path and the error text.
-                var r = coll.Cast<SearchResult>().FirstOrDefault(s => s.Path == de.Path);
-                if (r == null)
+                var tombstone = coll.Cast<SearchResult>().FirstOrDefault(s => s.Path == de.Path);
+                if (tombstone == null)
                 {
                     throw new InvalidOperationException(string.Format("Failed to recover deleted user '{0}'.", de.Name));
                 }
-                var re = r.GetDirectoryEntry();
+                var tombstoneEntry = tombstone.GetDirectoryEntry();
 
                 var rootDSE = new DirectoryEntry("LDAP://rootDSE", ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType);
 
@@ -211,7 +211,7 @@ namespace Primer.Common.ActiveDirectory
 
                     // lastKnownParent is read from the tombstone itself, so it still points at the
                     // container the object was deleted from.
-                    var parentDN = (string)re.Properties["lastKnownParent"].Value; //if null recover at DN=DomainDN
+                    var parentDN = (string)tombstoneEntry.Properties["lastKnownParent"].Value; //if null recover at DN=DomainDN
 
                     if(parentDN == null)
                     {
@@ -224,7 +224,7 @@ namespace Primer.Common.ActiveDirectory
                     {
                         // The object gets back its RDN: the tombstone's RDN without the
                         // "\0ADEL:<guid>" the deletion appended.
-                        var tombstoneDN = re.Properties["distinguishedName"][0].ToString();
+                        var tombstoneDN = tombstoneEntry.Properties["distinguishedName"][0].ToString();
                         parentDN = string.Format("{0},{1}", tombstoneDN.Substring(0, tombstoneDN.IndexOf("\\0ADEL:")), parentDN);
                     }
 
@@ -236,7 +236,7 @@ namespace Primer.Common.ActiveDirectory
 
                     // The request targets the tombstone's current DN. It needs ShowDeletedControl,
                     // because without it the server does not resolve deleted objects.
-                    var modRequest = new ModifyRequest(re.Properties["distinguishedName"][0].ToString(), deleteTombstoneAttr, moveObjectAttr);
+                    var modRequest = new ModifyRequest(tombstoneEntry.Properties["distinguishedName"][0].ToString(), deleteTombstoneAttr, moveObjectAttr);
                     modRequest.Controls.Add(new ShowDeletedControl());
                     
                     // SendRequest normally throws on a failed result, so this check only catches
@@ -250,8 +250,8 @@ namespace Primer.Common.ActiveDirectory
                     }
                 }
 
-                re.CommitChanges();
-                re.Close();
+                tombstoneEntry.CommitChanges();
+                tombstoneEntry.Close();
             }
         }
 
