@@ -184,17 +184,12 @@ namespace Primer.Common
         /// </summary>
         public static bool IsInRole(string roleName)
         {
-            IPrincipal wp = System.Threading.Thread.CurrentPrincipal;
-
-            return ((WindowsPrincipal)wp).IsInRole(roleName);
+            return ((WindowsPrincipal)System.Threading.Thread.CurrentPrincipal).IsInRole(roleName);
         }
 
         public static bool IsInRole(WindowsBuiltInRole role)
         {
-
-            IPrincipal wp = System.Threading.Thread.CurrentPrincipal;
-
-            return ((WindowsPrincipal)wp).IsInRole(role);
+            return ((WindowsPrincipal)System.Threading.Thread.CurrentPrincipal).IsInRole(role);
         }
     }
 }
