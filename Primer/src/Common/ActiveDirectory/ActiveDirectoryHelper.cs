@@ -98,17 +98,16 @@ namespace Primer.Common.ActiveDirectory
                 string serverName = string.Empty;
                 try
                 {
-                    using (DirectoryEntry s_rootDSE = new DirectoryEntry(rootDSE, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+                    using (DirectoryEntry rootDSEEntry = new DirectoryEntry(rootDSE, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
                     {
-                        var dsePropertyNames = s_rootDSE.Properties.PropertyNames;
-                        foreach (string propName in s_rootDSE.Properties.PropertyNames)
+                        foreach (string propName in rootDSEEntry.Properties.PropertyNames)
                         {
                             // A rootDSE that publishes dnsHostName is taken to be Active
                             // Directory, and that host name is returned. Otherwise the configured
                             // server name is returned.
                             if (propName.ToLower() == "dnshostname")
                             {
-                                serverName = (string)s_rootDSE.Properties["dnsHostName"].Value;
+                                serverName = (string)rootDSEEntry.Properties["dnsHostName"].Value;
                                 this.IsActiveDirectory = true;
                                 break;
                             }
@@ -119,10 +118,10 @@ namespace Primer.Common.ActiveDirectory
                             }
                             // Each property value seen before dnsHostName is written to the trace
                             // as a diagnostic.
-                            for (int k = 0; k < s_rootDSE.Properties[propName].Count; k++)
+                            for (int k = 0; k < rootDSEEntry.Properties[propName].Count; k++)
                             {
-                                string var = s_rootDSE.Properties[propName][k].ToString();
-                                Trace.WriteLine(propName + ":" + var);
+                                string value = rootDSEEntry.Properties[propName][k].ToString();
+                                Trace.WriteLine(propName + ":" + value);
                             }
                         }
                     }
@@ -190,12 +189,12 @@ namespace Primer.Common.ActiveDirectory
             {
                 // The given entry's tombstone is the search result with its path; the entry's Name
                 // also serves the fallback path and the error text.
-                var r = coll.Cast<SearchResult>().FirstOrDefault(s => s.Path == de.Path);
-                if (r == null)
+                var tombstone = coll.Cast<SearchResult>().FirstOrDefault(s => s.Path == de.Path);
+                if (tombstone == null)
                 {
                     throw new InvalidOperationException(string.Format("Failed to recover deleted user '{0}'.", de.Name));
                 }
-                var re = r.GetDirectoryEntry();
+                var tombstoneEntry = tombstone.GetDirectoryEntry();
 
                 var rootDSE = new DirectoryEntry("LDAP://rootDSE", ConnectionInfo.UserName, ConnectionInfo.Password, ConnectionInfo.AuthenticationType);
 
@@ -212,7 +211,7 @@ namespace Primer.Common.ActiveDirectory
 
                     // lastKnownParent is read from the tombstone itself, so it still points at the
                     // container the object was deleted from.
-                    var parentDN = (string)re.Properties["lastKnownParent"].Value; //if null recover at DN=DomainDN
+                    var parentDN = (string)tombstoneEntry.Properties["lastKnownParent"].Value; //if null recover at DN=DomainDN
 
                     if(parentDN == null)
                     {
@@ -225,7 +224,7 @@ namespace Primer.Common.ActiveDirectory
                     {
                         // The object gets back its RDN: the tombstone's RDN without the
                         // "\0ADEL:<guid>" the deletion appended.
-                        var tombstoneDN = re.Properties["distinguishedName"][0].ToString();
+                        var tombstoneDN = tombstoneEntry.Properties["distinguishedName"][0].ToString();
                         parentDN = string.Format("{0},{1}", tombstoneDN.Substring(0, tombstoneDN.IndexOf("\\0ADEL:")), parentDN);
                     }
 
@@ -237,7 +236,7 @@ namespace Primer.Common.ActiveDirectory
 
                     // The request targets the tombstone's current DN. It needs ShowDeletedControl,
                     // because without it the server does not resolve deleted objects.
-                    var modRequest = new ModifyRequest(re.Properties["distinguishedName"][0].ToString(), deleteTombstoneAttr, moveObjectAttr);
+                    var modRequest = new ModifyRequest(tombstoneEntry.Properties["distinguishedName"][0].ToString(), deleteTombstoneAttr, moveObjectAttr);
                     modRequest.Controls.Add(new ShowDeletedControl());
                     
                     // SendRequest normally throws on a failed result, so this check only catches
@@ -251,8 +250,8 @@ namespace Primer.Common.ActiveDirectory
                     }
                 }
 
-                re.CommitChanges();
-                re.Close();
+                tombstoneEntry.CommitChanges();
+                tombstoneEntry.Close();
             }
         }
 
@@ -281,23 +280,23 @@ namespace Primer.Common.ActiveDirectory
 
         public void EnableOrDisableUser(System.DirectoryServices.DirectoryEntry user, bool enable)
         {
-            using (DirectoryEntry enODE = new DirectoryEntry(user.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry userEntry = new DirectoryEntry(user.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (enODE != null)
+                if (userEntry != null)
                 {
                     // The other userAccountControl bits are preserved; only the disable bit is
                     // toggled.
-                    int val = (int)enODE.Properties["userAccountControl"].Value;
+                    int val = (int)userEntry.Properties["userAccountControl"].Value;
                     if (enable)
                     {
-                        enODE.Properties["userAccountControl"].Value = val & ~(int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
+                        userEntry.Properties["userAccountControl"].Value = val & ~(int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
                     }
                     else
                     {
-                        enODE.Properties["userAccountControl"].Value = val | (int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
+                        userEntry.Properties["userAccountControl"].Value = val | (int)ADS_USER_FLAG_ENUM.ADS_UF_ACCOUNTDISABLE;
                     }
-                    enODE.CommitChanges();
-                    enODE.Close();
+                    userEntry.CommitChanges();
+                    userEntry.Close();
                 }
             }
         }
@@ -501,29 +500,29 @@ namespace Primer.Common.ActiveDirectory
             // returns.
             this.cnPart = string.Format("{0}={1}", dn, name);
 
-            using (DirectoryEntry childtEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry childEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (childtEntry != null)
+                if (childEntry != null)
                 {
-                    SetProperties(properties, childtEntry);
-                    childtEntry.Close();
+                    SetProperties(properties, childEntry);
+                    childEntry.Close();
                 }
             }
         }
 
         public DirectoryEntry Update2(string dn, string name, List<ActiveDirectoryProperty> properties, string parentPath)
         {
-            var childtEntry = new DirectoryEntry(GetDistinguishedName(dn, name, parentPath), this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType);
+            var childEntry = new DirectoryEntry(GetDistinguishedName(dn, name, parentPath), this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType);
 
-            if (childtEntry != null)
+            if (childEntry != null)
             {
-                SetProperties(properties, childtEntry);
+                SetProperties(properties, childEntry);
 
-                return childtEntry;
+                return childEntry;
             }
             else
             {
-                throw new Exception(string.Format("Update failed, object not found. Path={0}", childtEntry.Path));
+                throw new Exception(string.Format("Update failed, object not found. Path={0}", childEntry.Path));
             }
         }
 
@@ -545,10 +544,10 @@ namespace Primer.Common.ActiveDirectory
             // restored.
             var tmp = this.cnPart;
             this.cnPart = string.Format("{0}={1}", dn, name);
-            var distinguishedName = DirectoryEntry.Exists(DistinguishedName);
+            var exists = DirectoryEntry.Exists(DistinguishedName);
             this.cnPart = tmp;
 
-            return distinguishedName;
+            return exists;
         }
 
         protected void SetProperties(List<ActiveDirectoryProperty> properties, DirectoryEntry childEntry)
@@ -560,11 +559,11 @@ namespace Primer.Common.ActiveDirectory
 
             // Grouping by name lets a multi-valued attribute be cleared once and then refilled
             // with all of its values.
-            var groupedProperties = properties.GroupBy(oneGroup => oneGroup.Name).Select(g => g);
+            var groupedProperties = properties.GroupBy(property => property.Name);
 
             foreach (var propertyByNameGroup in groupedProperties)
             {
-                var propertyName = propertyByNameGroup.Select(t => t).FirstOrDefault().Name; //Each group contain one name i.e. it is grouped by the name, select first
+                var propertyName = propertyByNameGroup.FirstOrDefault().Name; //Each group contain one name i.e. it is grouped by the name, select first
                 try
                 {
                     // Every other attribute named in the list is wiped before being written, so
@@ -808,7 +807,6 @@ namespace Primer.Common.ActiveDirectory
             {
                 return string.Empty;
             }
-            string result;
             StringBuilder val = new StringBuilder();
             foreach (string prop in directoryEntry.Properties.PropertyNames)
             {
@@ -819,8 +817,7 @@ namespace Primer.Common.ActiveDirectory
 
                 val.Append(prop).Append("=").Append(string.Format("{0}", directoryEntry.Properties[prop].Value));
             }
-            result = val.ToString();
-            return result;
+            return val.ToString();
         }
 
         internal virtual void CreateInternal(string dn, string name, string schemaClassName, List<ActiveDirectoryProperty> properties)
@@ -830,10 +827,10 @@ namespace Primer.Common.ActiveDirectory
                 newParent.UsePropertyCache = false;
                 // The object is committed empty first, then properties are written on the existing
                 // object, each with its own commit.
-                DirectoryEntry childtEntry = newParent.Children.Add(string.Format("{0}={1}", dn, name), schemaClassName);
-                childtEntry.CommitChanges();
+                DirectoryEntry childEntry = newParent.Children.Add(string.Format("{0}={1}", dn, name), schemaClassName);
+                childEntry.CommitChanges();
 
-                SetProperties(properties, childtEntry);
+                SetProperties(properties, childEntry);
 
                 newParent.Close();
             }
@@ -1027,20 +1024,20 @@ namespace Primer.Common.ActiveDirectory
         {
             // Delete leaves cnPart set to the deleted object's RDN.
             this.cnPart = string.Format("{0}={1}", dn, name);
-            using (DirectoryEntry childtEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry childEntry = new DirectoryEntry(this.DistinguishedName, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (childtEntry != null)
+                if (childEntry != null)
                 {
                     // Removing an entry has to go through its parent's Children collection.
-                    using (DirectoryEntry parentEntry = childtEntry.Parent)
+                    using (DirectoryEntry parentEntry = childEntry.Parent)
                     {
-                        parentEntry.Children.Remove(childtEntry);
+                        parentEntry.Children.Remove(childEntry);
                         parentEntry.CommitChanges();
                         parentEntry.RefreshCache();
                         parentEntry.Close();
                     }
 
-                    childtEntry.Close();
+                    childEntry.Close();
                 }
             }
         }
@@ -1063,18 +1060,18 @@ namespace Primer.Common.ActiveDirectory
 
         public void Move(DirectoryEntry source, DirectoryEntry destination)
         {
-            using (DirectoryEntry childtEntry = new DirectoryEntry(source.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
+            using (DirectoryEntry childEntry = new DirectoryEntry(source.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
             {
-                if (childtEntry != null)
+                if (childEntry != null)
                 {
                     using (DirectoryEntry parentEntry = new DirectoryEntry(destination.Path, this.ConnectionInfo.UserName, this.ConnectionInfo.Password, this.ConnectionInfo.AuthenticationType))
                     {
-                        childtEntry.MoveTo(parentEntry);
-                        childtEntry.CommitChanges();
+                        childEntry.MoveTo(parentEntry);
+                        childEntry.CommitChanges();
                         parentEntry.CommitChanges();
                     }
                 }
-                childtEntry.Close();
+                childEntry.Close();
             }
         }
 
@@ -1082,10 +1079,7 @@ namespace Primer.Common.ActiveDirectory
 
         public ActiveDirectorySchema GetActiveDirectorySchema()
         {
-            var context = this.GetDirectoryContext();
-            var schema = ActiveDirectorySchema.GetSchema(context);
-
-            return schema;
+            return ActiveDirectorySchema.GetSchema(this.GetDirectoryContext());
         }
 
         private DirectoryContext GetDirectoryContext()
@@ -1181,8 +1175,8 @@ namespace Primer.Common.ActiveDirectory
             String filter = string.Format("({0}=*)", attr);
             String[] attrs = new String[] { attr };
 
-            DirectorySearcher src = new DirectorySearcher(entry, filter, attrs, SearchScope.Base);
-            SearchResult result = src.FindOne();
+            DirectorySearcher searcher = new DirectorySearcher(entry, filter, attrs, SearchScope.Base);
+            SearchResult result = searcher.FindOne();
 
             if (result != null && result.Properties.Contains(attr))
             {
